@@ -1,0 +1,180 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace Fenmelin.Modbus
+{
+    /// <summary>
+    /// A simulated Modbus server.
+    /// </summary>
+    public class ModbusServer
+    {
+        public static int ModbusPort = 502;
+
+        #region Command Line Execution
+
+        /// <summary>
+        /// Main entry point for the command line application. This method
+        /// blocks indefinitely.
+        /// </summary>
+       public static void Main(string[] args)
+        {
+            var server = new ModbusServer(ModbusPort);
+            while (server.IsRunning()) { Thread.Sleep(100); }
+        }
+
+        #endregion
+
+        IModbusDevice simulatedRde300;
+
+        #region Fields
+
+         UdpClient _client;
+        UdpClient _sender = new UdpClient(50505);
+
+        #endregion
+
+        /// <summary>
+        /// Server constructor.
+        /// </summary>
+        public ModbusServer(int port)
+        {
+            simulatedRde300 = new SimulatedRde300(); // in this implementation, the RDE300 emulation class simulates all the devices
+
+            // get the local host name
+            IPAddress addr = Dns.GetHostEntry("localhost").AddressList[0];
+            addr = IPAddress.Parse("127.0.0.1");
+
+            // create a background thread for incoming requests
+            Thread t = new Thread(() => CreateListener(addr, ModbusPort));
+            t.IsBackground = true;
+            t.Start();
+
+            // sleeping for 500ms to let the thread start. used because there's no simple way to block unless
+            // you use a loop...
+            Thread.Sleep(500);
+        }
+
+        /// <summary>
+        /// Returns whether the server is currently running.
+        /// </summary>
+        public bool IsRunning()
+        {
+            return true;
+        }
+
+        void ReceiveCallback(IAsyncResult ar)
+        {
+            try
+            {
+                IPEndPoint source = null;
+                _client.EndReceive(ar, ref source);
+                // Any datagram is answered with a fixed 3-byte reply, sent to port 502 on the
+                // sender's address and not to its source port.
+                _client.Send(new byte[] { 1, 2, 3}, 3, new IPEndPoint(source.Address, 502));
+            }
+            catch (Exception e)
+            {
+                new FenmelinException(e);
+            }
+            finally
+            {
+                // Receiving is re-armed in finally, so one bad datagram does not stop later pings
+                // from being handled.
+                _client.BeginReceive(ReceiveCallback, null);
+            }
+
+        }
+
+        /// <summary>
+        /// Processes incoming requests.
+        /// </summary>
+        private void CreateListener(IPAddress address, int port)
+        {
+            // The UDP ping socket uses fixed port 505 no matter which port was passed in. The port
+            // argument is used only for TCP.
+            IPEndPoint endpoint = new IPEndPoint(address, 505);
+
+            _client = new UdpClient(endpoint);
+            _client.EnableBroadcast = true;
+            _client.BeginReceive(ReceiveCallback, null);
+
+            TcpListener listener = new TcpListener(address, port);
+             listener.Start();
+             Socket connection = null;
+             byte[] buf = new byte[1024];
+             while (true)
+             {
+                 Thread.Sleep(10); // spin
+                 try
+                 {
+                     if (connection == null)
+                         connection = listener.AcceptSocket();
+
+                     if (connection.Connected)
+                     {
+                         int read = connection.Receive(buf);
+                         if (read > 0)
+                         {
+                             HandleRequest(connection, ModbusFrame.ParseByteArray(buf, read));
+                         }
+                         else if (read == 0)
+                         {
+                             connection.Close();
+                             connection = null; // wait for a subsequent connection, rather than busy-waiting forever on this old closed connection
+                         }
+                     }
+                 }
+                 catch {  ;}// probably means the connection is gone. wait indefinitely for a new one by ignoring this exception
+             }
+        }
+
+        private void HandleRequest(System.Net.Sockets.Socket connection, ModbusFrame request)
+        {
+            ushort numRegs = request.RegisterCount;
+            ushort start = request.StartRegister;
+            // One count byte plus 2 bytes for each register. Reading 10 registers gives 21 bytes.
+            int numBytes = 1 + numRegs * 2;
+
+            // simulate a timeout 
+            double timeoutPercent = 0;
+
+            Thread.Sleep(100); // simulate time to process request.
+            // With timeoutPercent at 0, NextDouble is never below it, so timeouts are never
+            // simulated. Raise the value to make requests randomly go unanswered.
+            if (new System.Random().NextDouble() < timeoutPercent)
+                return; // simulate timeout
+
+            switch (request.FunctionCode)
+            {
+                case FunctionCode.ReadHoldingRegisters: // read
+                     request.Data = new byte[numBytes];
+                     request.Data[0] = (byte)(numBytes - 1);
+                     Buffer.BlockCopy(simulatedRde300.ReadRegisters(start, numRegs), 0, request.Data, 1, numBytes - 1);
+                     connection.Send(request.GetBytes());
+                     break;
+                case FunctionCode.WriteMultipleRegisters: // write value
+                     // Bytes 2 and 3 hold the big-endian register count, and value bytes start
+                     // after the byte-count field at index 4. For example, 2 registers gives 4
+                     // value bytes copied from index 5.
+                     int byteCount = ((request.Data[2] << 8) + request.Data[3]) * 2;
+                     byte[] value = new byte[byteCount];
+                     Array.Copy(request.Data, 5, value, 0, byteCount);
+                     if (simulatedRde300.SetValue(start, value))
+                     { // a new version is being uploaded
+                         simulatedRde300 = new SimulatedRde300();
+                         connection = null;
+                     }
+
+                     byte[] responseData = new byte[4];
+                     // The write reply echoes the start register and register count from the
+                     // request, as the protocol requires.
+                     Array.Copy(request.Data, responseData, 4);
+                     request.Data = responseData;
+                     connection.Send(request.GetBytes());
+                     break;
+            }
+        }
+    }
+}

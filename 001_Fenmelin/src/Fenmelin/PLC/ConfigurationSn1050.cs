@@ -1,0 +1,28 @@
+using System.Windows.Forms;
+using Fenmelin.LogUtil;
+using Fenmelin.Simulation;
+using SolreNix;
+using Fenmelin.Data;
+using SolreNix.SystemB;
+using SolreNix.SystemB.Communication.Data;
+
+namespace Fenmelin.PLC
+{
+    /// <summary>
+    /// Same lamp layout as the Sn1004 model; this class differs only in reporting no IV system
+    /// address.
+    /// </summary>
+    class ConfigurationSn1050 : ConfigurationSn1004
+    {
+        public ConfigurationSn1050(PlcRegisterDirectory plcDirectory, Chamber chamber, string plcIpAddress) :
+            base(plcDirectory, chamber, plcIpAddress) { }
+
+        /// <summary>
+        /// Returns null, so callers get no IV system address for this chamber.
+        /// </summary>
+        public override string getIvSystemIpAddress()
+        {
+            return null;
+        }
+    }
+}

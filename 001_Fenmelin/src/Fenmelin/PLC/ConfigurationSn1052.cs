@@ -1,0 +1,121 @@
+using System;
+using Fenmelin.LogUtil;
+using System.Windows.Forms;
+
+namespace Fenmelin.PLC
+{
+    class ConfigurationSn1052 : AbMl1400Chamber
+    {
+
+        public const int LampRows = 5;
+        public const int LampColumns = 13;
+
+        /// <summary>
+        /// Row-major ballast names, 13 per row over 5 rows, 65 in all to match the lamp grid.
+        /// </summary>
+        public static String[] BallastNames = new[] {
+			"1A1", "1B1", "1C1", "1A2", "1B2", "1C2", "1A3", "1B3", "1C3", "1A4", "1B4", "1C4", "1A5",
+			"2A1", "2B1", "2C1", "2A2", "2B2", "2C2", "2A3", "2B3", "2C3", "2A4", "2B4", "2C4", "2B5",
+			"3A1", "3B1", "3C1", "3A2", "3B2", "3C2", "3A3", "3B3", "3C3", "3A4", "3B4", "3C4", "3C5",
+			"4A1", "4B1", "4C1", "4A2", "4B2", "4C2", "4A3", "4B3", "4C3", "4A4", "4B4", "4C4", "4A5",
+			"5A1", "5B1", "5C1", "5A2", "5B2", "5C2", "5A3", "5B3", "5C3", "5A4", "5B4", "5C4", "5A5"
+		};
+
+        private double _uvAccumulation;
+
+        private float[] _analogInputs = new float[4];
+
+
+        public ConfigurationSn1052(PlcRegisterDirectory plcDictionary, Chamber chamber, string plcIpAddress)
+            : base(plcIpAddress, plcDictionary, chamber, ConfigurationSn1052.LampRows, ConfigurationSn1052.LampColumns, BallastNames)
+        {
+
+            this.IsFake = false;
+        }
+
+        /// <summary>
+        /// Writes the UV accumulation limit as a float to a fixed controller address, file 193
+        /// element 1.
+        /// </summary>
+        public override void WriteAccumulationLimit(float value)
+        {
+            this.plcDirectory.getPlc().writeFloat(193, 1, value);
+        }
+
+
+        public override double GetUvAccumulation()
+        {
+            return this._uvAccumulation;
+        }
+
+
+        public override float[] GetAnalogInputs()
+        {
+            return this._analogInputs ?? new float[4];
+        }
+
+
+        /// <summary>
+        /// In fake mode this returns a random value from 0 to 50 instead of reading the register.
+        /// </summary>
+        private float ReadUvAccumulation()
+        {
+            if (IsFake)
+            {
+                return (float)new Random().NextDouble() * 50;
+            }
+            else
+            {
+                return this.plcDirectory.getFloatRegister("UV_ACCUMULATION").read(0.0f);
+            }
+        }
+
+
+        /// <summary>
+        /// The fake path returns four random values from 0 to 10, while the register path returns a
+        /// one-element array.
+        /// </summary>
+        private float[] ReadAnalogInputs()
+        {
+            if (IsFake)
+            {
+                Random random = new Random();
+                return new[] { (float)random.NextDouble() * 10, (float)random.NextDouble() * 10, (float)random.NextDouble() * 10, (float)random.NextDouble() * 10 };
+            }
+            else
+            {
+                return new[] { (float)this.plcDirectory.getFloatRegister("ANALOG_INPUTS").read(0.0d) };
+            }
+        }
+
+
+        /// <summary>
+        /// Polling replaces the whole analog array, so its length follows whatever ReadAnalogInputs
+        /// returned.
+        /// </summary>
+        protected override void ReadChamberSpecificFields()
+        {
+            this._analogInputs = ReadAnalogInputs();
+            this._uvAccumulation = ReadUvAccumulation();
+        }
+
+
+        public override void ProcessChamberSpecificStream(PlcStream stream)
+        {
+
+            // Only heartbeat type 1052 carries the analog inputs and UV accumulation for this
+            // model.
+            if (stream.PlcHeartbeatType == 1052)
+            {
+                //addl fields: analog inputs, UV accumulation
+                for (int i = 0; i < 4; i++)
+                {
+                    // Writes into the current array in place, which needs both it and
+                    // stream.AnalogInputs to hold at least four entries.
+                    _analogInputs[i] = stream.AnalogInputs[i];
+                }
+                this._uvAccumulation = stream.UvAccumulation;
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace SolreNix.SystemB.Communication.Data
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    internal class CommonDatagram
+    {
+        public CommonDatagram()
+        {
+        }
+    }
+}
