@@ -14,6 +14,7 @@ using Fenmelin;
 using Fenmelin.Modbus;
 using Fenmelin.ImportExportXML;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 
 namespace Ref_Cell_Client
 {

@@ -10,6 +10,7 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.Windows.Forms;
+using SolreNix.SystemB;
 using System.IO;
 
 namespace Fenmelin {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using SolreNix.SystemB;
 using SolreNix.SystemB.Communication.Data;
 namespace Fenmelin
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
-using NationalInstruments.NI4882;
 using SolreNix.SystemB.Communication.Data;
 
 

@@ -117,7 +117,7 @@ namespace Fenmelin
                 bool isRamp = ds2.GetBoolean("PROFILE_ISRAMP", i, false);
                 String rampTime = ds2.GetString("PROFILE_RAMPTIME", i);
                 int order = ds2.GetInt("ORDER_ID", i, 0);
-                double tempTolerance = ds2.GetDouble("PROFILE_SETPOINT_TOLERANCE", i, 2);
+                double taskTolerance = ds2.GetDouble("PROFILE_SETPOINT_TOLERANCE", i, 2);
 
                 int runTimeHold = 0;
                 float accumulationTime = 0;
@@ -164,7 +164,7 @@ namespace Fenmelin
                     recipeTasks[taskId].startTemp = (short)startTemperature;
                     recipeTasks[taskId].isRamp = isRamp;
                     recipeTasks[taskId].taskName = description;
-                    recipeTasks[taskId].setpointTolerance = (short)tempTolerance;
+                    recipeTasks[taskId].setpointTolerance = (short)taskTolerance;
                 }
                 else
                 {

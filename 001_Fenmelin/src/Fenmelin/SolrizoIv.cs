@@ -6,7 +6,7 @@ using Fenmelin.Analysis;
 using Fenmelin.SolreNix_System;
 using Fenmelin.Database;
 using SolreNix.SystemB;
-using SolreNix.SystemB.Communication.UdpComm;
+using static SolreNix.SystemB.Communication.UdpComm;
 using Fenmelin.UI;
 
 namespace Fenmelin
@@ -18,7 +18,7 @@ namespace Fenmelin
     public class SolrizoIv
     {
 
-        private SolreNix _ivsystem;
+        private SolreNix_System.SolreNix _ivsystem;
         public string IpAddress = String.Empty;
         
 

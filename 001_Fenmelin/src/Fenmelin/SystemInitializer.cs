@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 using Fenmelin.Analysis;
 using Fenmelin.SolreNix_System;
-using SolreNix.SystemB.Communication.UdpComm;
+using static SolreNix.SystemB.Communication.UdpComm;
 using System.Windows.Forms;
 using System.Management;
 using log4net;
@@ -442,7 +442,7 @@ namespace Fenmelin
                             // address, port and reference cell.
                             foreach (XmlNode ivs in ivSystemNodes)
                             {
-                                ivModel = SolreNix.ParseIvSystemModel(GetAttribute(ivs, "model"));
+                                ivModel = SolreNix_System.SolreNix.ParseIvSystemModel(GetAttribute(ivs, "model"));
                                 ivIp = GetAttribute(ivs, "ipAddress");
                                 // A port that is missing or not an integer sets ivPort to 0, not
                                 // the 12345 default.

@@ -22,7 +22,7 @@ namespace Fenmelin
         /// </summary>
         Dictionary<K_Thermocouple, Thermistor> CJC = new Dictionary<K_Thermocouple, Thermistor>();
 
-        public Solrizo710005(SolreNix ivsystem, int sensors)
+        public Solrizo710005(SolreNix_System.SolreNix ivsystem, int sensors)
             : base(ivsystem)
         {
             const int maxSen = 8;

@@ -1,5 +1,6 @@
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using SolreNix.SystemB;
 using SolreNix.SystemB.Communication.Data;
 
 namespace Fenmelin

@@ -2,7 +2,7 @@ using System.IO;
 using System.Windows.Forms;
 using Fenmelin;
 using Fenmelin.SolreNix_System;
-using Fenmelin.OutputChannel;
+using static Fenmelin.OutputChannel;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ namespace SolreNix
             SCALED = 3
         };
 
-        private SolreNix ivsystem;
+        private Fenmelin.SolreNix_System.SolreNix ivsystem;
 
         public CalibrationViewer()
         {
@@ -47,7 +47,7 @@ namespace SolreNix
             calibrationData.Columns[(int)COLUMNS.SCALED].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             calibrationData.RowHeadersVisible = false;
         }
-        public CalibrationViewer(SolreNix iv)
+        public CalibrationViewer(Fenmelin.SolreNix_System.SolreNix iv)
         {
             InitializeComponent();
 

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using Fenmelin;
-using Fenmelin.OutputChannel;
+using static Fenmelin.OutputChannel;
 
 namespace SolreNix
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Threading;
 using System.Diagnostics.CodeAnalysis;
-using FlexFieldControlLib;
-using NationalInstruments.NI4882;
 
 
 namespace Fenmelin.Algorithms

@@ -1,4 +1,3 @@
-using NationalInstruments.NI4882;
 using System;
 using System.Linq;
 using System.Text;

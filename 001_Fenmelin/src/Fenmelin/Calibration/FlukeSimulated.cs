@@ -1,4 +1,3 @@
-using NationalInstruments.NI4882;
 using System.Collections.Generic;
 
 namespace Fenmelin.Calibration

@@ -7,13 +7,8 @@ using System.Data;
 using System.Management;
 using System.Net.Sockets;
 
-using DBConnect;
-using MethodWorkerLib;
-using CalibrationWorkerLib;
-using FixtureHardwareLib;
 
 using Fenmelin;
-using Fenmelin.ZedControl;
 using Fenmelin.Database;
 using Fenmelin.Calibration;
 using Fenmelin.UI;

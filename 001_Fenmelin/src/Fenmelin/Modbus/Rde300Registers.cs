@@ -4,7 +4,6 @@ namespace Fenmelin.Modbus
     using System.Collections.Generic;
     using System.Linq;
 
-    using Utilities;
 
     /// <summary>
     /// Contains the list of RDE 300 registers for both a master and client interface.

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Fenmelin.Database;
 using Fenmelin.Modbus;
 using ZedGraph;
+using Label = System.Windows.Forms.Label;
 
 namespace Fenmelin.Modbus
 {

@@ -1,5 +1,5 @@
 using Fenmelin.Modbus;
-using Fenmelin.Modbus.Rde300Registers;
+using static Fenmelin.Modbus.Rde300Registers;
 using RDE;
 using RDE.Config;
 using System;

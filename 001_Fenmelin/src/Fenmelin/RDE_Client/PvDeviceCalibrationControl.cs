@@ -1,9 +1,8 @@
 using Fenmelin.Modbus;
-using Fenmelin.Modbus.Rde300Registers;
+using static Fenmelin.Modbus.Rde300Registers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Fenmelin.Utilities;
 using System.Linq;
 using System.Windows.Forms;
 

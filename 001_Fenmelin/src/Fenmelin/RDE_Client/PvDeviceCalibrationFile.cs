@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Fenmelin.Modbus.Rde300Registers;
+using static Fenmelin.Modbus.Rde300Registers;
 using System.Windows.Forms;
 using System.Xml;
 

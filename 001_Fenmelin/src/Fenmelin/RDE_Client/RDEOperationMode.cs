@@ -1,4 +1,4 @@
-using Fenmelin.Modbus.Rde300Registers;
+using static Fenmelin.Modbus.Rde300Registers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

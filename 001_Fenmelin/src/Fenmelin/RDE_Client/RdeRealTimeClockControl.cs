@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Fenmelin.Modbus;
-using Fenmelin.Modbus.Rde300Registers;
+using static Fenmelin.Modbus.Rde300Registers;
 
 namespace Fenmelin.RDE_Client
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Fenmelin.RDE;
 using Fenmelin.UI;
 using Fenmelin.Modbus;
 using RegisterAddress = Fenmelin.Modbus.Rde300Registers.RegisterAddress;

@@ -4,10 +4,7 @@ using System.Linq;
 using Microsoft.Win32;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Df.Util;
 using Fenmelin;
-using Df.Devices.Rs232;
-using Df.Devices.Uei;
 
 namespace Fenmelin.RDE_Client
 

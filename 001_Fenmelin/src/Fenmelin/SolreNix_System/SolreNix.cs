@@ -7,9 +7,9 @@ namespace Fenmelin.SolreNix_System
   using System.Net.Sockets;
   using System.Windows.Forms;
 
-  using SolreNix.SystemB;
-  using SolreNix.SystemB.Communication.Data;
-  using SolreNix.SystemB.Communication.UdpComm;
+  using global::SolreNix.SystemB;
+  using global::SolreNix.SystemB.Communication.Data;
+  using static global::SolreNix.SystemB.Communication.UdpComm;
 
   /// <summary>
   /// Holds the connection, calibration storage and last readings for one tester, and routes

@@ -9,8 +9,9 @@ using Fenmelin.Database;
 using SolreNix.SystemB.Communication;
 using Fenmelin.PLC;
 using Fenmelin.Properties;
-using MySql.Data.MySqlClient;
+using SolreNix.SystemB;
 using ZedGraph;
+using Label = System.Windows.Forms.Label;
 
 namespace Fenmelin.UI
 {

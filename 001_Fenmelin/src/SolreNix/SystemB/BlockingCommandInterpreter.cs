@@ -24,16 +24,16 @@ namespace SolreNix.SystemB
         private const int MinUdpMessageLatency = 100;
         private DateTime _lastMessageTime = DateTime.Now;
 
-        private readonly IV.SystemB.Communication.UdpComm _myUdpComm;
+        private readonly SolreNix.SystemB.Communication.UdpComm _myUdpComm;
 
-        public IV.SystemB.Communication.UdpComm.NetworkSettingsCompatibleResult AreNetworkSettingsCompatible;
+        public SolreNix.SystemB.Communication.UdpComm.NetworkSettingsCompatibleResult AreNetworkSettingsCompatible;
         /// <summary>
         /// Keyed by RTC to match replies to requests, then by data start index, so a repeated
         /// fragment overwrites rather than duplicates.
         /// </summary>
         readonly ConcurrentDictionary<uint, 
-			ConcurrentDictionary<uint, IV.SystemB.Communication.Data.CommandDatagram>> _receieveDataGrams = 
-			new ConcurrentDictionary<uint, ConcurrentDictionary<uint, IV.SystemB.Communication.Data.CommandDatagram>>();
+			ConcurrentDictionary<uint, SolreNix.SystemB.Communication.Data.CommandDatagram>> _receieveDataGrams = 
+			new ConcurrentDictionary<uint, ConcurrentDictionary<uint, SolreNix.SystemB.Communication.Data.CommandDatagram>>();
 
         public delegate void AsynchronousResponseReceived(CommandResponse reponse);
         public AsynchronousResponseReceived AsynchronousResponseReceivedCallback = null;
@@ -49,11 +49,11 @@ namespace SolreNix.SystemB
             return _myUdpComm.myIpAddress;
         }
 
-        public IV.SystemB.Communication.UdpComm.
+        public SolreNix.SystemB.Communication.UdpComm.
             NetworkSettingsCompatibleResult TestIvConnection()
         {
-            return IV.SystemB.Communication.UdpComm.AreNetworkSettingsCompatible(
-                IV.SystemB.Communication.UdpComm.GetPcIpAddress(_myUdpComm.targetIP.Address),
+            return SolreNix.SystemB.Communication.UdpComm.AreNetworkSettingsCompatible(
+                SolreNix.SystemB.Communication.UdpComm.GetPcIpAddress(_myUdpComm.targetIP.Address),
                 _myUdpComm.targetIP.Address);
         }
 
@@ -78,11 +78,11 @@ namespace SolreNix.SystemB
         {
             if (localPort == -1)
             {
-                _myUdpComm = new IV.SystemB.Communication.UdpComm(remoteAddress, remotePort);
+                _myUdpComm = new SolreNix.SystemB.Communication.UdpComm(remoteAddress, remotePort);
             }
             else
             {
-                _myUdpComm = new  IV.SystemB.Communication.UdpComm(localPort, remoteAddress, remotePort);
+                _myUdpComm = new  SolreNix.SystemB.Communication.UdpComm(localPort, remoteAddress, remotePort);
             }
             
 		    AreNetworkSettingsCompatible = _myUdpComm.HasValidNetworkSettings;
@@ -100,19 +100,19 @@ namespace SolreNix.SystemB
         /// <summary>
         /// Runs on the receive side and records the time used for send pacing.
         /// </summary>
-        protected void ReceiveInboundDatagram(object sender, IV.SystemB.Communication.UdpComm.DatagramReceivedEventArgs e)
+        protected void ReceiveInboundDatagram(object sender, SolreNix.SystemB.Communication.UdpComm.DatagramReceivedEventArgs e)
         {
             _lastMessageTime=DateTime.Now;
             
 
-            IV.SystemB.Communication.Data.CommandDatagram newDataGram = new IV.SystemB.Communication.Data.CommandDatagram();
+            SolreNix.SystemB.Communication.Data.CommandDatagram newDataGram = new SolreNix.SystemB.Communication.Data.CommandDatagram();
             newDataGram.SetByteArray(_myUdpComm.RecDG.GetBytes());
             newDataGram.ParseByteArray();
 
             CleanUpOldDataGrams(newDataGram.RTC);
             if (!_receieveDataGrams.ContainsKey(newDataGram.RTC))
             {
-                _receieveDataGrams[newDataGram.RTC] = new ConcurrentDictionary<uint, IV.SystemB.Communication.Data.CommandDatagram>();
+                _receieveDataGrams[newDataGram.RTC] = new ConcurrentDictionary<uint, SolreNix.SystemB.Communication.Data.CommandDatagram>();
             }
             _receieveDataGrams[newDataGram.RTC][(uint)newDataGram.DataStartIndex] = newDataGram;
             
@@ -150,7 +150,7 @@ namespace SolreNix.SystemB
         private void RemoveDatagrams(uint rtc)
         {
             ConcurrentDictionary<uint,
-                IV.SystemB.Communication.Data.CommandDatagram> dummy;
+                SolreNix.SystemB.Communication.Data.CommandDatagram> dummy;
             _receieveDataGrams.TryRemove(rtc, out dummy);
         }
 
@@ -217,7 +217,7 @@ namespace SolreNix.SystemB
         public CommandResponse SendCommandDatagram(UdpCommand command)
         {
             var response = new CommandResponse();
-            var datagram = new IV.SystemB.Communication.Data.CommandDatagram(command);
+            var datagram = new SolreNix.SystemB.Communication.Data.CommandDatagram(command);
             uint rtc = datagram.RTC;
             _myUdpComm.SendDatagram(ref datagram);
 
@@ -239,7 +239,7 @@ namespace SolreNix.SystemB
                     response.ReponseData.Clear();
 
                     foreach (
-                        IV.SystemB.Communication.Data.CommandDatagram dg in _receieveDataGrams[rtc].Values)
+                        SolreNix.SystemB.Communication.Data.CommandDatagram dg in _receieveDataGrams[rtc].Values)
                     {
                         dataReceived = true;
                         desiredResponseLength = dg.DataLength;
@@ -338,7 +338,7 @@ namespace SolreNix.SystemB
                 response.ReponseData.Clear();
 
                 foreach (
-                    IV.SystemB.Communication.Data.CommandDatagram dg in _receieveDataGrams[rtc].Values)
+                    SolreNix.SystemB.Communication.Data.CommandDatagram dg in _receieveDataGrams[rtc].Values)
                 {
                     anyDataGramFound = true;
                     desiredResponseLength = dg.DataLength;

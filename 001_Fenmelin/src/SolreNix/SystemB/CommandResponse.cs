@@ -6,7 +6,7 @@ namespace SolreNix.SystemB
 	public class CommandResponse
 	{
         public CommandResponseStatus Status;
-        public List<IV.SystemB.Communication.Data.CommandDatagram> ReponseData=new List<IV.SystemB.Communication.Data.CommandDatagram>();
+        public List<SolreNix.SystemB.Communication.Data.CommandDatagram> ReponseData=new List<SolreNix.SystemB.Communication.Data.CommandDatagram>();
 
         public CommandResponse()
         {
@@ -35,7 +35,7 @@ namespace SolreNix.SystemB
 
             ushort dataLength = ReponseData[0].DataLength;
             returnedData = new byte[dataLength];
-            foreach (IV.SystemB.Communication.Data.CommandDatagram datagram in ReponseData)
+            foreach (SolreNix.SystemB.Communication.Data.CommandDatagram datagram in ReponseData)
             {
                 for (int i = 0; i < datagram.GetData().Length; i++)
                 {

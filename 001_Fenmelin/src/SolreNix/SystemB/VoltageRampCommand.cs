@@ -83,10 +83,10 @@ namespace SolreNix.SystemB
         /// Splits the reassembled response into 9-byte points and ignores any trailing partial
         /// point. Points with voltage of 50e3 or more are dropped.
         /// </summary>
-        public static List<IV.SystemB.Communication.Data.MeasurementPoint> ParseResponse(CommandResponse commandResponse)
+        public static List<SolreNix.SystemB.Communication.Data.MeasurementPoint> ParseResponse(CommandResponse commandResponse)
         {
 
-            var points = new List<IV.SystemB.Communication.Data.MeasurementPoint>();
+            var points = new List<SolreNix.SystemB.Communication.Data.MeasurementPoint>();
             byte[] responseData = commandResponse.GetResponseData();
 
             for (int i = 0; i < responseData.Length / IvDataPointLength; i++)
@@ -97,7 +97,7 @@ namespace SolreNix.SystemB
                     tempArray[j] = responseData[j+(IvDataPointLength*i)];
                 }
 
-                var point = new IV.SystemB.Communication.Data.MeasurementPoint(tempArray);
+                var point = new SolreNix.SystemB.Communication.Data.MeasurementPoint(tempArray);
 				//prevent garbage data from being tracked
 				if (point.Voltage < 50E3)
 				{
@@ -111,9 +111,9 @@ namespace SolreNix.SystemB
         /// <summary>
         /// Same split for a single datagram, with no voltage filter.
         /// </summary>
-        public static List<IV.SystemB.Communication.Data.MeasurementPoint> ParseIvDataFromDataGram(IV.SystemB.Communication.Data.CommandDatagram datagram)
+        public static List<SolreNix.SystemB.Communication.Data.MeasurementPoint> ParseIvDataFromDataGram(SolreNix.SystemB.Communication.Data.CommandDatagram datagram)
         {
-            var points = new List<IV.SystemB.Communication.Data.MeasurementPoint>();
+            var points = new List<SolreNix.SystemB.Communication.Data.MeasurementPoint>();
             byte[] responseData = datagram.GetData();
 
             for (int i = 0; i < responseData.Length / IvDataPointLength; i++)
@@ -124,7 +124,7 @@ namespace SolreNix.SystemB
                     tempArray[j] = responseData[j + (IvDataPointLength * i)];
                 }
 
-                var point = new IV.SystemB.Communication.Data.MeasurementPoint(tempArray);
+                var point = new SolreNix.SystemB.Communication.Data.MeasurementPoint(tempArray);
                 
                 points.Add(point);
                 

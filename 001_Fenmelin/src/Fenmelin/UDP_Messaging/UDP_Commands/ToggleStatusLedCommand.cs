@@ -1,6 +1,4 @@
-using Fenmelin.Imager;
 using SolreNix.SystemB;
-using SolreNix.Utils;
 
 namespace Fenmelin.UDP_Messaging.UDP_Commands
 {
