@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -271,11 +272,11 @@ namespace SqlServerStandIn
             string procedure = r.ProcedureName();
             r.U16();
             var parameters = new List<KeyValuePair<string, object>>();
+            var outputs = new List<int>();
             while (r.Position < message.Length)
             {
-                if (message[r.Position] == 0x80 || message[r.Position] == 0xFF) { r.U8(); continue; }
                 string name = r.BVarChar();
-                r.U8();
+                if ((r.U8() & 0x01) != 0) outputs.Add(parameters.Count);
                 parameters.Add(new KeyValuePair<string, object>(name, r.TypedValue()));
             }
 
@@ -290,10 +291,21 @@ namespace SqlServerStandIn
             {
                 results = _database.ExecuteProcedure(procedure, parameters);
             }
-            WriteResults(w, results, true);
+            WriteResults(w, results, true, () =>
+            {
+                // An OUTPUT parameter takes the value of the same-named column of the last row.
+                foreach (int ordinal in outputs)
+                {
+                    string name = parameters[ordinal].Key;
+                    StatementResult last = results.LastOrDefault(x => x.Rows != null && x.Rows.Count > 0 && x.Columns.Any(c => c.Name.Equals(name.TrimStart('@'), StringComparison.OrdinalIgnoreCase)));
+                    Column column = last == null ? new Column { Type = ColumnType.Int } : last.Columns.First(c => c.Name.Equals(name.TrimStart('@'), StringComparison.OrdinalIgnoreCase));
+                    object value = last == null ? null : last.Rows.Last()[last.Columns.IndexOf(column)];
+                    w.ReturnValue(ordinal, name, column.Type, value);
+                }
+            });
         }
 
-        static void WriteResults(TdsWriter w, List<StatementResult> results, bool rpc)
+        static void WriteResults(TdsWriter w, List<StatementResult> results, bool rpc, Action writeOutputs = null)
         {
             byte done = rpc ? (byte)0xFF : (byte)0xFD;
             bool failed = false;
@@ -322,6 +334,7 @@ namespace SqlServerStandIn
             if (rpc)
             {
                 w.ReturnStatus(0);
+                if (writeOutputs != null) writeOutputs();
                 w.Done(0xFE, failed ? TdsWriter.DoneError : TdsWriter.DoneFinal, 0, 0);
             }
             else if (results.Count == 0)

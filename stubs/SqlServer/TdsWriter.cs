@@ -85,16 +85,7 @@ namespace SqlServerStandIn
             foreach (Column c in columns)
             {
                 U32(0); U16(0x0001);
-                switch (c.Type)
-                {
-                    case ColumnType.Int: U8(0x26); U8(4); break;
-                    case ColumnType.BigInt: U8(0x26); U8(8); break;
-                    case ColumnType.Float: U8(0x6D); U8(8); break;
-                    case ColumnType.Bit: U8(0x68); U8(1); break;
-                    case ColumnType.DateTime: U8(0x6F); U8(8); break;
-                    case ColumnType.NVarChar: U8(0xE7); U16(0xFFFF); Bytes(Collation); break;
-                    case ColumnType.VarBinary: U8(0xA5); U16(0xFFFF); break;
-                }
+                TypeInfo(c.Type);
                 BVarChar(c.Name ?? "");
             }
         }
@@ -102,41 +93,64 @@ namespace SqlServerStandIn
         public void Row(IList<Column> columns, object[] values)
         {
             U8(0xD1);
-            for (int i = 0; i < columns.Count; i++)
+            for (int i = 0; i < columns.Count; i++) Value(columns[i].Type, values[i]);
+        }
+
+        /// <summary>The value of an OUTPUT parameter of a procedure call.</summary>
+        public void ReturnValue(int ordinal, string name, ColumnType type, object value)
+        {
+            U8(0xAC); U16(ordinal); BVarChar(name); U8(0x01); U32(0); U16(0x0001);
+            TypeInfo(type);
+            Value(type, value);
+        }
+
+        void TypeInfo(ColumnType type)
+        {
+            switch (type)
             {
-                object v = values[i];
-                bool isNull = v == null || v is DBNull;
-                switch (columns[i].Type)
-                {
-                    case ColumnType.Int:
-                        if (isNull) U8(0); else { U8(4); U32(Convert.ToInt32(v)); }
-                        break;
-                    case ColumnType.BigInt:
-                        if (isNull) U8(0); else { U8(8); U64(Convert.ToInt64(v)); }
-                        break;
-                    case ColumnType.Float:
-                        if (isNull) U8(0); else { U8(8); Bytes(BitConverter.GetBytes(Convert.ToDouble(v))); }
-                        break;
-                    case ColumnType.Bit:
-                        if (isNull) U8(0); else { U8(1); U8(Convert.ToBoolean(v) ? 1 : 0); }
-                        break;
-                    case ColumnType.DateTime:
-                        if (isNull) U8(0);
-                        else
-                        {
-                            DateTime d = (DateTime)v;
-                            U8(8);
-                            U32((long)(d.Date - new DateTime(1900, 1, 1)).TotalDays);
-                            U32((long)Math.Round(d.TimeOfDay.TotalMilliseconds * 0.3));
-                        }
-                        break;
-                    case ColumnType.NVarChar:
-                        Plp(isNull ? null : Encoding.Unicode.GetBytes(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)));
-                        break;
-                    case ColumnType.VarBinary:
-                        Plp(isNull ? null : (byte[])v);
-                        break;
-                }
+                case ColumnType.Int: U8(0x26); U8(4); break;
+                case ColumnType.BigInt: U8(0x26); U8(8); break;
+                case ColumnType.Float: U8(0x6D); U8(8); break;
+                case ColumnType.Bit: U8(0x68); U8(1); break;
+                case ColumnType.DateTime: U8(0x6F); U8(8); break;
+                case ColumnType.NVarChar: U8(0xE7); U16(0xFFFF); Bytes(Collation); break;
+                case ColumnType.VarBinary: U8(0xA5); U16(0xFFFF); break;
+            }
+        }
+
+        void Value(ColumnType type, object v)
+        {
+            bool isNull = v == null || v is DBNull;
+            switch (type)
+            {
+                case ColumnType.Int:
+                    if (isNull) U8(0); else { U8(4); U32(Convert.ToInt32(v)); }
+                    break;
+                case ColumnType.BigInt:
+                    if (isNull) U8(0); else { U8(8); U64(Convert.ToInt64(v)); }
+                    break;
+                case ColumnType.Float:
+                    if (isNull) U8(0); else { U8(8); Bytes(BitConverter.GetBytes(Convert.ToDouble(v))); }
+                    break;
+                case ColumnType.Bit:
+                    if (isNull) U8(0); else { U8(1); U8(Convert.ToBoolean(v) ? 1 : 0); }
+                    break;
+                case ColumnType.DateTime:
+                    if (isNull) U8(0);
+                    else
+                    {
+                        DateTime d = (DateTime)v;
+                        U8(8);
+                        U32((long)(d.Date - new DateTime(1900, 1, 1)).TotalDays);
+                        U32((long)Math.Round(d.TimeOfDay.TotalMilliseconds * 0.3));
+                    }
+                    break;
+                case ColumnType.NVarChar:
+                    Plp(isNull ? null : Encoding.Unicode.GetBytes(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)));
+                    break;
+                case ColumnType.VarBinary:
+                    Plp(isNull ? null : (byte[])v);
+                    break;
             }
         }
 

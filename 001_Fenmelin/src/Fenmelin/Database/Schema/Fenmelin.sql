@@ -610,7 +610,7 @@ GO
 -- result (IV_RESULT_ID) of the DUT; SERIES is NULL (unknown), so the analyzer keeps scale 1.
 CREATE PROCEDURE GetWorkFlowID @SubID nvarchar(15), @WorkFlowID int = NULL OUTPUT
 AS
-SELECT r.IV_RESULT_ID AS WORKFLOW_ID,
+SELECT r.IV_RESULT_ID AS WorkFlowID,
        r.MODULE_TEMPERATURE AS TEMPERATURE,
        NULL AS SERIES
   FROM IV_RESULT r
