@@ -224,6 +224,17 @@ namespace Fenmelin
 
 
         /// <summary>
+        /// Site codes of 10 and above that stand for one site measured through another's NVM
+        /// block; SolreNix maps each back to the site it reads and writes.
+        /// </summary>
+        public enum ScanSites : byte
+        {
+            V1asV0 = 20,
+            T1asV1 = 21,
+            V0asT1 = 22
+        }
+
+        /// <summary>
         /// Represents the internal calibration / ambiguous measurement site for each
         /// channel.  This includes the 3 internal current reference points, the reference voltage,
         /// and the internal temperature sensor on the channel.

@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using log4net;
+using Fenmelin;
 
 namespace SolreNix.SystemB
 {

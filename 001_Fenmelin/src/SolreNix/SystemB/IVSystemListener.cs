@@ -10,6 +10,7 @@ using System.Net.NetworkInformation;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using SolreNix;
+using Fenmelin;
 
 namespace SolreNix.SystemB
 {

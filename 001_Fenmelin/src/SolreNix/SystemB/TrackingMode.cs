@@ -1,7 +1,8 @@
 namespace SolreNix.SystemB
 {
     /// <summary>
-    /// The tracking mode a channel reports as its next update in a heartbeat.
+    /// The tracking mode a channel reports in a heartbeat: the SysCmd code of the tracking command
+    /// (SystemCommand.MPP_TRACK and its siblings) whose data comes next.
     /// </summary>
     public enum TrackingMode : byte
     {

@@ -1,4 +1,5 @@
 using System;
+using SolreNix.SystemB;
 
 namespace Fenmelin.UDP_Messaging.UDP_Commands
 {

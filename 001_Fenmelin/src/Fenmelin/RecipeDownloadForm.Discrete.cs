@@ -1,0 +1,20 @@
+using System;
+
+namespace Fenmelin
+{
+    public partial class RecipeDownloadForm
+    {
+        /// <summary>
+        /// Scales value linearly into 2^bits steps over [minimum, maximum] and truncates toward
+        /// zero. Values below minimum give a negative double, and casting that to uint does not
+        /// give a meaningful count.
+        /// </summary>
+        public static uint MakeDiscrete(double minimum, double maximum, int bits,
+                                        double value)
+        {
+            double range = maximum - minimum;
+            double bits64 = Math.Pow(2, bits);
+            return (uint)((value - minimum) / (range / bits64));
+        }
+    }
+}
