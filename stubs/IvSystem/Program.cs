@@ -60,7 +60,7 @@ namespace IvSystemStandIn
         byte[] _mac = { 0x00, 0x50, 0xC2, 0xF7, 0xC0, 0x01 };
         byte[] _network = { 127, 0, 0, 1, 255, 0, 0, 0, 127, 0, 0, 1 };
         float _batteryTrip = 11.5f, _railVoltage = 60f;
-        byte _recharge = 80, _acPower = 1, _supplies, _led;
+        byte _recharge = 80, _acPower = 1, _supplies;
         int _spiBaud = 1000000, _i2cBaud = 400000;
 
         public void Run()
@@ -110,8 +110,8 @@ namespace IvSystemStandIn
                 case SET_SPI_BAUD: _spiBaud = ToInt(data, 0); return Empty;
                 case GET_I2C_BAUD: return Int(_i2cBaud);
                 case SET_I2C_BAUD: _i2cBaud = ToInt(data, 0); return Empty;
-                case LED_ON: _led = 1; return Empty;
-                case LED_OFF: _led = 0; return Empty;
+                case LED_ON:
+                case LED_OFF: return Empty;
                 case ENTER_MODE: _mode = data[0]; return Empty;
                 case RST_SW:
                     _mode = 0;

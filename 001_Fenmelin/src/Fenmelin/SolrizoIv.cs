@@ -45,7 +45,7 @@ namespace Fenmelin
                        ApplicationConfiguration appConfig, Dictionary<int, int> ivChannelToChamberDutMap)
         {
             // Plugin IV into chamber.
-            _ivsystem = new SolreNix();
+            _ivsystem = new SolreNix_System.SolreNix();
             _ivsystem.PcControl = isPcControlled;
             _ivsystem.UdpLocalPort = controlPort;
 

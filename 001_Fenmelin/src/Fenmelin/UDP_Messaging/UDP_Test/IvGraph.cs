@@ -14,11 +14,10 @@ namespace Fenmelin.UDP_Messaging.UDP_Test
 
 		public IvGraph(IEnumerable<List<MeasurementPoint>> data)
 		{
-			InitializeComponent();
-
+			// Graph exists before InitializeComponent, whose autoscaling can already raise
+			// SizeChanged; it is sized here once, and later sizes come from SizeChanged.
 			Graph = new ZedGraphControl();
-			// Graph is created after InitializeComponent sets the client size, so it is sized here
-			// once. Later sizes come from SizeChanged.
+			InitializeComponent();
 			resize();
 			int k = 0;
 			foreach (var list in data)
