@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using Fenmelin.SolreNix_System;
 using Fenmelin.PLC;
-using NationalInstruments.NI4882;
+using SolreNix;
 using System.Threading;
 using SolreNix.SystemB;
 using Fenmelin.Database;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Fenmelin.Database;
+using SolreNix;
 
 namespace Fenmelin
 {

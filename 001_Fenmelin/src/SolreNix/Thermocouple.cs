@@ -35,6 +35,17 @@ namespace SolreNix
             _name = name;
             temperatureSensorType = sensorType;
         }
+
+        /// <summary>
+        /// A chamber thermocouple, read from element plcIndex of the PLC's temperature file.
+        /// </summary>
+        public Thermocouple(string name, TEMPERATURE_TYPE sensorType, int plcIndex)
+            : this(name, sensorType)
+        {
+            this.plcIndex = plcIndex;
+        }
+
+        public int plcIndex;
         bool _isValid;
         public bool Valid
         {

@@ -1,4 +1,5 @@
 using Fenmelin.Hardware;
+using SolreNix;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;

@@ -82,7 +82,7 @@ namespace Fenmelin.PLC
             }
             else
             {
-                return new[] { (float)this.plcDirectory.getFloatRegister("ANALOG_INPUTS").read(0.0d) };
+                return new[] { (float)this.plcDirectory.getFloatRegister("ANALOG_INPUTS").read(0f) };
             }
         }
 

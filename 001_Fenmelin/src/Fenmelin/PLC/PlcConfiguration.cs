@@ -68,9 +68,9 @@ namespace Fenmelin.PLC
         /// </summary>
         protected Dictionary<string, Ballast> _Ballasts = new Dictionary<string, Ballast>();
 
-        protected Dictionary<string, Fenmelin.Hardware.Thermocouple> _TCs = new Dictionary<string, Fenmelin.Hardware.Thermocouple>();
+        protected Dictionary<string, SolreNix.Thermocouple> _TCs = new Dictionary<string, SolreNix.Thermocouple>();
 
-        protected Dictionary<string, Fenmelin.Hardware.Sensor> _Sensors = new Dictionary<string, Fenmelin.Hardware.Sensor>();
+        protected Dictionary<string, Fenmelin.Sensor> _Sensors = new Dictionary<string, Fenmelin.Sensor>();
 
         protected Thread _updateThread;
 
@@ -411,7 +411,7 @@ namespace Fenmelin.PLC
 
         public Dictionary<string, Ballast> Ballasts { get { return _Ballasts; } }
 
-        public Dictionary<string, Thermocouple> Thermocouples { get { return _TCs; } }
+        public Dictionary<string, SolreNix.Thermocouple> Thermocouples { get { return _TCs; } }
 
         public Dictionary<string, Sensor> Sensors { get { return _Sensors; } }
         

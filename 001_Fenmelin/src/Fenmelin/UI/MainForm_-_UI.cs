@@ -249,7 +249,8 @@ namespace Fenmelin.UI
             this.lightProfilesToolStripMenuItem,
             this.toolStripMenuItemDownloadRecipe,
             this.iVSystemIPAddressToolStripMenuItem,
-            this.thermocoupleCalibrationToolStripMenuItem});
+            this.thermocoupleCalibrationToolStripMenuItem,
+            this.pIDSettingsToolStripMenuItem});
             this.chamberSettingsToolStripMenuItem.Name = "engineeringModeToolStripMenuItem";
             this.chamberSettingsToolStripMenuItem.Size = new System.Drawing.Size(270, 22);
             this.chamberSettingsToolStripMenuItem.Text = "Chamber Settings";

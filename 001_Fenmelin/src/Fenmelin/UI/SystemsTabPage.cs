@@ -1512,7 +1512,7 @@ namespace Fenmelin.UI
             // one does not.
             if (plcType == PlcType.AllenBradley)
             {
-                AbPlc abPlc = _chamber.GetAbPlc();
+                AbMl1400Chamber abPlc = _chamber.GetAbPlc();
                 abPlc.updateLoopCallback = _mainForm.CycleRsLinx;
             }
         }

@@ -78,9 +78,9 @@ namespace Fenmelin.UI
 		{
 			// All three tags must be set first, or a KeyNotFoundException is thrown. Values are
 			// shown in the current culture's number format.
-			textBoxA.Text = _chamber.AbRegisters.getFloatRegister(TagDictionary["a"]).read().ToString();
-			textBoxB.Text = _chamber.AbRegisters.getFloatRegister(TagDictionary["b"]).read().ToString();
-			textBoxC.Text = _chamber.AbRegisters.getFloatRegister(TagDictionary["c"]).read().ToString();
+			textBoxA.Text = _chamber.AbRegisters.getFloatRegister(TagDictionary["a"]).read(0f).ToString();
+			textBoxB.Text = _chamber.AbRegisters.getFloatRegister(TagDictionary["b"]).read(0f).ToString();
+			textBoxC.Text = _chamber.AbRegisters.getFloatRegister(TagDictionary["c"]).read(0f).ToString();
 		}
 
 		/// <summary>
