@@ -8,6 +8,7 @@ using Fenmelin.PLC;
 using SolreNix;
 using System.IO;
 using System.Threading;
+using Fenmelin.Custom.Bravavex;
 using SolreNix.SystemB;
 using SolreNix.SystemB.Communication.Data;
 using Fenmelin.UDP_Messaging.UDP_Commands;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using ZedGraph;
+using TestSimpleRNG;
 using Label = System.Windows.Forms.Label;
 namespace Fenmelin.Algorithms
 {

@@ -164,7 +164,6 @@ namespace Fenmelin.Modbus
                      if (simulatedRde300.SetValue(start, value))
                      { // a new version is being uploaded
                          simulatedRde300 = new SimulatedRde300();
-                         connection = null;
                      }
 
                      byte[] responseData = new byte[4];

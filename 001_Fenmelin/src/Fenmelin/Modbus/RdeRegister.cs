@@ -44,6 +44,8 @@ namespace Fenmelin.Modbus
 
         public RdeRegister(string name, Rde300Registers.RegisterAddress startRegister, int length, object defaultValue, RdeRegisterDatalogType[] datalogType, params RdeRegisterExportType[] exportTypes)
             : this(name, startRegister, length, defaultValue, 1, null, new HashSet<RdeRegisterExportType>(exportTypes), new HashSet<RdeRegisterDatalogType>(datalogType)) { }
+        public RdeRegister(string name, Rde300Registers.RegisterAddress startRegister, int length, object defaultValue, RdeRegisterDatalogType datalogType, RdeRegisterExportType exportType)
+            : this(name, startRegister, length, defaultValue, new[] { datalogType }, exportType) { }
         public RdeRegister(string name, Rde300Registers.RegisterAddress startRegister, int length, object defaultValue, params RdeRegisterDatalogType[] datalogType)
             : this(name, startRegister, length, defaultValue, 1, datalogType) { }
         public RdeRegister(string name, Rde300Registers.RegisterAddress startRegister, int length, object defaultValue, int channel, params RdeRegisterDatalogType[] datalogType)
@@ -96,8 +98,9 @@ namespace Fenmelin.Modbus
 
         public static byte[] GetBytes(object value)
         {
-            // Multi-byte numbers are reversed into the device's big-endian order. Types not listed
-            // here, such as Uncal, give an empty array.
+            // Multi-byte numbers are reversed into the device's big-endian order. A mode enum is
+            // written as one register, an int as the two of a UInt32 and a double as a float.
+            // Types not listed here, such as Uncal, give an empty array.
             switch (value.GetType().ToString())
             {
                 case "System.Byte[]":
@@ -119,7 +122,13 @@ namespace Fenmelin.Modbus
                     Array.Reverse(b2);
                     return b2;
                 case "System.UInt32":
-                    return System.BitConverter.GetBytes((uint)value);
+                    var b4 = System.BitConverter.GetBytes((uint)value);
+                    Array.Reverse(b4);
+                    return b4;
+                case "System.Int32":
+                    return GetBytes((uint)(int)value);
+                case "System.Double":
+                    return GetBytes((float)(double)value);
                 case "System.String":
                     // Encoded with the system default code page and followed by a zero byte as
                     // terminator.
@@ -131,6 +140,8 @@ namespace Fenmelin.Modbus
                     // Fills one register: the high byte is zero and the low byte is 0 or 1.
                     return new byte[] { 0x00, (bool)value ? (byte)0x01 : (byte)0x00 };
                 default:
+                    if (value is Enum)
+                        return GetBytes(Convert.ToUInt16(value));
                     return (new byte[] { });
             }
         }

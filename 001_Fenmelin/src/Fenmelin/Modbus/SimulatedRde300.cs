@@ -181,9 +181,8 @@ namespace Fenmelin.Modbus
                     allRegisters[startRegister] = BitConverter.ToUInt16(data, 0);
                     break;
 
-                // Matches only the RdeError type name and then casts to RdeEvent; three registers
-                // hold the event code and a timestamp split across two registers.
-                case "Fenmelin.Modbus.RdeError":
+                // Three registers hold the event code and a timestamp split across two registers.
+                case "Fenmelin.Modbus.RdeEvent":
                     //Construct bytes
                     data = BitConverter.GetBytes(((RdeEvent)value).EventCode);
                     Array.Reverse(data);

@@ -1,7 +1,5 @@
 using Fenmelin.Modbus;
 using static Fenmelin.Modbus.Rde300Registers;
-using RDE;
-using RDE.Config;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

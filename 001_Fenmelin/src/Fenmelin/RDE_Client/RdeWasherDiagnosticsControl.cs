@@ -255,7 +255,7 @@ namespace Fenmelin.RDE_Client
 					}
 					else if (Fenmelin.Modbus.Rde300Registers.RegisterAddress.WashCycleLastCompletedTime == reg_addr)
 					{
-						dataGridViewValues[ColumnValue.Index, rowIndex].Value = RdeTime.convert((uint)value).ToString();
+						dataGridViewValues[ColumnValue.Index, rowIndex].Value = Rde300Client.FromUnixTime((uint)value).ToString();
 					}
 					else if (Fenmelin.Modbus.Rde300Registers.RegisterAddress.DipSwitchSettings == reg_addr)
 					{

@@ -65,7 +65,7 @@ namespace Fenmelin.SMS
             _connected = connection;
             SetBackground();
             UpdateStatusLabels();
-            ControlExtensions.Invoke(this, new Action(() => { this.Invalidate(); this.Refresh(); }));
+            Fenmelin.UI.UiUtils.DoAction(this, new Action(() => { this.Invalidate(); this.Refresh(); }));
         }
 
         private void SetBackground()

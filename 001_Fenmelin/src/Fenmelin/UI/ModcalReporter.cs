@@ -12,8 +12,14 @@ using log4net;
 using log4net.Config;
 using System.Reflection;
 
+using Fenmelin.Data;
+using Fenmelin.Configuration;
 using Fenmelin.Database;
+using Fenmelin.Algorithms.IvSweep;
+using Fenmelin.Algorithms.StcExternalSensor;
 using Fenmelin.Algorithms.FirmwareFitting;
+using Fenmelin.Algorithms.SpectralResponse;
+using Fenmelin.Reporting;
 using Fenmelin.Modcal_Reporter;
 
 using ZedGraph;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace Fenmelin.UI
 {
-	public class UiUtils
+	public static class UiUtils
 	{
 		#region User Input Helpers
 		
@@ -29,7 +29,7 @@ namespace Fenmelin.UI
 			s.TextChanged += delegate(object source, EventArgs args) { l.Text = s.Text; };
 		}
 
-		public static void ReadonlyNumericUpDown(NumericUpDown s)
+		public static void ReadonlyNumericUpDown(this NumericUpDown s)
 		{
 			Label l = new Label();
 			l.Top = s.Top + 2;
