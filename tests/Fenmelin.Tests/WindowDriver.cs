@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -8,19 +10,36 @@ namespace Fenmelin.Tests
     {
         public static T Find<T>(Control root, string nameOrText) where T : Control
         {
+            return All<T>(root).FirstOrDefault(c => c.Name == nameOrText || c.Text == nameOrText);
+        }
+
+        public static IEnumerable<T> All<T>(Control root) where T : Control
+        {
             foreach (Control c in root.Controls)
             {
-                if (c is T && (c.Name == nameOrText || c.Text == nameOrText)) return (T)c;
-                T inner = Find<T>(c, nameOrText);
-                if (inner != null) return inner;
+                if (c is T) yield return (T)c;
+                foreach (T inner in All<T>(c)) yield return inner;
             }
-            return null;
         }
 
         public static void Click(Control root, string nameOrText)
         {
             Find<Button>(root, nameOrText).PerformClick();
             Application.DoEvents();
+        }
+
+        /// <summary>Answers the next modal dialog of type T that opens, as the user would.</summary>
+        public static void Answer<T>(Action<T> answer) where T : Form
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (dialog == null) return;
+                timer.Dispose();
+                answer(dialog);
+            };
+            timer.Start();
         }
     }
 }

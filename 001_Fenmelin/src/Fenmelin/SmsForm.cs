@@ -23,7 +23,7 @@ namespace Fenmelin
             var paramSet = new HashSet<string>(arguments.Select(s => s.ToLowerInvariant()));
             if (paramSet.Contains("eng"))
             {
-                Application.Run(new RDE_EngineerUI());
+                Application.Run(new Rde300Engineering());
             }
             else
             {

@@ -169,7 +169,7 @@ namespace Fenmelin.Modbus
             for (int i = 0; i < count; i++)
             {
                 // Create a new batch if the gap between registers is greater than our max gap.
-                if ((int)registersToRead[i + 1].Address - (int)registersToRead[i].Address - registersToRead[i].Length > maxGap)
+                if (registersToRead[i + 1].StartRegister - registersToRead[i].StartRegister - registersToRead[i].Length > maxGap)
                 {
                     indexOfSplits.Add(i + 1);
                 }

@@ -32,7 +32,7 @@ namespace Fenmelin.SMS
             {
                 SetRdePauseStateCallback(_rdeConfig.IpAddress, true);
             }
-            var engineeringInterfaceDialog = new RDE_Client.RDE_EngineerUI(_rdeConfig.IpAddress);
+            var engineeringInterfaceDialog = new RDE_Client.Rde300Engineering(_rdeConfig.IpAddress);
             engineeringInterfaceDialog.ShowDialog();
             if (SetRdePauseStateCallback != null)
             {

@@ -15,8 +15,8 @@ namespace Fenmelin.UI
 		public static void ReadOnlyComboBox(Control s)
 		{
 			// Hides the control and shows a label in its place, so the control must already have a
-			// Parent. Its Tag is overwritten with the label, and the label follows later Text
-			// changes.
+			// Parent. Its Tag is overwritten with the label, and the label follows later Text and
+			// selection changes.
 			Label l = new Label();
 			l.Top = s.Top + 4;
 			l.Left = s.Left;
@@ -27,6 +27,9 @@ namespace Fenmelin.UI
 			s.Tag = l;
 			l.Text = s.Text;
 			s.TextChanged += delegate(object source, EventArgs args) { l.Text = s.Text; };
+			// Mono raises only SelectedIndexChanged when a hidden combo box's text picks an item.
+			var comboBox = s as ComboBox;
+			if (comboBox != null) comboBox.SelectedIndexChanged += delegate(object source, EventArgs args) { l.Text = s.Text; };
 		}
 
 		public static void ReadonlyNumericUpDown(this NumericUpDown s)
