@@ -38,6 +38,10 @@ namespace Fenmelin.Tests
             client.SetSystemMode(RDE.RDEMode.Engineering);
             Assert.Equal(RDE.RDEMode.Engineering, client.ReadSystemMode());
             client.SetSystemMode(RDE.RDEMode.Automatic);
+            client.SetWriteLock(true);
+            Assert.True(client.IsCalibrationLocked());
+            client.SetWriteLock(false);
+            Assert.False(client.IsCalibrationLocked());
 
             client.WriteRegister(1, Rde300Registers.RegisterAddress.MeasurementPeriod, 30f);
             Assert.Equal(30f, client.ReadRegister<float>(1, Rde300Registers.RegisterAddress.MeasurementPeriod));

@@ -214,7 +214,8 @@ namespace Fenmelin.Modbus
                     }
                 case "System.Boolean":
                     {
-                        value = System.BitConverter.ToBoolean(data, offset);
+                        // The flag is the low byte of the register, as GetBytes writes it.
+                        value = System.BitConverter.ToBoolean(data, offset + 1);
                         break;
                     }
                 case "Fenmelin.Modbus.Uncal":
