@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Fenmelin.Modbus;
 using Fenmelin.RDE_Client;
 using Fenmelin.RDE_Client.AddressControls;
+using Fenmelin.SMS;
 using Xunit;
 using static Fenmelin.Tests.WindowDriver;
 
@@ -127,6 +129,24 @@ namespace Fenmelin.Tests
                 Click(network, "buttonUpdate");
                 Assert.Equal("255.255.0.0", All<TextBox>(network).ElementAt(1).Text);
             });
+        }
+
+        [Fact]
+        public void LoggerOpensTheEngineeringWindowOfItsRdeWhilePaused()
+        {
+            RdeTests.Connect().Disconnect();
+            var info = new RdeInfoControl(new RdeUserConfig { Name = "Dirty Module", IpAddress = "127.0.0.1" });
+            var pauses = new List<bool>();
+            info.SetRdePauseStateCallback = (ip, pause) => pauses.Add(pause);
+            string firmware = null;
+            Answer<Rde300Engineering>(window =>
+            {
+                firmware = Find<Label>(window, "label_FirmwareVersionValue").Text;
+                window.Close();
+            });
+            info.OnContextMenuClicked(null, EventArgs.Empty);
+            Assert.Equal("3.0.0.3006", firmware);
+            Assert.Equal(new[] { true, false }, pauses);
         }
     }
 }
