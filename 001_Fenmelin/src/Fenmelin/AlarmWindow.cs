@@ -44,6 +44,10 @@ namespace Fenmelin
         /// </summary>
         private void selectImage(String message)
         {
+            // The pictures were in a resource file the repository does not hold; without them the
+            // window shows the text only.
+            if (alertImages.Images.Count == 0)
+                return;
             if (message.Contains("Reset"))
             {
                 alertImage.Image = alertImages.Images[(int)imageMap.RESET];
@@ -83,7 +87,6 @@ namespace Fenmelin
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AlarmWindow));
             this.alertImage = new System.Windows.Forms.PictureBox();
             this.alarmText = new System.Windows.Forms.Label();
             this.alertImages = new System.Windows.Forms.ImageList(this.components);
@@ -112,13 +115,7 @@ namespace Fenmelin
             // 
             // alertImages
             // 
-            this.alertImages.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("alertImages.ImageStream")));
             this.alertImages.TransparentColor = System.Drawing.Color.Transparent;
-            this.alertImages.Images.SetKeyName(0, "EMO.png");
-            this.alertImages.Images.SetKeyName(1, "doorOpen.jpg");
-            this.alertImages.Images.SetKeyName(2, "018326-firey-orange-jelly-icon-symbols-shapes-power-button2.png");
-            this.alertImages.Images.SetKeyName(3, "079822-firey-orange-jelly-icon-business-light-bulb.png");
-            this.alertImages.Images.SetKeyName(4, "091451-firey-orange-jelly-icon-signs-thermometer.png");
             // 
             // AlarmWindow
             // 
@@ -128,7 +125,6 @@ namespace Fenmelin
             this.ClientSize = new System.Drawing.Size(333, 378);
             this.Controls.Add(this.alarmText);
             this.Controls.Add(this.alertImage);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "AlarmWindow";
             this.Text = "Alert";
             this.Load += new System.EventHandler(this.AlarmWindow_Load);

@@ -53,7 +53,7 @@ namespace Fenmelin {
 		/// limiting.
 		/// </summary>
 		private void setupVisibleOptions() {
-			AppConfiguration.PlcTypes plcType = chamber.PlcType;
+			PlcType plcType = chamber.PlcType;
 
 			setupTemperatureSensor.Visible = false;
 			label10.Visible = false;

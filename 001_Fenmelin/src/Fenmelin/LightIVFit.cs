@@ -125,7 +125,7 @@ namespace Fenmelin
       {
         Voc_idx = currentList.Count - 1;
         if (Voc_idx > -1)
-          Voc_0 = currentList[Voc_idx];
+          Voc_0 = voltageList[Voc_idx];
       }
       // With no voltage crossing, Isc falls back to the first sample; an empty list throws here
       // and is caught below.

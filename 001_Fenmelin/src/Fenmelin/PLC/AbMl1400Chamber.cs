@@ -645,7 +645,8 @@ namespace Fenmelin.PLC
         /// <summary>
         /// Converts a percentage to the ballast range. 0 stays 0 (off). Any other value is first
         /// raised to at least 36%, then scaled as v * 3.4425 - 91.035, capped at 255 and truncated.
-        /// Examples: 36% gives 32, 100% gives 253, and 10% is treated as 36% and gives 32.
+        /// Examples: 36% gives 32, 100% gives 253, and 10% is treated as 36% and gives 32. The
+        /// 0.001 keeps a percentage read back from the PLC from losing a count to float rounding.
         /// </summary>
         private short convertPercentageToMadliRange(double value)
         {
@@ -659,7 +660,7 @@ namespace Fenmelin.PLC
                 double doubleValue = (value < mininumMadliPercentage ? mininumMadliPercentage : value);
                 doubleValue = doubleValue * madliScale + madliOffset;
                 doubleValue = doubleValue > madliMax ? madliMax : doubleValue;
-                result = (short)doubleValue;
+                result = (short)(doubleValue + 0.001);
             }
             return result;
         }
@@ -1269,8 +1270,7 @@ namespace Fenmelin.PLC
 
             foreach (Ballast b in _Ballasts.Values)
             {
-                // The error array is given both as the error and as the third argument.
-                b.UpdateBallastStatus(status[b.PlcMemoryOffset], errors[b.PlcMemoryOffset], errors[b.PlcMemoryOffset], on[b.PlcMemoryOffset], enabled[b.PlcMemoryOffset]);
+                b.UpdateBallastStatus(status[b.PlcMemoryOffset], errors[b.PlcMemoryOffset], power[b.PlcMemoryOffset], on[b.PlcMemoryOffset], enabled[b.PlcMemoryOffset]);
             }
 
             // The previous snapshot is kept so GetListOfBallastErrors can require the same ballast

@@ -1,5 +1,4 @@
 using System;
-using Fenmelin.LogUtil;
 using System.Windows.Forms;
 
 namespace Fenmelin.PLC

@@ -1,8 +1,5 @@
 using System.Windows.Forms;
-using Fenmelin.LogUtil;
-using Fenmelin.Simulation;
 using SolreNix;
-using Fenmelin.Data;
 using SolreNix.SystemB;
 using SolreNix.SystemB.Communication.Data;
 

@@ -4,9 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Fenmelin;
-using Fenmelin.LogUtil;
 using System.Windows.Forms;
-using Fenmelin.Utils;
 using SolreNix.SystemB.Communication;
 
 namespace Fenmelin.PLC

@@ -236,7 +236,7 @@ namespace Fenmelin.UI
             _internalMode = SystemInitializer.GetInternalMode();
             _enableRecipeLooping = SystemInitializer.GetRecipeLoopingEnabled();
             bool allowRecipeStartFromPlc = SystemInitializer.GetAllowRecipeStartFromPlc();
-            bool enableBravavexDataLogging = SystemInitializer.GetEnableBravavexDataLogging();
+            bool enableBravavexDataLogging = SystemInitializer.GetEnableFraunhoferDataLogging();
             bool hideLightIntensity = SystemInitializer.GetHideLightIntensity();
             bool useSubId = SystemInitializer.GetUseSubId();
             bool allowProgrammableStartTime = SystemInitializer.GetAllowProgrammableStartTime();
@@ -669,7 +669,7 @@ namespace Fenmelin.UI
         }
 
         private Dictionary<string, Dictionary<int, Dictionary<int, string>>> ballastErrors = new Dictionary<string, Dictionary<int, Dictionary<int, string>>>();
-        private AlertWindow BallastAllertForm;
+        private AlarmWindow BallastAllertForm;
         /// <summary>
         /// Each call replaces only this chamber's entry, so errors already stored for other
         /// chambers stay. The text lists every stored error, one per line, as "chamber name -
@@ -699,12 +699,12 @@ namespace Fenmelin.UI
                 }
             }
 
-            // The window is created and given text only on the first call. Later calls rebuild the
+            // The window is created, given text and shown only on the first call. Later calls rebuild the
             // text but do not pass it on.
             if (BallastAllertForm == null)
             {
-                BallastAllertForm = new AlertWindow();
-                BallastAllertForm.SetText(sb.ToString());
+                BallastAllertForm = new AlarmWindow(null, sb.ToString());
+                BeginInvoke(new Action(BallastAllertForm.Show));
             }
         }
 

@@ -161,7 +161,7 @@ CREATE TABLE SETUP_PROFILE_TYPE (
 )
 GO
 
--- PROFILE and TASK_PROFILE are written by Profile.InsertProfile (class not in the tree).
+-- PROFILE and TASK_PROFILE are written by Profile.InsertProfile.
 CREATE TABLE PROFILE (
     PROFILE_ID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     PROFILE_NAME nvarchar(100) NULL,
@@ -176,11 +176,30 @@ CREATE TABLE TASK_PROFILE (
 )
 GO
 
--- Only the columns the code names; IVProfile (not in the tree) will need its sweep settings.
+-- Written and read by IVProfile.cs; the two times are TimeSpan text.
 CREATE TABLE IV_PROFILE (
     PROFILE_ID int NOT NULL PRIMARY KEY,
     IV_PROFILE_CHANNEL int NULL,
-    IV_PROFILE_MODULE_AREA float NULL
+    IV_PROFILE_START_VOLTAGE float NULL,
+    IV_PROFILE_END_VOLTAGE float NULL,
+    IV_PROFILE_NUMBER_OF_POINTS int NULL,
+    IV_PROFILE_CURRENT_LIMIT_SINKING float NULL,
+    IV_PROFILE_CURRENT_LIMIT_SOURCING float NULL,
+    IV_PROFILE_TIME_BETWEEN nvarchar(50) NULL,
+    IV_PROFILE_INTERVAL_SWEEPS bit NULL,
+    IV_PROFILE_SWEEP_INTERVAL nvarchar(50) NULL,
+    IV_PROFILE_SAMPLES_PER_UPDATE int NULL,
+    IV_PROFILE_AVERAGING_TIME int NULL,
+    IV_PROFILE_MODE nvarchar(50) NULL,
+    IV_PROFILE_ANALYSIS nvarchar(50) NULL,
+    IV_PROFILE_TRACKING_MODE_VALUE float NULL,
+    IV_PROFILE_MODULE_AREA float NULL,
+    IV_PROFILE_MPPT_SWEEP_PERCENT float NULL,
+    IV_PROFILE_VOLTAGE_SCALE int NULL,
+    IV_PROFILE_CURRENT_SCALE int NULL,
+    IV_PROFILE_LOWEST_AUTOSCALE int NULL,
+    IV_PROFILE_TESTER_SINK bit NULL,
+    IV_PROFILE_TEMPERATURE_SENSOR int NULL
 )
 GO
 
@@ -517,6 +536,9 @@ GO
 INSERT INTO SETUP_PROFILE_TYPE (PROFILE_TYPE_ID, PROFILE_TYPE_NAME) VALUES (1, 'Lighting Profile');
 INSERT INTO SETUP_PROFILE_TYPE (PROFILE_TYPE_ID, PROFILE_TYPE_NAME) VALUES (2, 'Temperature Profile');
 INSERT INTO SETUP_PROFILE_TYPE (PROFILE_TYPE_ID, PROFILE_TYPE_NAME) VALUES (3, 'IV Profile');
+-- The task editor offers the lighting profile names found in PROFILE; 'Lights Off' is the one
+-- every PLC knows (RecipeDownloadForm sends it as code 200).
+INSERT INTO PROFILE (PROFILE_NAME, PROFILE_TYPE_ID) VALUES ('Lights Off', 1);
 GO
 
 -- Configuration types and comparison used by Task.Save.
