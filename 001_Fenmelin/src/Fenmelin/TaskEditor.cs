@@ -190,6 +190,7 @@ namespace Fenmelin
       // saveTaskFromUi, which switches on the combo text and not the index, still maps it to
       // TIMED_OR_CODITIONAL.
       comboBoxTaskEndCondition.Items.RemoveAt(0);
+      comboBoxTaskEndCondition.SelectedIndex = 0;
       SetUpTaskEndConditions(true);
     }
 
