@@ -41,7 +41,7 @@ namespace RDE_Engineering_Application
 
             if (args.Contains("RDE100") || args.Contains("RDE200"))
             {
-                Application.Run(new Rde300Engineering());
+                Application.Run(new RdeLegacyEngineering());
             }
             else
             {

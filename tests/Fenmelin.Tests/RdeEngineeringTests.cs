@@ -148,5 +148,31 @@ namespace Fenmelin.Tests
             Assert.Equal("3.0.0.3006", firmware);
             Assert.Equal(new[] { true, false }, pauses);
         }
+
+        static RdeLegacyEngineering OpenLegacyWindow()
+        {
+            var window = new RdeLegacyEngineering();
+            window.Show();
+            Click(window, "Connect");
+            return window;
+        }
+
+        [Fact]
+        public void LegacyWindowShowsTheUnitAndAChangedOperationValueReadsBack()
+        {
+            RdeTests.Connect().Disconnect();
+            using (RdeLegacyEngineering window = OpenLegacyWindow())
+            {
+                Assert.Equal("SN0201", Find<Label>(window, "label_RdeSn").Text);
+                Find<TextBox>(window, "Measurement Period").Text = "45";
+                Click(window, "Update");
+                window.Close();
+            }
+            using (RdeLegacyEngineering window = OpenLegacyWindow())
+            {
+                Assert.Equal("45", Find<TextBox>(window, "Measurement Period").Text);
+                window.Close();
+            }
+        }
     }
 }

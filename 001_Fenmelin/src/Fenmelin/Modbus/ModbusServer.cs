@@ -27,6 +27,7 @@ namespace Fenmelin.Modbus
         #endregion
 
         IModbusDevice simulatedRde300;
+        SimulatedLegacyRde simulatedLegacyRde = new SimulatedLegacyRde(); // RDE100/RDE200 units, FC4 and FC6
 
         #region Fields
 
@@ -40,7 +41,7 @@ namespace Fenmelin.Modbus
         /// </summary>
         public ModbusServer(int port)
         {
-            simulatedRde300 = new SimulatedRde300(); // in this implementation, the RDE300 emulation class simulates all the devices
+            simulatedRde300 = new SimulatedRde300(); // in this implementation, the RDE300 emulation class simulates all the devices of the RDE300 map
 
             // get the local host name
             IPAddress addr = Dns.GetHostEntry("localhost").AddressList[0];
@@ -171,6 +172,20 @@ namespace Fenmelin.Modbus
                      // request, as the protocol requires.
                      Array.Copy(request.Data, responseData, 4);
                      request.Data = responseData;
+                     connection.Send(request.GetBytes());
+                     break;
+                case FunctionCode.ReadInputRegister: // legacy read: one value, however many registers
+                     byte[] legacyValue = simulatedLegacyRde.ReadRegister(start);
+                     request.Data = new byte[legacyValue.Length + 1];
+                     request.Data[0] = (byte)legacyValue.Length;
+                     Array.Copy(legacyValue, 0, request.Data, 1, legacyValue.Length);
+                     connection.Send(request.GetBytes());
+                     break;
+                case FunctionCode.WriteSingleRegister: // legacy write, answered with the register and count
+                     simulatedLegacyRde.WriteRegister(start, request.Data);
+                     byte[] echo = new byte[4];
+                     Array.Copy(request.Data, echo, Math.Min(4, request.Data.Length));
+                     request.Data = echo;
                      connection.Send(request.GetBytes());
                      break;
             }
