@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using Fenmelin.Modbus;
 using static Fenmelin.Modbus.Rde300Registers;
@@ -15,73 +13,16 @@ namespace Fenmelin.RDE_Client
     /// reverse), and numeric boxes for the control mode, the low and high temperature setpoints
     /// and the duty cycle limit. The control is placed by the designer code of
     /// RdeWasherSettingsControl and does nothing until Initialize gives it the client and the five
-    /// global registers. RefreshValues and UpdateValues talk to the device directly and let
-    /// communication errors propagate, because the washer settings page runs them inside its own
-    /// HandleRdeAction and Engineering-mode bracket. UpdateValues writes only the fields that
-    /// were changed, each as the type its register is declared with, and reads them back; a low
-    /// setpoint above the high one, or a value the device did not take, is reported in a message
-    /// box without throwing. Without engineering access the fields are read-only.
+    /// global registers. A low setpoint above the high one is reported in a message box and
+    /// nothing is written.
     /// </summary>
-    public class RdeHeaterSettingsControl : Rde300Control
+    public class RdeHeaterSettingsControl : RdeRegisterFieldsControl
     {
-        /// <summary>One entry of the mode list: the register value and its text.</summary>
-        private class Choice
-        {
-            public ushort Value;
-            public string Text;
-            public bool Unknown;
-            public override string ToString() { return Text; }
-        }
-
-        /// <summary>One register field: where it lives, how it is edited and what was read.</summary>
-        private class Field
-        {
-            public RegisterAddress Address;
-            public string Name;
-            public Type Type;
-            public ComboBox Combo;
-            public NumericUpDown Numeric;
-            /// <summary>The register value shown after the last read; null while unread.</summary>
-            public decimal? Shown;
-
-            public Control Editor { get { return (Control)Combo ?? Numeric; } }
-
-            public decimal? Edited
-            {
-                get
-                {
-                    if (Combo != null)
-                        return Combo.SelectedItem == null ? (decimal?)null : ((Choice)Combo.SelectedItem).Value;
-                    return Numeric.Value;
-                }
-            }
-
-            /// <summary>
-            /// A numeric box that only re-parsed its own display (the read value rounded to the
-            /// shown decimals) does not count as changed.
-            /// </summary>
-            public bool IsChanged
-            {
-                get
-                {
-                    if (!Shown.HasValue || !Edited.HasValue || Edited.Value == Shown.Value)
-                        return false;
-                    return Numeric == null || Edited.Value != Math.Round(Shown.Value, Numeric.DecimalPlaces);
-                }
-            }
-        }
-
-        private static readonly Rde300Registers RegisterTable = new Rde300Registers();
-
-        private readonly List<Field> _fields = new List<Field>();
-        private readonly GroupBox _group;
-        private RdeApplicationConfiguration _appConfig;
         private Field _low, _high;
 
         public RdeHeaterSettingsControl()
         {
-            _group = new GroupBox { Dock = DockStyle.Fill, Text = "Heater" };
-            Controls.Add(_group);
+            _group.Text = "Heater";
             Name = "RdeHeaterSettingsControl";
             Size = new Size(434, 129);
         }
@@ -94,11 +35,7 @@ namespace Fenmelin.RDE_Client
             RegisterAddress ctrlMode, RegisterAddress lowSetpoint, RegisterAddress highSetpoint,
             RegisterAddress dutyLimit, RegisterAddress heaterMode)
         {
-            SetRde300Client(client);
-            _appConfig = appConfig;
-            _group.Text = title;
-            _group.Controls.Clear();
-            _fields.Clear();
+            Begin(client, appConfig, title);
 
             var modes = heaterMode == RegisterAddress.TankHeaterMode
                 ? new Dictionary<ushort, string> { { 0, "Automatic (Using PCB Temp)" }, { 1, "Forced On" }, { 2, "Forced Off" } }
@@ -122,127 +59,15 @@ namespace Fenmelin.RDE_Client
             _group.Controls.Add(table);
         }
 
-        private Field AddField(TableLayoutPanel table, int column, int row, string name, RegisterAddress address, Dictionary<ushort, string> choices)
+        protected override bool CanWrite()
         {
-            var field = new Field { Address = address, Name = name, Type = RegisterTable.RegisterMap[0][address].Type };
-            if (choices != null)
-            {
-                field.Combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, DropDownWidth = 180 };
-                foreach (var choice in choices)
-                    field.Combo.Items.Add(new Choice { Value = choice.Key, Text = choice.Value });
-                field.Combo.SelectedIndexChanged += (s, e) => MarkChanged(field);
-            }
-            else
-            {
-                field.Numeric = new NumericUpDown();
-                Utils.SetRange(field.Numeric, field.Type);
-                field.Numeric.ValueChanged += (s, e) => MarkChanged(field);
-            }
-            field.Editor.Dock = DockStyle.Fill;
-            field.Editor.Enabled = _appConfig == null || _appConfig.EngineeringAccess;
-            table.Controls.Add(new Label { Text = name + ":", AutoSize = true, Anchor = AnchorStyles.Right, Margin = new Padding(3, 6, 0, 3) }, column, row);
-            table.Controls.Add(field.Editor, column + 1, row);
-            _fields.Add(field);
-            return field;
-        }
-
-        private static void MarkChanged(Field field)
-        {
-            field.Editor.BackColor = field.IsChanged ? Color.LightYellow : SystemColors.Window;
-        }
-
-        private static void ShowValue(Field field, decimal value)
-        {
-            if (field.Combo != null)
-            {
-                field.Combo.Items.Cast<Choice>().Where(c => c.Unknown).ToList().ForEach(c => field.Combo.Items.Remove(c));
-                Choice item = field.Combo.Items.Cast<Choice>().FirstOrDefault(c => c.Value == value);
-                if (item == null)
-                {
-                    // A value outside the list is shown as it is, so it is never replaced unasked.
-                    item = new Choice { Value = (ushort)value, Text = "Unknown (" + value + ")", Unknown = true };
-                    field.Combo.Items.Add(item);
-                }
-                field.Combo.SelectedItem = item;
-                field.Shown = value;
-            }
-            else
-            {
-                field.Numeric.Value = Math.Max(field.Numeric.Minimum, Math.Min(field.Numeric.Maximum, value));
-                field.Shown = field.Numeric.Value;
-            }
-            MarkChanged(field);
-        }
-
-        /// <summary>
-        /// Reads every field from the device. Fields that could not be read are left unread, so
-        /// UpdateValues never writes them, and an exception naming them is thrown.
-        /// </summary>
-        public void RefreshValues()
-        {
-            if (ft == null || _fields.Count == 0)
-                return;
-            _fields.ForEach(f => f.Shown = null);
-            var values = ft.ReadRegisters(0, _fields.Select(f => f.Address).ToArray());
-            var missing = new List<string>();
-            foreach (Field field in _fields)
-            {
-                object value;
-                decimal number;
-                if (values.TryGetValue(field.Address, out value) && value != null && TryToDecimal(value, out number))
-                    ShowValue(field, number);
-                else
-                    missing.Add(field.Name);
-            }
-            if (missing.Count > 0)
-                throw new Exception(_group.Text + ": failed to read " + string.Join(", ", missing) + " from RDE");
-        }
-
-        private static bool TryToDecimal(object value, out decimal number)
-        {
-            number = 0;
-            double d = Convert.ToDouble(value);
-            if (double.IsNaN(d) || double.IsInfinity(d) || Math.Abs(d) > 1e15)
-                return false;
-            number = (decimal)d;
-            return true;
-        }
-
-        /// <summary>
-        /// Writes the changed fields to the device and reads them back. The caller is expected to
-        /// have put the device in Engineering mode.
-        /// </summary>
-        public void UpdateValues()
-        {
-            if (ft == null || _fields.Count == 0)
-                return;
-            var changed = _fields.Where(f => f.IsChanged).ToList();
-            if (changed.Count == 0)
-                return;
-
             if ((_low.IsChanged || _high.IsChanged) && _low.Shown.HasValue && _high.Shown.HasValue && _low.Edited.Value > _high.Edited.Value)
             {
                 MessageBox.Show(this, _group.Text + ": the low setpoint is above the high setpoint, so its settings were not written.",
                     "Heater Settings", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
+                return false;
             }
-
-            // Integer registers take the edited value rounded, as the conversion below does.
-            var writes = changed.ToDictionary(f => f, f => f.Type == typeof(float) ? f.Edited.Value : Math.Round(f.Edited.Value));
-            var typed = writes.ToDictionary(w => w.Key, w => Utils.ToRegisterValue(w.Key.Type, w.Value));
-            foreach (var pair in typed)
-                ft.WriteRegister(0, pair.Key.Address, pair.Value);
-
-            RefreshValues();
-            var failed = writes.Where(w => !w.Key.Shown.HasValue || !Same(w.Key.Type, w.Key.Shown.Value, w.Value)).Select(w => w.Key.Name).ToList();
-            if (failed.Count > 0)
-                MessageBox.Show(this, _group.Text + ": the device did not take " + string.Join(", ", failed) + ".",
-                    "Heater Settings", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-        }
-
-        private static bool Same(Type type, decimal read, decimal written)
-        {
-            return type == typeof(float) ? (float)read == (float)written : read == written;
+            return true;
         }
     }
 }
