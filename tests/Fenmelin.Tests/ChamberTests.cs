@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Fenmelin.Database;
 using Fenmelin.PLC;
 using Xunit;
 using static Fenmelin.Tests.WindowDriver;
@@ -12,17 +14,25 @@ namespace Fenmelin.Tests
     /// <summary>The settings dialogs of a 1049 chamber against the OPC and MicroLogix stand-in.</summary>
     public class ChamberTests
     {
-        /// <summary>A 1049 chamber on its own RSLinx topic, its PLC update loop started.</summary>
-        static Chamber Chamber1049(string topic)
+        /// <summary>
+        /// A 1049 chamber on its own RSLinx topic, set up as its tab page does (database first, when
+        /// given), its PLC update loop started.
+        /// </summary>
+        internal static Chamber Chamber1049(string topic, BaseDb dl = null)
         {
             var chamber = new Chamber(ChamberArchetypeEnum.Sn1049, SolreNix_System.IvSystemModelEnum.Iv101,
-                new OpcControl(), topic, topic, "127.0.0.1", 0, "127.0.0.1");
+                new OpcControl(), topic, topic, "127.0.0.1", 0, "127.0.0.1")
+            {
+                ChannelLayout = new List<List<int>> { new List<int> { 1, 2, 3 }, new List<int> { 4, 5, 6 } },
+                ApplicationCofiguration = new ApplicationConfiguration()
+            };
+            if (dl != null) chamber.SetDataStore(dl);
             chamber.Connect();
             return chamber;
         }
 
         /// <summary>Hands the chamber the RSLinx turn, as MainForm.CycleRsLinx does, and waits for its pass.</summary>
-        static void UpdatePass(Chamber chamber)
+        internal static void UpdatePass(Chamber chamber)
         {
             using (var done = new ManualResetEventSlim())
             {

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Fenmelin.Custom.Bravavex;
 using Fenmelin.Database;
 using Fenmelin.PLC;
 using Fenmelin.UI;
 using Xunit;
+using static Fenmelin.Tests.ChamberTests;
 using static Fenmelin.Tests.WindowDriver;
 
 namespace Fenmelin.Tests
@@ -22,31 +22,6 @@ namespace Fenmelin.Tests
             var dl = new DataLayer();
             Assert.True(dl.IntializeDatabaseConnection(SystemInitializer.GetUnifiedDatabaseConnectionString()));
             return dl;
-        }
-
-        /// <summary>A 1049 chamber on its own RSLinx topic, set up as its tab page does: database first, then the PLC.</summary>
-        static Chamber Chamber1049(string topic, BaseDb dl)
-        {
-            var chamber = new Chamber(ChamberArchetypeEnum.Sn1049, SolreNix_System.IvSystemModelEnum.Iv101,
-                new OpcControl(), topic, topic, "127.0.0.1", 0, "127.0.0.1")
-            {
-                ChannelLayout = new List<List<int>> { new List<int> { 1, 2, 3 }, new List<int> { 4, 5, 6 } },
-                ApplicationCofiguration = new ApplicationConfiguration()
-            };
-            if (dl != null) chamber.SetDataStore(dl);
-            chamber.Connect();
-            return chamber;
-        }
-
-        /// <summary>Hands the chamber the RSLinx turn, as MainForm.CycleRsLinx does, and waits for its pass.</summary>
-        static void UpdatePass(Chamber chamber)
-        {
-            using (var done = new ManualResetEventSlim())
-            {
-                chamber.GetAbPlc().updateLoopCallback = done.Set;
-                chamber.GetAbPlc().giveMutex();
-                Assert.True(done.Wait(10000));
-            }
         }
 
         static string Unique(string prefix)
