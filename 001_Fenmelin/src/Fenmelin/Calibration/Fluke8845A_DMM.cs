@@ -6,6 +6,15 @@ namespace Fenmelin.Calibration
 {
     class Fluke8845A_DMM : FlukeMultimeter
     {
+        /// <summary>
+        /// The meter's GPIB address on board 0 when none is given.
+        /// </summary>
+        public const byte DefaultGpibAddress = 1;
+
+        public Fluke8845A_DMM() : this(0, DefaultGpibAddress)
+        {
+        }
+
         public Fluke8845A_DMM(int gpibBoard, byte gpibAddress) : base(gpibBoard, gpibAddress)
         {  
         }

@@ -80,6 +80,38 @@ namespace Fenmelin.Calibration
         }
 
         /// <summary>
+        /// Sends a setup command as it stands.
+        /// </summary>
+        public void WriteString(string command)
+        {
+            device.Write(command);
+        }
+
+        /// <summary>
+        /// Starts a reading by sending the read command, so that several meters measure together
+        /// before each is queried.
+        /// </summary>
+        public void TriggerCurentRead(string readCommand)
+        {
+            WriteCommand(readCommand);
+        }
+
+        /// <summary>
+        /// Reads the answer to the read command sent by TriggerCurentRead; a command that is not a
+        /// query is followed by FETCH?. NaN when the reply is not a number.
+        /// </summary>
+        public double QueryCurrent(string readCommand)
+        {
+            if (!readCommand.Contains("?")) WriteCommand("FETCH?");
+            return ReadValue() ?? double.NaN;
+        }
+
+        public double QueryVoltage(string readCommand)
+        {
+            return QueryCurrent(readCommand);
+        }
+
+        /// <summary>
         /// Returns null when the reply is not a number.
         /// </summary>
         public virtual double? ReadValue()

@@ -10,6 +10,10 @@ namespace Fenmelin.Calibration
         protected List<double> _returnValues;
         private int _listIndex = -1;
 
+        public FlukeSimulated() : this(0, 0)
+        {
+        }
+
         /// <summary>
         /// Never calls the GPIB base constructor, so it never touches the bus.
         /// </summary>

@@ -18,12 +18,19 @@ namespace Fenmelin.Calibration
         private string _ipAddress = "10.244.69.254";
 
         /// <summary>
+        /// Keeps the default address.
+        /// </summary>
+        public MagnaPowerSource() : this(null)
+        {
+        }
+
+        /// <summary>
         /// Only creates the driver object; the connection is opened later by Connect.
         /// </summary>
         public MagnaPowerSource(string ipAddress)
         {
             _driver = null;
-            this._ipAddress = ipAddress;
+            this._ipAddress = ipAddress ?? _ipAddress;
             try
             {
                 _driver = new MPEIVILib.MPEIVI();
