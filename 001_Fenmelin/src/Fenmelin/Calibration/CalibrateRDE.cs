@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using Fenmelin.Agilent;
 using Fenmelin.Analysis;
 using Fenmelin.Database;
 using Fenmelin.Modbus;
@@ -72,7 +73,7 @@ namespace Fenmelin.Calibration
             double dutReading = 1f;
 
             if (client == null)
-                rde.ConnectToPV(Convert.ToBoolean(test.PVConnect));
+                rde.ConnectToPV(Convert.ToBoolean(test.PVConnect), 1); // fast, as for the RDE300 below
             else
                 client.SetPvConnect(channel, !Convert.ToBoolean(test.PVConnect), true);
 

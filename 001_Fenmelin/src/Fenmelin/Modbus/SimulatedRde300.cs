@@ -70,11 +70,48 @@ namespace Fenmelin.Modbus
         public ushort[] ReadRegisters(int startRegister, int count)
         {
             UpdateUptime();
+            UpdateInternalReadings();
             ushort[] data = new ushort[count];
             // Throws if startRegister plus count passes the end of the register array; there is no
             // Modbus exception response.
             Array.Copy(allRegisters , startRegister, data, 0, count);
             return data;
+        }
+
+        /// <summary>
+        /// While a bench source is on, both channels' inputs see it: the calibration bench's
+        /// instruments publish its volts and amps in this process as "PV source". The front end's
+        /// raw voltage is the input over a gain 2% above the nominal slope (current flows in
+        /// reverse), and the physical value applies the channel's _Slope and _Offset registers.
+        /// </summary>
+        private void UpdateInternalReadings()
+        {
+            double[] source = AppDomain.CurrentDomain.GetData("PV source") as double[];
+            if (source == null) return;
+            for (int channel = 1; channel <= 2; channel++)
+            {
+                UpdateInternalReading(channel, Rde300Registers.RegisterAddress.I0Uncal, Rde300Registers.RegisterAddress.I0Slope, Rde300Registers.RegisterAddress.I0Offset, -source[1]);
+                UpdateInternalReading(channel, Rde300Registers.RegisterAddress.I1Uncal, Rde300Registers.RegisterAddress.I1Slope, Rde300Registers.RegisterAddress.I1Offset, -source[1]);
+                UpdateInternalReading(channel, Rde300Registers.RegisterAddress.V0Uncal, Rde300Registers.RegisterAddress.V0Slope, Rde300Registers.RegisterAddress.V0Offset, source[0]);
+                UpdateInternalReading(channel, Rde300Registers.RegisterAddress.V1Uncal, Rde300Registers.RegisterAddress.V1Slope, Rde300Registers.RegisterAddress.V1Offset, source[0]);
+            }
+        }
+
+        private void UpdateInternalReading(int channel, Rde300Registers.RegisterAddress reading, Rde300Registers.RegisterAddress slope, Rde300Registers.RegisterAddress offset, double input)
+        {
+            var map = Registers.RegisterMap[channel];
+            float raw = (float)(input / ((float)map[slope].DefaultValue * 1.02));
+            SetValue(map[reading].StartRegister, new Uncal(raw, raw * ReadFloat(map[slope].StartRegister) + ReadFloat(map[offset].StartRegister)));
+        }
+
+        /// <summary>
+        /// A float stored MSB first, as SetValue writes it.
+        /// </summary>
+        private float ReadFloat(int startRegister)
+        {
+            byte[] data = BitConverter.GetBytes(allRegisters[startRegister]).Concat(BitConverter.GetBytes(allRegisters[startRegister + 1])).ToArray();
+            Array.Reverse(data);
+            return BitConverter.ToSingle(data, 0);
         }
 
         private ushort BytesToRegister(byte[] source,int offset)
