@@ -1,6 +1,6 @@
 // IV tester stand-in (stubs/IvSystem). No IV tester exists here, so this small program plays
-// one: it listens for System B command datagrams on 127.0.0.1:15457, answers each the way the
-// project's parsers read it (RTC echoed, long answers split into fragments), measures a
+// one: it listens for System B command datagrams on 127.0.0.1:15457 (or --address), answers each
+// as the project's parsers read it (RTC echoed, long answers split into fragments), measures a
 // one-diode PV module per channel, keeps what is written (NVM, calibrations, MAC, settings),
 // and sends heartbeats and tracking data to the PC's listener on 127.0.0.1:15477.
 using System;
@@ -22,6 +22,7 @@ namespace IvSystemStandIn
             {
                 switch (args[i])
                 {
+                    case "--address": tester.Address = IPAddress.Parse(args[i + 1]); break;
                     case "--port": tester.CommandPort = int.Parse(args[i + 1]); break;
                     case "--listener-port": tester.ListenerPort = int.Parse(args[i + 1]); break;
                     case "--model": tester.Model = byte.Parse(args[i + 1]); break;
@@ -35,6 +36,7 @@ namespace IvSystemStandIn
 
     class Tester
     {
+        public IPAddress Address = IPAddress.Loopback;
         public int CommandPort = 15457, ListenerPort = 15477, HeartbeatSeconds = 5;
         public byte Model = 1;
 
@@ -66,9 +68,9 @@ namespace IvSystemStandIn
         public void Run()
         {
             for (int i = 0; i < _channels.Length; i++) _channels[i].Module.Isc = 9.2 - 0.05 * i;
-            _socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, CommandPort));
+            _socket = new UdpClient(new IPEndPoint(Address, CommandPort));
             new Thread(Unsolicited) { IsBackground = true }.Start();
-            Console.WriteLine("IV tester stand-in on 127.0.0.1:" + CommandPort + ", heartbeats to 127.0.0.1:" + ListenerPort);
+            Console.WriteLine("IV tester stand-in on " + Address + ":" + CommandPort + ", heartbeats to 127.0.0.1:" + ListenerPort);
             while (true)
             {
                 var from = new IPEndPoint(IPAddress.Any, 0);
@@ -115,7 +117,7 @@ namespace IvSystemStandIn
                 case ENTER_MODE: _mode = data[0]; return Empty;
                 case RST_SW:
                     _mode = 0;
-                    foreach (Channel each in _channels) { each.OutputOn = false; each.TrackingMode = 0; }
+                    foreach (Channel each in _channels) { each.OutputOn = false; each.TrackingMode = 0; each.IvInterval = 0; }
                     return Empty;
                 case FIRMWARE_CHECK: Write(_flash, data); return Empty;
                 case HV_PS_ON: _supplies = data[0]; _railVoltage = ToFloat(data, 1); return Empty;
@@ -183,14 +185,18 @@ namespace IvSystemStandIn
                         float start = ToFloat(data, 0), stop = ToFloat(data, 4), step = ToFloat(data, 8);
                         return Sweep(c, start, stop, step);
                     }
-                case EXIT_TRACK: c.TrackingMode = 0; return Empty;
+                case EXIT_TRACK:
+                    // with a parameter set (voltage ramp mode) the channel keeps its interval sweeps
+                    c.TrackingMode = 0; c.IvInterval = 0;
+                    if (data.Length < 27) return Empty;
+                    break;
                 case START_TRACK:
                     foreach (Channel each in _channels) { each.NextUpdate = DateTime.Now; each.NextSweep = DateTime.Now; }
                     return Empty;
             }
-            if (command >= INTERVAL_IV && command <= 0x7E && data.Length >= 27)
+            if ((command == EXIT_TRACK || command >= INTERVAL_IV && command <= 0x7E) && data.Length >= 27)
             {
-                c.TrackingMode = command;
+                c.TrackingMode = command == EXIT_TRACK ? (byte)0 : command;
                 c.TaskId = task;
                 c.IvInterval = ToUShort(data, 0);
                 c.UpdateInterval = ToUShort(data, 2);
@@ -240,7 +246,7 @@ namespace IvSystemStandIn
             } while (offset < reply.Length);
         }
 
-        /// <summary>Heartbeats, and for tracking channels their tracking and interval IV data.</summary>
+        /// <summary>Heartbeats, tracking data of tracking channels, and interval IV data.</summary>
         void Unsolicited()
         {
             var listener = new IPEndPoint(IPAddress.Loopback, ListenerPort);
@@ -263,7 +269,7 @@ namespace IvSystemStandIn
                             c.NextUpdate = now.AddSeconds(c.UpdateInterval);
                             frames.AddRange(Frames(rtc++, c.TaskId, i, c.TrackingMode, Track(c)));
                         }
-                        if (c.TrackingMode != 0 && c.IvInterval > 0 && now >= c.NextSweep)
+                        if (c.IvInterval > 0 && now >= c.NextSweep)
                         {
                             c.NextSweep = now.AddSeconds(c.IvInterval);
                             float step = c.IvStep != 0 ? c.IvStep : (c.IvStop - c.IvStart) / 100;

@@ -65,7 +65,7 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
-        public void MainWindowOpensATabForTheChamberOfSystemsXmlWithItsSettingsMenu()
+        public void MainWindowOpensATabForEachChamberOfSystemsXmlWithTheSettingsMenu()
         {
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "systems.xml"), SystemInitializer.DefaultSystemsFilePath, true);
             try
@@ -74,8 +74,7 @@ namespace Fenmelin.Tests
                 {
                     main.Show();
                     Application.DoEvents();
-                    TabPage page = All<UI.SystemsTabControl>(main).Single().TabPages.Cast<TabPage>().Single();
-                    Assert.Equal("LS1", page.Text);
+                    Assert.Equal(new[] { "LS1", "IV1" }, All<UI.SystemsTabControl>(main).Single().TabPages.Cast<TabPage>().Select(p => p.Text));
                     var settings = Find<MenuStrip>(main, "menuStripMainMenu").Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Settings");
                     var chamberSettings = settings.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Chamber Settings");
                     Assert.True(chamberSettings.Available);

@@ -17,14 +17,14 @@ namespace Fenmelin.Tests
     /// <summary>The chamber program's menus (recipes, logins, CSV report) and its recipe runs, against the stand-ins.</summary>
     public class MainProgramTests
     {
-        static BaseDb Db()
+        internal static BaseDb Db()
         {
             var dl = new DataLayer();
             Assert.True(dl.IntializeDatabaseConnection(SystemInitializer.GetUnifiedDatabaseConnectionString()));
             return dl;
         }
 
-        static string Unique(string prefix)
+        internal static string Unique(string prefix)
         {
             return prefix + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
         }

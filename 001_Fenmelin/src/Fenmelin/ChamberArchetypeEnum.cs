@@ -1,13 +1,13 @@
 namespace Fenmelin
 {
     /// <summary>
-    /// The chamber models, by the archetype number that systems.xml gives. Null is an unlisted
-    /// number (a standalone IV system); -1 stands for a missing attribute.
+    /// The chamber models, by the archetype number that systems.xml gives. Null, -1, is a missing
+    /// attribute or an unlisted number (a standalone IV system); VirtualSn1004 is 0.
     /// </summary>
     public enum ChamberArchetypeEnum
     {
-        Null = 0,
-        VirtualSn1004 = 1,
+        Null = -1,
+        VirtualSn1004 = 0,
         Sn1004 = 1004,
         Sn1048 = 1048,
         Sn1049 = 1049,

@@ -1,7 +1,8 @@
 namespace SolreNix.SystemB
 {
     /// <summary>
-    /// Stops whatever tracking a channel runs.
+    /// Stops whatever tracking a channel runs. Given a parameter set, it sends the set's 27 bytes as
+    /// a tracking command does, so the channel keeps the interval sweeps the set asks for.
     /// </summary>
     class ExitTrackingModeCommand : UdpCommand
     {
@@ -13,6 +14,7 @@ namespace SolreNix.SystemB
         public ExitTrackingModeCommand(TrackingCommandParameterSet set)
             : this(set.Channel)
         {
+            CommandArguments = new TrackingCommand(SystemCommand.EXIT_TRACK, set).GetCommandArguments();
         }
     }
 }

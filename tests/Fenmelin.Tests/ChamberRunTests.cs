@@ -1,0 +1,71 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Fenmelin.Database;
+using Fenmelin.UI;
+using Xunit;
+using static Fenmelin.Tests.MainProgramTests;
+using static Fenmelin.Tests.WindowDriver;
+
+namespace Fenmelin.Tests
+{
+    /// <summary>Recipe runs in the chamber program: a standalone IV chamber, and LS1 on the OPC stand-in.</summary>
+    public class ChamberRunTests
+    {
+        /// <summary>Pumps the window's messages until found holds, at most the given seconds.</summary>
+        static bool Until(Func<bool> found, int seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                if (found()) return true;
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            return found();
+        }
+
+        [Fact]
+        public void VoltageRampTaskOnAStandaloneIvChamberStoresItsIntervalSweepsAndTheirAnalysis()
+        {
+            BaseDb dl = Db();
+            string name = Unique("Ramp");
+            var ramp = new IVProfile
+            {
+                Channel = 2, IvMode = "VOLTAGERAMP", IvAnalysis = "VOLTAGERAMP", StartVoltage = 0, EndVoltage = 38, NumberOfPoints = 100,
+                TimeBetween = TimeSpan.FromSeconds(2), CurrentLimitSinking = 10, CurrentLimitSourcing = 10, ModuleArea = 1
+            };
+            var task = new Task { Description = "Ramp", TaskRunMode = Mode.TIMED, TaskRunTime = TimeSpan.FromSeconds(8), LightProfile = new LightingProfile("Lights Off") };
+            task.AddProfile(ramp);
+            var recipe = new Recipe(name);
+            recipe.AddTask(task);
+            recipe.Save(dl);
+
+            // a <system> without chamberArchetype: the standalone IV tester, here on the tests' IV tester stand-in
+            File.WriteAllText(SystemInitializer.DefaultSystemsFilePath, "<systems><system name=\"" + name + "\" enabled=\"true\"><channelLayout><row>"
+                + string.Concat(Enumerable.Range(1, 6).Select(c => "<channel number=\"" + c + "\"/>"))
+                + "</row></channelLayout><ivSystem model=\"101\" ipAddress=\"127.0.0.1\"/></system></systems>");
+            try
+            {
+                using (var main = new MainForm())
+                {
+                    main.Show();
+                    Application.DoEvents();
+                    var page = (SystemsTabPage)All<SystemsTabControl>(main).Single().TabPages[0];
+                    Assert.Equal(PlcType.Virtual, page.TabChamber.PlcType);
+                    Assert.True(Until(() => page.TabChamber.SolrizoIv != null && page.TabChamber.SolrizoIv.IsConnected(), 20));
+                    page.TabChamber.RunRecipe(name);
+                    var analyses = new DataStore(dl, @"select a.ISC, a.VOC from IV_ANALYSIS a join IV_RESULT r on r.IV_RESULT_ID = a.IV_RESULT_ID
+                        join IV_TEST_EXECUTION t on t.IV_TEST_EXECUTION_ID = r.IV_TEST_EXECUTION_ID join TASK_EXECUTION e on e.TASK_EXECUTION_ID = t.TASK_EXECUTION_ID
+                        join TASK k on k.TASK_ID = e.TASK_ID join RECIPE c on c.RECIPE_ID = k.RECIPE_ID where c.RECIPE_NAME = @0");
+                    Assert.True(Until(() => analyses.Retrieve(name) > 0, 30));
+                    Assert.InRange(analyses.GetDouble("VOC", 0, 0), 35, 40);
+                    main.Close();
+                }
+            }
+            finally { File.Delete(SystemInitializer.DefaultSystemsFilePath); }
+        }
+    }
+}
