@@ -2,7 +2,8 @@
 // with the MicroLogix 1400 PLC behind it. It reads the item strings AllenBradley builds, such as
 // "[topic]N7:0,L1,C1", "[topic]B3:0/5,L1,C1", "[topic]PD10:0.KC,L1,C1" or "[topic]I:0.1/4", and
 // keeps a data table per topic in this process, so what is written reads back. It runs no ladder
-// logic beyond what the program needs to see a recipe start and stop.
+// logic beyond what the program needs to see a recipe download, start, step through its tasks and
+// stop; it does not command the IV tester.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,9 +14,14 @@ public class OpcControl
     static readonly Regex Item = new Regex(@"^\[(?<topic>[^\]]*)\](?<type>ST|PD|[NFLBIO])(?<file>\d*):(?<offset>\d+)(?:\.(?<slot>\d+))?(?:(?<sep>[./])(?<element>\w+))?(?:,L(?<length>\d+))?(?:,C\d+)?$");
     static readonly Dictionary<string, Dictionary<string, object>> Topics = new Dictionary<string, Dictionary<string, object>>();
 
-    // The PLC program's own reaction to the HMI bits (B3:1/4 run, B3:1/5 cancel): RECIPE_RUNNING
-    // is B3:0/0 and TASK_STATE N7:0 (3 running, 0 idle).
-    const string RunRecipe = "B3:1/4", CancelRecipe = "B3:1/5";
+    // The PLC program's own reaction to the HMI bits (B3:1/4 run, B3:1/5 cancel, B3:1/7 load a
+    // recipe from the PC) and to PC_LOAD_COMPLETE (B3:2/2). RECIPE_RUNNING is B3:0/0, TASK_STATE
+    // N7:0 (3 running, 0 idle), RECIPE_TO_LOAD_PC N7:5, CURRENT_TASK_DB_ID N7:6, TASK_1 N7:7,
+    // NAME_RECIPE_TO_LOAD ST9:2 and PC_LOAD_NEEDED B3:2/0. The downloaded recipe: names ST62,
+    // task count N63:0 and ids N63:1.., ramp and hold seconds L67 and L69.
+    const string RunRecipe = "B3:1/4", CancelRecipe = "B3:1/5", LoadRecipe = "B3:1/7", LoadComplete = "B3:2/2";
+    // Where in a topic's table the running recipe's start time is kept.
+    const string RunStarted = "run started";
 
     public void ConnectDisconnect(string server)
     {
@@ -27,6 +33,7 @@ public class OpcControl
         lock (Topics)
         {
             Dictionary<string, object> table = Table(m);
+            Step(table);
             string type = m.Groups["type"].Value, element = m.Groups["element"].Value;
             int length = m.Groups["length"].Success ? int.Parse(m.Groups["length"].Value) : 1;
             bool bit = m.Groups["sep"].Value == "/";
@@ -96,12 +103,46 @@ public class OpcControl
         {
             table["B3:0"] = (short)((short)Get(table, "B3:0", (short)0) | 1);
             table["N7:0"] = (short)3;
+            table[RunStarted] = DateTime.Now;
+            Step(table);
         }
         else if (address == CancelRecipe)
         {
+            table.Remove(RunStarted);
             table["B3:0"] = (short)((short)Get(table, "B3:0", (short)0) & ~1);
             table["N7:0"] = (short)0;
         }
+        else if (address == LoadRecipe)
+        {
+            table["ST9:2"] = Get(table, "ST62:" + Get(table, "N7:5", (short)0), "");
+            table["B3:2"] = (short)((short)Get(table, "B3:2", (short)0) | 1);
+        }
+        else if (address == LoadComplete)
+        {
+            table["N7:7"] = Get(table, "N63:1", (short)0);
+        }
+    }
+
+    /// <summary>
+    /// While a downloaded recipe runs, makes its current task the one whose ramp and hold time the
+    /// time since the start falls in, and ends the run after the last task.
+    /// </summary>
+    static void Step(Dictionary<string, object> table)
+    {
+        object started;
+        int count = (short)Get(table, "N63:0", (short)0);
+        if (!table.TryGetValue(RunStarted, out started) || count <= 0) return;
+        double elapsed = (DateTime.Now - (DateTime)started).TotalSeconds;
+        for (int task = 1; task <= count; task++)
+        {
+            elapsed -= (int)Get(table, "L67:" + task, 0) + (int)Get(table, "L69:" + task, 0);
+            if (elapsed < 0)
+            {
+                table["N7:6"] = Get(table, "N63:" + task, (short)0);
+                return;
+            }
+        }
+        React(table, CancelRecipe);
     }
 
     static Match Parse(string item)

@@ -67,5 +67,56 @@ namespace Fenmelin.Tests
             }
             finally { File.Delete(SystemInitializer.DefaultSystemsFilePath); }
         }
+
+        [Fact]
+        public void RecipeDownloadedToAnAllenBradleyChamberRunsItsTasksInTurnAndIsRecordedUntilItEnds()
+        {
+            BaseDb dl = Db();
+            string name = Unique("Steps");
+            var recipe = new Recipe(name);
+            foreach (string step in new[] { "Warm", "Soak" })
+                recipe.AddTask(new Task
+                {
+                    Description = step, TaskRunMode = Mode.TIMED, TaskRunTime = TimeSpan.FromSeconds(3), LightProfile = new LightingProfile("Lights Off"),
+                    TempProfile = new TemperatureProfile("Hold") { Setpoint = 50, SetpointTolerance = 3 }
+                });
+            recipe.Save(dl);
+            var saved = new Recipe(name);
+            saved.LoadRecipe(dl);
+            int[] taskIds = saved.GetTasks().Select(t => t.TaskId).ToArray();
+
+            File.WriteAllText(SystemInitializer.DefaultSystemsFilePath, "<systems><system name=\"" + name + "\" enabled=\"true\" chamberArchetype=\"1049\" opcTopicName=\""
+                + name + "\" plcIpAddress=\"127.0.0.1\"><ivSystem model=\"101\" ipAddress=\"127.0.0.1\"/></system></systems>");
+            try
+            {
+                using (var main = new MainForm())
+                {
+                    main.Show();
+                    Application.DoEvents();
+                    Chamber chamber = ((SystemsTabPage)All<SystemsTabControl>(main).Single().TabPages[0]).TabChamber;
+                    chamber.SetSystemRecipeNames(new[] { "", name }.Concat(Enumerable.Repeat("", 8)));
+                    using (var download = new RecipeDownloadForm(chamber))
+                    {
+                        download.Show();
+                        Find<ComboBox>(download, "comboBoxRecipes").SelectedIndex = 0;
+                        Click(download, "Download to PLC");
+                    }
+                    // the chamber's next PLC pass downloads the recipe the PLC asks for, and shows its first task
+                    Assert.True(Until(() => chamber.GetAbPlc().GetFirstLoadedTask() == taskIds[0], 30));
+                    Assert.Equal(new short[] { 2, (short)taskIds[0], (short)taskIds[1] }, chamber.GetAbPlc().readTaskIds(3));
+
+                    chamber.RunRecipe(null);
+                    Assert.True(Until(chamber.isRecipeRunning, 10));
+                    Assert.True(Until(() => !chamber.isRecipeRunning(), 30));
+                    var steps = new DataStore(dl, @"select e.RECIPE_EXECUTION_ID, e.TASK_ID from TASK_EXECUTION e join TASK t on t.TASK_ID = e.TASK_ID
+                        join RECIPE r on r.RECIPE_ID = t.RECIPE_ID where r.RECIPE_NAME = @0 order by e.TASK_EXECUTION_ID");
+                    Assert.Equal(2, steps.Retrieve(name));
+                    Assert.Equal(taskIds, new[] { steps.GetInt("TASK_ID", 0, 0), steps.GetInt("TASK_ID", 1, 0) });
+                    Assert.Equal(steps.GetInt("RECIPE_EXECUTION_ID", 0, 0), steps.GetInt("RECIPE_EXECUTION_ID", 1, -1));
+                    main.Close();
+                }
+            }
+            finally { File.Delete(SystemInitializer.DefaultSystemsFilePath); }
+        }
     }
 }
