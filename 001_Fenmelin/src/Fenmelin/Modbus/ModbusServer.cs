@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -16,11 +17,14 @@ namespace Fenmelin.Modbus
 
         /// <summary>
         /// Main entry point for the command line application. This method
-        /// blocks indefinitely.
+        /// blocks indefinitely. Each argument is an address to serve, with a simulated RDE of its
+        /// own; with none, 127.0.0.1.
         /// </summary>
        public static void Main(string[] args)
         {
-            var server = new ModbusServer(ModbusPort);
+            ModbusServer server = null;
+            foreach (string address in args.DefaultIfEmpty("127.0.0.1"))
+                server = new ModbusServer(ModbusPort, address);
             while (server.IsRunning()) { Thread.Sleep(100); }
         }
 
@@ -32,20 +36,20 @@ namespace Fenmelin.Modbus
         #region Fields
 
          UdpClient _client;
-        UdpClient _sender = new UdpClient(50505);
+        static UdpClient _sender = new UdpClient(50505);
 
         #endregion
 
         /// <summary>
         /// Server constructor.
         /// </summary>
-        public ModbusServer(int port)
+        public ModbusServer(int port, string address = "127.0.0.1")
         {
             simulatedRde300 = new SimulatedRde300(); // in this implementation, the RDE300 emulation class simulates all the devices of the RDE300 map
 
             // get the local host name
             IPAddress addr = Dns.GetHostEntry("localhost").AddressList[0];
-            addr = IPAddress.Parse("127.0.0.1");
+            addr = IPAddress.Parse(address);
 
             // create a background thread for incoming requests
             Thread t = new Thread(() => CreateListener(addr, ModbusPort));

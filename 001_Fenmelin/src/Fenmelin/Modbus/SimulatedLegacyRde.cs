@@ -8,7 +8,7 @@ namespace Fenmelin.Modbus
     /// <summary>
     /// The register map of an RDE100/RDE200 (RDE.Register) as the legacy RDE class reads it with
     /// FC4 and writes it with FC6: one value per register, kept as the bytes written, so what is
-    /// written reads back. Only the unit's identity is set at start; nothing is measured.
+    /// written reads back. The unit's identity and its measurements are set at start.
     /// </summary>
     public class SimulatedLegacyRde
     {
@@ -25,6 +25,11 @@ namespace Fenmelin.Modbus
             for (int i = 0; i < parts.Length; i++)
                 Buffer.BlockCopy(BitConverter.GetBytes(parts[i]), 0, version, 4 * i, 4);
             _registers[(ushort)RDE.Register.FIRMWARE_VERSION] = version;
+            // The measurements read as the RDE300 simulator's channel-1 values.
+            var measured = new Rde300Registers().RegisterMap[1];
+            _registers[(ushort)RDE.Register.IRRADIANCE] = BitConverter.GetBytes((float)measured[Rde300Registers.RegisterAddress.Irradiance].DefaultValue);
+            _registers[(ushort)RDE.Register.CURRENT] = BitConverter.GetBytes((float)measured[Rde300Registers.RegisterAddress.ShortCircuitCurrent].DefaultValue);
+            _registers[(ushort)RDE.Register.TEMPERATURE] = BitConverter.GetBytes((float)measured[Rde300Registers.RegisterAddress.PvTemperature].DefaultValue);
         }
 
         /// <summary>

@@ -150,7 +150,9 @@ namespace Fenmelin.SMS
             }
 
             // This is called directly once so the status controls are laid out before the first
-            // Resize event.
+            // Resize event. The handler is hooked only now: under Mono the font scaling at the end
+            // of InitializeComponent resizes the page before any status control exists.
+            this.Resize += new System.EventHandler(this.SmsTabPage_Resize);
             SmsTabPage_Resize(null, null);
         }
 
@@ -1020,7 +1022,6 @@ namespace Fenmelin.SMS
             this.Controls.Add(this.rdeStatusPanel);
             this.Name = "SmsTabPage";
             this.Size = new System.Drawing.Size(1170, 696);
-            this.Resize += new System.EventHandler(this.SmsTabPage_Resize);
             this.panelHeader.ResumeLayout(false);
             this.panelHeader.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();

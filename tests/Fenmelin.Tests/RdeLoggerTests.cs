@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Concurrent;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using Fenmelin.Database;
+using Fenmelin.Modbus;
+using Fenmelin.SMS;
+using MoxaE1210StandIn;
+using Xunit;
+using ZedGraph;
+using static Fenmelin.Tests.WindowDriver;
+
+namespace Fenmelin.Tests
+{
+    /// <summary>
+    /// The RDE logger's station and SmsDemo on the shipped group: its RDEs on the RDE300 simulator
+    /// at 127.0.0.2 and 127.0.0.3, its washer I/O on the Moxa E1210 stand-in at 127.0.0.4.
+    /// </summary>
+    public class RdeLoggerTests
+    {
+        static readonly Lazy<RemoteIo> Devices = new Lazy<RemoteIo>(() =>
+        {
+            new ModbusServer(ModbusServer.ModbusPort, "127.0.0.2");
+            new ModbusServer(ModbusServer.ModbusPort, "127.0.0.3");
+            return new RemoteIo(IPAddress.Parse("127.0.0.4"), ModbusServer.ModbusPort);
+        });
+
+        /// <summary>The shipped group under its own name, read every second with no averaging.</summary>
+        static SmsConfiguration ShippedGroup(string name, string databaseConnection)
+        {
+            Assert.NotNull(Devices.Value);
+            SmsConfiguration.AcquisitionDatabaseConnectionString = databaseConnection;
+            SmsConfiguration config = SmsConfiguration.LoadSystemsFromXml(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "rde_logger_groups.xml")).Single();
+            config.SmsName = name;
+            config.AcquisitionInterval = TimeSpan.FromSeconds(1);
+            config.NumberOfAveragesPerSample = 1;
+            return config;
+        }
+
+        static SoilingMonitoringStation Start(SmsConfiguration config, RdeResultRecievedDelegate results = null)
+        {
+            return new SoilingMonitoringStation(config, null, results, (dl, id, cache) => { }, null, null);
+        }
+
+        static void Stop(SoilingMonitoringStation station, SmsConfiguration config)
+        {
+            foreach (RdeUserConfig rde in config.AllRdes)
+                station.SetRdePauseStateConnection(rde.IpAddress, true);
+        }
+
+        static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !condition(); i++)
+                Thread.Sleep(100);
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void StationStoresReadingsRatiosAndWasherEvents()
+        {
+            string connection = ConfigurationManager.AppSettings["DB_CONNECTION"];
+            SmsConfiguration config = ShippedGroup("Database station", connection);
+            SoilingMonitoringStation station = Start(config);
+            var dl = new DataLayer();
+            dl.IntializeDatabaseConnection(connection);
+            var soiled = new DataStore(dl, "select irradiance, irradiance_ratio from rde_result where rde_id = @0 order by rde_result_id desc");
+            int soiledId = station.RdeIds["127.0.0.3"];
+            WaitFor(() => soiled.Retrieve(soiledId) > 0 && soiled.GetDouble("irradiance", 0, 0) == 1000);
+            Assert.Equal(1.0, soiled.GetDouble("irradiance_ratio", 0, 0));
+
+            var client = new Rde300Client();
+            client.Connect("127.0.0.3");
+            client.WriteRegister(1, Rde300Registers.RegisterAddress.Irradiance, 500f);
+            client.Disconnect();
+            WaitFor(() => soiled.Retrieve(soiledId) > 0 && soiled.GetDouble("irradiance_ratio", 0, 0) == 0.5);
+
+            var events = new DataStore(dl, "select e.occurred_at_software_startup from wash_station_event e, wash_station_event_type t where e.wash_station_event_type_id = t.wash_station_event_type_id and e.rde_id = @0 and t.wash_station_event_type_software_key = @1");
+            Devices.Value.Inputs[0] = true;
+            WaitFor(() => events.Retrieve(station.RdeIds["127.0.0.2"], "WATER_FLOW_1") > 0);
+            Assert.False(events.GetBoolean("occurred_at_software_startup", 0, true));
+            Devices.Value.Inputs[0] = false;
+            Stop(station, config);
+        }
+
+        [Fact]
+        public void StationWritesTheCsvFileWithoutADatabase()
+        {
+            SmsConfiguration config = ShippedGroup("File station", null);
+            SmsConfiguration.DataDumpFilePath = Path.GetTempFileName();
+            SoilingMonitoringStation station = Start(config);
+            Func<string[]> lines = () => File.ReadAllLines(SmsConfiguration.DataDumpFilePath);
+            WaitFor(() => lines().Any(l => l.StartsWith("127.0.0.2, 1000, 2.512")) && lines().Any(l => l.StartsWith("127.0.0.3, ")));
+            Stop(station, config);
+            File.Delete(SmsConfiguration.DataDumpFilePath);
+            SmsConfiguration.DataDumpFilePath = null;
+        }
+
+        [Fact]
+        public void AnRdeWhereNothingAnswersLeavesTheOtherRunning()
+        {
+            SmsConfiguration config = ShippedGroup("Half station", null);
+            config.AllRdes[1].IpAddress = "127.0.0.9";
+            var results = new ConcurrentBag<string>();
+            SoilingMonitoringStation station = Start(config, (ip, result, time) => results.Add(ip));
+            WaitFor(() => results.Count(ip => ip == "127.0.0.2") >= 3);
+            Assert.DoesNotContain("127.0.0.9", results);
+            Stop(station, config);
+        }
+
+        [Fact]
+        public void SmsDemoShowsBothRdesAndTheirRatio()
+        {
+            Assert.NotNull(Devices.Value);
+            var dl = new DataLayer();
+            dl.IntializeDatabaseConnection(ConfigurationManager.AppSettings["DB_CONNECTION"].Replace("Database=Fenmelin", "Database=RDE"));
+            using (var demo = new SmsDemo(dl))
+            {
+                demo.Show();
+                Find<Control>(Find<RdeControl>(demo, "rdeControlDirty"), "rdeIpAddress").Text = "127.0.0.2";
+                Find<Control>(Find<RdeControl>(demo, "rdeControlClean"), "rdeIpAddress").Text = "127.0.0.3";
+                foreach (RdeControl control in All<RdeControl>(demo))
+                    Click(control, "buttonConnect");
+                CurveList ratio = Find<ZedGraphControl>(demo, "zedGraphControlDirtyCleanRatio").GraphPane.CurveList;
+                for (int i = 0; i < 150 && (ratio.Count == 0 || ratio[0].Points.Count < 2); i++)
+                {
+                    Thread.Sleep(100);
+                    Application.DoEvents();
+                }
+                Assert.Equal(1.0, ratio[0].Points[1].Y);
+                foreach (RdeControl control in All<RdeControl>(demo))
+                    Click(control, "buttonDisconnect");
+            }
+        }
+    }
+}
