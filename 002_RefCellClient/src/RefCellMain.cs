@@ -185,19 +185,19 @@ namespace Ref_Cell_Client
             switch (index)
             {
                 case 0:
-                    return ModbusRTUClient.RtuDataFormat._8N1;
+                    return ModbusRTUClient.RtuDataFormat.EightN1;
 
                 case 1:
-                    return ModbusRTUClient.RtuDataFormat._8N2;
+                    return ModbusRTUClient.RtuDataFormat.EightN2;
 
                 case 2:
-                    return ModbusRTUClient.RtuDataFormat._8E1;
+                    return ModbusRTUClient.RtuDataFormat.EightE1;
 
                 case 3:
-                    return ModbusRTUClient.RtuDataFormat._8O1;
+                    return ModbusRTUClient.RtuDataFormat.EightO1;
 
                 default:
-                    return ModbusRTUClient.RtuDataFormat._8N1;
+                    return ModbusRTUClient.RtuDataFormat.EightN1;
             }
         }
 
@@ -567,9 +567,9 @@ namespace Ref_Cell_Client
 
             // The final argument is the byte size used as the length limit. The part number allows
             // 10 bytes, meaning 9 characters.
-            CalibrationTable.Add("Part Number", new ModbusCalibrationItem("Part Number", 120, ModbusCalibrationItem.RegisterValueType.ASCII, ModbusCalibrationItem.RegisterType.INPUT, "9 char max", 10));
-            CalibrationTable.Add("Serial Number", new ModbusCalibrationItem("Serial Number", 104, ModbusCalibrationItem.RegisterValueType.ASCII, ModbusCalibrationItem.RegisterType.INPUT, "7 char max", 8));
-            CalibrationTable.Add("Calibration Date", new ModbusCalibrationItem("Calibration Date", 500, ModbusCalibrationItem.RegisterValueType.DATE, ModbusCalibrationItem.RegisterType.INPUT, "MM/DD/YYYY", 4));
+            CalibrationTable.Add("Part Number", new ModbusCalibrationItem("Part Number", 120, ModbusCalibrationItem.RegisterValueType.ASCII, ModbusCalibrationItem.RegisterType.PartInfo, "9 char max", 10));
+            CalibrationTable.Add("Serial Number", new ModbusCalibrationItem("Serial Number", 104, ModbusCalibrationItem.RegisterValueType.ASCII, ModbusCalibrationItem.RegisterType.PartInfo, "7 char max", 8));
+            CalibrationTable.Add("Calibration Date", new ModbusCalibrationItem("Calibration Date", 500, ModbusCalibrationItem.RegisterValueType.DATE, ModbusCalibrationItem.RegisterType.PartInfo, "MM/DD/YYYY", 4));
 
             CalibrationTable.Add("Isc Cal Offset", new ModbusCalibrationItem("Isc Cal Offset", 520, ModbusCalibrationItem.RegisterValueType.FLOAT));
             CalibrationTable.Add("Isc Cal Slope", new ModbusCalibrationItem("Isc Cal Slope", 522, ModbusCalibrationItem.RegisterValueType.FLOAT));

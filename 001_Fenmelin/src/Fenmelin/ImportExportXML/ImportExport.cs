@@ -190,6 +190,8 @@ namespace Fenmelin.ImportExportXML {
                     }
                 }
             });
+            // The worker's first Invoke may come before ShowDialog has made the window.
+            IntPtr progressWindow = progressBar.Handle;
             cancelTask.Start();
             backgroundThread.Start();
             // ShowDialog blocks here until the worker closes the dialog.

@@ -11,11 +11,11 @@ namespace Fenmelin.Modbus
     {
         public enum RegisterValueType
         {
-            Float,
-            U16,
-            U32,
-            String,
-            Date,
+            FLOAT,
+            UINT16,
+            UINT32,
+            ASCII,
+            DATE,
         };
 
         public enum RegisterType
@@ -43,7 +43,7 @@ namespace Fenmelin.Modbus
         { }
 
         /// <summary>
-        /// maxSize defaults to 4, and only the String type uses it.
+        /// maxSize defaults to 4, and only the ASCII type uses it.
         /// </summary>
         public ModbusCalibrationItem(string dataName, ushort address, RegisterValueType sizeType, RegisterType type, string units) :
             this(dataName, address, sizeType, type, units, 4)
@@ -57,27 +57,27 @@ namespace Fenmelin.Modbus
             ValueType = sizeType;
             switch (ValueType)
             {
-                case RegisterValueType.Float:
+                case RegisterValueType.FLOAT:
                     Size = 4;
 					MaxSize=4;
                     Value = BitConverter.GetBytes(0f);
                     break;
-                case RegisterValueType.U16:
+                case RegisterValueType.UINT16:
                     Size = 2;
 					MaxSize=2;
                     Value = BitConverter.GetBytes(ushort.MinValue);
                     break;
-                case RegisterValueType.Date:
+                case RegisterValueType.DATE:
                     Size = 4;
 					MaxSize=4;
                     Value = BitConverter.GetBytes(0);
                     break;
-                case RegisterValueType.U32:
+                case RegisterValueType.UINT32:
                     Size = 4;
 					MaxSize=4;
                     Value = BitConverter.GetBytes(0);
                     break;
-                case RegisterValueType.String:
+                case RegisterValueType.ASCII:
                     Size = 1;
 					MaxSize=maxSize;
                     // A string starts as one zero byte so getStringValue has something to decode.
@@ -94,18 +94,18 @@ namespace Fenmelin.Modbus
             {
                 switch (ValueType)
                 {
-                    case RegisterValueType.Float:
+                    case RegisterValueType.FLOAT:
                         float res = BitConverter.ToSingle(Value, 0);
                         return res.ToString("G", CultureInfo.InvariantCulture);
-                    case RegisterValueType.U16:
+                    case RegisterValueType.UINT16:
                         return string.Format("{0}", BitConverter.ToUInt16(Value, 0));
-                    case RegisterValueType.U32:
+                    case RegisterValueType.UINT32:
                         return string.Format("{0}", BitConverter.ToUInt32(Value, 0));
-                    case RegisterValueType.String:
+                    case RegisterValueType.ASCII:
                         // Decoded as UTF-8, while setValue(string) encodes ASCII, which matches
                         // for the printable characters it keeps.
                         return System.Text.Encoding.UTF8.GetString(Value);
-                    case RegisterValueType.Date:
+                    case RegisterValueType.DATE:
 						DateTime theTime = new DateTime(1970,1,1,0,0,0,DateTimeKind.Utc);
 						// The value is read as seconds since the Unix epoch in UTC.
 						theTime = theTime.AddSeconds((double)BitConverter.ToUInt32(Value, 0));
@@ -154,18 +154,18 @@ namespace Fenmelin.Modbus
             Size = s.Length;
             switch (ValueType)
             {
-                case RegisterValueType.Float:
+                case RegisterValueType.FLOAT:
                     // Parsing uses the current culture and throws on bad text; nothing here
                     // catches that.
                     Value = BitConverter.GetBytes(float.Parse(s));
                     break;
-                case RegisterValueType.U16:
+                case RegisterValueType.UINT16:
                     Value = BitConverter.GetBytes(ushort.Parse(s));
                     break;
-                case RegisterValueType.U32:
+                case RegisterValueType.UINT32:
                     Value = BitConverter.GetBytes(UInt32.Parse(s));
                     break;
-                case RegisterValueType.String:
+                case RegisterValueType.ASCII:
                     Size = 0;
                     // Copies at most MaxSize leading printable ASCII characters (32 to 126) and
                     // stops at the first control or non-ASCII character. Example: "AB\nC" with
@@ -178,7 +178,7 @@ namespace Fenmelin.Modbus
                     }
                     Value = System.Text.Encoding.ASCII.GetBytes(s.ToCharArray(0, Size));
                     break;
-                case RegisterValueType.Date:
+                case RegisterValueType.DATE:
                     DateTime dt;
                     dt = DateTime.Parse(s);
                     TimeSpan ts = dt.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
