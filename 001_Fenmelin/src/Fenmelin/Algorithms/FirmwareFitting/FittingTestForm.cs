@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using SolreNix.SystemB.Communication.Data;
-using SolreNix.SystemB.Communication.Devices;
 using ZedGraph;
 using SolreNix.SystemB.Communication;
 using System.Drawing.Imaging;

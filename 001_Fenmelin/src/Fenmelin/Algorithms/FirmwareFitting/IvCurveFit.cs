@@ -4,7 +4,6 @@ using System.Linq;
 using Fenmelin.Algorithms.Bevington;
 using SolreNix;
 using SolreNix.SystemB.Communication.Data;
-using SolreNix.SystemB.Communication.Messages;
 
 namespace Fenmelin.Algorithms.FirmwareFitting
 {
