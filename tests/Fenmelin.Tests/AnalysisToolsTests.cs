@@ -54,6 +54,18 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void MppExplorerTracksToTheModelsMaximumPowerPoint()
+        {
+            var generator = new Fenmelin.Algorithms.IvCurveGenerator { isc = 2, voc = 70, rshunt = 4000 };
+            ZedGraph.PointPairList v, i, p;
+            generator.Mppt(0.1f, out v, out i, out p);
+
+            double best = Enumerable.Range(0, 7000).Select(k => k / 100.0)
+                .Max(x => x * (2 - Fenmelin.Algorithms.IvCurveGenerator.iSat * Math.Exp(x * Fenmelin.Algorithms.IvCurveGenerator.sf / 70) - x / 4000));
+            Assert.InRange(p[p.Count - 1].Y, best * 0.97, best * 1.03);
+        }
+
+        [Fact]
         public void SandboxGetsTheStoredCurvesFromTheDatabase()
         {
             DataLayer dl = Connect();

@@ -302,6 +302,7 @@ namespace Fenmelin.Algorithms
             zedGraphControl2.GraphPane.Y2Axis.Scale.MaxAuto = true;
             zedGraphControl2.GraphPane.Y2Axis.Scale.Min = 0;
             zedGraphControl2.GraphPane.Y2Axis.IsVisible = true;
+            zedGraphControl2.AxisChange();
             zedGraphControl2.Refresh();
 
             PointPairList iVals = new PointPairList();
@@ -317,6 +318,7 @@ namespace Fenmelin.Algorithms
             zedGraphControl1.GraphPane.CurveList.Clear();
             zedGraphControl1.GraphPane.AddCurve("I", iVals, Color.Red);
             zedGraphControl1.GraphPane.AddCurve("P", pVals, Color.Purple).IsY2Axis = true;
+            zedGraphControl1.AxisChange();
             zedGraphControl1.Refresh();
         }
 
