@@ -66,6 +66,29 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void FakeDataGeneratorChartsNoisyValuesOnThreeChannels()
+        {
+            using (var form = new Fenmelin.UI.FakeDataGenerator())
+            {
+                form.Show();
+                var values = new Dictionary<string, string> { { "numPoints", "20" }, { "secondsBetween", "5" }, { "vA", "0" }, { "vB", "0" }, { "vC", "30" },
+                    { "IA", "0" }, { "IB", "0" }, { "IC", "8" }, { "temp1", "25" }, { "temp2", "26" }, { "temp3", "27" }, { "stdV", "0.1" }, { "stdI", "0.01" } };
+                foreach (var value in values)
+                    WindowDriver.Find<System.Windows.Forms.TextBox>(form, value.Key).Text = value.Value;
+                WindowDriver.Click(form, "Generate");
+
+                var channels = WindowDriver.All<Fenmelin.UI.IvChannelControl>(form).ToList();
+                Assert.Equal(3, channels.Count);
+                foreach (var channel in channels)
+                {
+                    ZedGraph.IPointList power = channel.Graph.GraphPane.CurveList["P"].Points;
+                    Assert.Equal(20, power.Count);
+                    Assert.InRange(power[19].Y, 220, 260);
+                }
+            }
+        }
+
+        [Fact]
         public void SandboxGetsTheStoredCurvesFromTheDatabase()
         {
             DataLayer dl = Connect();

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Fenmelin.InfoClasses;
-using Fenmelin.Utilities;
 using ZedGraph;
 
 namespace Fenmelin.UI
@@ -190,6 +188,8 @@ namespace Fenmelin.UI
         {
             // This repaints the whole form, not just the given graph, so it also covers any pane
             // swapped in by ResetGraph.
+            graph.AxisChange();
+            graph.Invalidate();
             this.Refresh();
         }
 
@@ -248,6 +248,7 @@ namespace Fenmelin.UI
             }
 
             ScrollXAxis(graph);
+            RefreshGraph(graph);
         }
 
         public void SetupContinuousDataGraph(ZedGraphControl graph)

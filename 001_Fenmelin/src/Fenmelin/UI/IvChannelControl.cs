@@ -118,6 +118,22 @@ namespace Fenmelin.UI
                 _labelTemperatures[index].Text = text;
         }
 
+        /// <summary>
+        ///   Shows one temperature, in the first thermocouple place.
+        /// </summary>
+        public void SetTemperature(double temperature, string name)
+        {
+            SetTemperature(0, temperature, name);
+        }
+
+        /// <summary>
+        ///   The tracking graph, on which the channel's values are charted over time.
+        /// </summary>
+        public ZedGraphControl Graph
+        {
+            get { return graphTracking; }
+        }
+
         public void SetThermocoupleEnabled(int index, bool enabled)
         {
             _labelTemperatures[index].ForeColor = enabled ? Color.Black : Color.LightGray;
