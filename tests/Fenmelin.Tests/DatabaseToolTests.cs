@@ -2,6 +2,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Fenmelin.Calibration;
 using Fenmelin.Database;
+using Fenmelin.ReportingServer;
+using MySql.Data.MySqlClient;
 using Xunit;
 using static Fenmelin.Tests.WindowDriver;
 
@@ -60,6 +62,45 @@ namespace Fenmelin.Tests
                 var commands = Find<DataGridView>(reopened, "dataGridViewCommand");
                 Assert.Equal("SYST:REM", commands[0, 0].Value);
                 Assert.Equal(1, commands[1, 0].Value);
+            }
+        }
+
+        static long Reported(string sql, int id)
+        {
+            using (var c = new MySqlConnection(SystemInitializer.GetConfigurationString("TargetConnectionString")))
+            {
+                c.Open();
+                var command = new MySqlCommand(sql, c);
+                command.Parameters.AddWithValue("@0", id);
+                return (long)command.ExecuteScalar();
+            }
+        }
+
+        [Fact]
+        public void SyncDatabaseCopiesARecipeRunOnceAndStampsIt()
+        {
+            DataLayer dl = Connect("Fenmelin");
+            int recipeExecution = dl.InsertRecord("insert into RECIPE_EXECUTION (RECIPE_ID, CHAMBER_ID, RECIPE_EXECUTION_TIMESTAMP) values (1, 1, getdate())");
+            int taskExecution = dl.InsertRecord("insert into TASK_EXECUTION (RECIPE_EXECUTION_ID, TASK_ID, TASK_STATUS_ID, TASK_EXECUTION_TIMESTAMP) values (@0, 1, 3, getdate())", recipeExecution);
+            dl.Execute("insert into DUT_ID (TASK_EXECUTION_ID, CHAMBER_LOCATION_ID, DUT_ID, DUT_ID_TIMESTAMP) values (@0, 2, @1, getdate())", taskExecution, "M-2");
+            int ivExecution = dl.InsertRecord("insert into IV_TEST_EXECUTION (TASK_EXECUTION_ID, DUT_ID, IV_TEST_EXECUTION_TIMESTAMP) values (@0, @1, getdate())", taskExecution, "M-2");
+            int result = dl.InsertRecord("insert into IV_RESULT (IV_TEST_EXECUTION_ID, IV_RESULT_TIMESTAMP, MODULE_TEMPERATURE) values (@0, getdate(), @1)", ivExecution, 25.5);
+            for (int i = 0; i < 3; i++)
+                dl.InsertRecord("insert into IV_DATA (IV_RESULT_ID, I, V, IV_DATA_TIMESTAMP) values (@0, @1, @2, getdate())", result, 8.0 - i, 10.0 * i);
+
+            using (var sync = new SyncDatabase())
+            {
+                sync.Show();
+                Click(sync, "Synchronize");
+                Assert.Equal(1, Reported("select count(*) from DUT_ID where TASK_EXECUTION_ID = @0 and DUT_ID = 'M-2' and data_source = 'TestStation'", taskExecution));
+                Assert.Equal(3, Reported("select count(*) from IV_DATA where IV_RESULT_ID = @0 and sync_timestamp is not null", result));
+                var stamped = new DataStore(dl, "select count(*) as N from IV_DATA where IV_RESULT_ID = @0 and sync_timestamp is not null");
+                stamped.Retrieve(result);
+                Assert.Equal(3, stamped.GetInt("N", 0, 0));
+
+                Click(sync, "Synchronize");
+                Assert.Equal(3, Reported("select count(*) from IV_DATA where IV_RESULT_ID = @0", result));
+                Assert.Equal(1, Reported("select count(*) from RECIPE_EXECUTION where RECIPE_EXECUTION_ID = @0", recipeExecution));
             }
         }
     }

@@ -657,3 +657,14 @@ SELECT d.IV_DATA_ID,
  WHERE d.IV_RESULT_ID = @WorkFlowID
  ORDER BY d.IV_DATA_ID;
 GO
+
+-- ReportingServer/SyncDatabase.cs copies the rows of a recipe run whose sync_timestamp is null to
+-- the reporting database (ReportingServer/FenmelinReporting.sql lists the tables), then stamps them.
+ALTER TABLE RECIPE_EXECUTION ADD sync_timestamp datetime NULL;
+ALTER TABLE TASK_EXECUTION ADD sync_timestamp datetime NULL;
+ALTER TABLE DUT_ID ADD sync_timestamp datetime NULL;
+ALTER TABLE IV_TEST_EXECUTION ADD sync_timestamp datetime NULL;
+ALTER TABLE IV_RESULT ADD sync_timestamp datetime NULL;
+ALTER TABLE IV_DATA ADD sync_timestamp datetime NULL;
+ALTER TABLE IV_ANALYSIS ADD sync_timestamp datetime NULL;
+GO
