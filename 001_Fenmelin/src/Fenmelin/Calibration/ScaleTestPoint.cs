@@ -6,7 +6,6 @@ using System.Xml;
 using System.Windows.Forms;
 using Fenmelin.Calibration;
 using Fenmelin.Database;
-using Fenmelin.TempControl;
 
 namespace Fenmelin.Calibration
 {

@@ -50,6 +50,8 @@ namespace Fenmelin.Calibration
             this.configureOutputChannelDefinitionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.testPointsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.manualTestPointsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.testRampsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.workInstructionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.buttonLoadTestPlans = new System.Windows.Forms.Button();
             this.textBoxSerialNumber = new System.Windows.Forms.TextBox();
             this.label1 = new System.Windows.Forms.Label();
@@ -140,7 +142,9 @@ namespace Fenmelin.Calibration
             this.dMMCommandsToolStripMenuItem,
             this.configureOutputChannelDefinitionsToolStripMenuItem,
             this.testPointsToolStripMenuItem,
-            this.manualTestPointsToolStripMenuItem});
+            this.manualTestPointsToolStripMenuItem,
+            this.testRampsToolStripMenuItem,
+            this.workInstructionsToolStripMenuItem});
             this.systemToolStripMenuItem.Name = "systemToolStripMenuItem";
             this.systemToolStripMenuItem.Size = new System.Drawing.Size(48, 20);
             this.systemToolStripMenuItem.Text = "System";
@@ -240,6 +244,20 @@ namespace Fenmelin.Calibration
             this.manualTestPointsToolStripMenuItem.Size = new System.Drawing.Size(206, 22);
             this.manualTestPointsToolStripMenuItem.Text = "Manual Test Points";
             this.manualTestPointsToolStripMenuItem.Click += new System.EventHandler(this.manualTestPointsToolStripMenuItem_Click);
+            // 
+            // testRampsToolStripMenuItem
+            // 
+            this.testRampsToolStripMenuItem.Name = "testRampsToolStripMenuItem";
+            this.testRampsToolStripMenuItem.Size = new System.Drawing.Size(206, 22);
+            this.testRampsToolStripMenuItem.Text = "Test Ramps";
+            this.testRampsToolStripMenuItem.Click += new System.EventHandler(this.testRampsToolStripMenuItem_Click);
+            // 
+            // workInstructionsToolStripMenuItem
+            // 
+            this.workInstructionsToolStripMenuItem.Name = "workInstructionsToolStripMenuItem";
+            this.workInstructionsToolStripMenuItem.Size = new System.Drawing.Size(206, 22);
+            this.workInstructionsToolStripMenuItem.Text = "Work Instructions";
+            this.workInstructionsToolStripMenuItem.Click += new System.EventHandler(this.workInstructionsToolStripMenuItem_Click);
             // 
             // buttonLoadTestPlans
             // 
@@ -436,6 +454,8 @@ namespace Fenmelin.Calibration
         private System.Windows.Forms.ToolStripMenuItem configureOutputChannelDefinitionsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem testPointsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem manualTestPointsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem testRampsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem workInstructionsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem dUTsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem manageOutputChannelSerialNumbersToolStripMenuItem;
         private System.Windows.Forms.Label labelVersion;

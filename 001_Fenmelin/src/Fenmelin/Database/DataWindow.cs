@@ -111,6 +111,12 @@ namespace Fenmelin.Database
 
         private void InsertHandler(Object sender, DataGridViewRowEventArgs e)
         {
+            // Mono also raises UserAddedRow for the blank new row of an empty grid, which no user
+            // filled: a buffer row is added only when the grid holds more rows than the buffer.
+            if (e != null && Ds.Count() >= Rows.Count - 1)
+            {
+                return;
+            }
             var row = Ds.Insert();
             if (OnRowInserted != null)
             {
