@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Fenmelin.Calibration;
@@ -44,7 +45,7 @@ namespace Fenmelin.Tests
         [InlineData(typeof(ManageTestPlans), "TEST_PLAN", "TEST_PLAN_NAME", "Final check")]
         [InlineData(typeof(ManageDmmCommands), "DMM_COMMAND", "DMM_COMMAND_TEXT", "CONF:CURR:DC 10")]
         [InlineData(typeof(ManageScaleTestPoints), "SCALE_TEST_POINT", "SCALE_TEST_POINT_NAME", "I2 at 5 A")]
-        [InlineData(typeof(ManageManualPoints), "MANUAL_TEST_POINT", "MANUAL_TEST_POINT_NAME", "Fan current")]
+        [InlineData(typeof(ManageManualPoints), "MANUAL_TEST_POINT", "MANUAL_TEST_POINT_NAME", "Lamp voltage")]
         [InlineData(typeof(ManageWorkInstructions), "WORK_INSTRUCTION", "WORK_INSTRUCTION_TEXT", "Fit the probe")]
         [InlineData(typeof(ManageTestRamps), "TEST_RAMP", "TEST_RAMP_NAME", "V0 sweep")]
         public void EachTableEditorSavesATypedRow(Type editorType, string table, string column, string value)
@@ -81,6 +82,75 @@ namespace Fenmelin.Tests
                 Assert.Equal(DialogResult.OK, dialog.DialogResult);
             }
             Assert.Equal(typeId, Part.GetOutputChannelTypeId(dl, "55123"));
+        }
+    
+        /// <summary>A part type with a voltage and a current scale, and a board of it.</summary>
+        internal static int NewBoard(DataLayer dl, string serial)
+        {
+            int typeId = dl.InsertRecord("insert into SETUP_OUTPUT_CHANNEL_TYPE(OUTPUT_CHANNEL_TYPE_NAME) values(@0)", "Board " + serial);
+            dl.InsertRecord("insert into OUTPUT_CHANNEL(OUTPUT_CHANNEL_SERIAL_NUMBER, OUTPUT_CHANNEL_TYPE_ID) values(@0, @1)", serial, typeId);
+            return typeId;
+        }
+
+        internal static int? Import(DataLayer dl, int typeId, string xml)
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, xml);
+            return TestPlan.LoadFromXml(file, typeId, dl);
+        }
+
+        internal static ActionsPermissionsManager Admin(DataLayer dl)
+        {
+            var apm = new ActionsPermissionsManager(dl, () => { }, 3600);
+            Assert.True(apm.Login("admin", ""));
+            return apm;
+        }
+
+        [Fact]
+        public void ImportedManualPlanIsRunAndItsStatusChecked()
+        {
+            DataLayer dl = Connect();
+            int typeId = NewBoard(dl, "31001");
+            Import(dl, typeId, @"<TEST_PLAN TEST_PLAN_NAME='Fan check' TEST_PLAN_TYPE_NAME='Manual'>
+                                   <MANUAL_TEST_POINT MANUAL_TEST_POINT_NAME='Fan current' SCALE_1_TYPE='Current' LOWER_LIMIT='0.1' UPPER_LIMIT='0.3' ORDER_ID='1'/>
+                                 </TEST_PLAN>");
+            TestPlan plan = TestPlan.GetTestPlans(dl, "31001", null).Single();
+            Assert.True(plan.IsManualTestPlan);
+
+            using (var form = new ManualTestForm(dl, Admin(dl), "31001"))
+            {
+                form.Show();
+                var plans = Find<ListView>(form, "listViewTestPlan");
+                plans.Items[0].Selected = true;
+                var points = Find<DataGridView>(form, "dataGridViewManualTestPoints");
+                Assert.Equal("Fan current", points["ManualTestPointNameColumn", 0].Value);
+                points["ManualTestPointValueColumn", 0].Value = "0.45";
+                points.CurrentCell = points["ManualTestPointValueColumn", 0];
+                points.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Save Current Row").PerformClick();
+            }
+            using (var check = new PartTypeStatusCheck(dl, "31001"))
+                Assert.Equal("FAILED", Find<Label>(check, "labelStatus").Text);
+        }
+
+        [Fact]
+        public void PassFailResultShowsUntilTheBoardIsReset()
+        {
+            DataLayer dl = Connect();
+            int typeId = NewBoard(dl, "31002");
+            int planId = Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Visual inspection' TEST_PLAN_TYPE_NAME='Pass/Fail'/>").Value;
+            int boardId = Part.GetOutputChannelId(dl, "31002");
+            ActionsPermissionsManager apm = Admin(dl);
+            using (var form = new SimplePassFailTest(dl, apm, "Visual inspection", "31002", boardId, planId))
+            {
+                form.Show();
+                Click(form, "Pass");
+            }
+            using (var check = new PartTypeStatusCheck(dl, "31002"))
+                Assert.Equal("Passed", Find<Label>(check, "labelStatus").Text);
+
+            System.Threading.Thread.Sleep(1100);
+            OutputChannelTestReset.Reset(apm, dl, boardId);
+            Assert.Equal(TestStatus.NoData, TestPlan.GetSimpleTestStatuses(dl, "31002")[planId].TestStatus);
         }
     }
 }

@@ -188,8 +188,9 @@ namespace Fenmelin.Calibration
         {
             var dw = dataGridViewManualTestPoints;
             int row = e.RowIndex;
-            // A negative index means the header row, which has no reading to check.
-            if (row < 0) return;
+            // A negative index means the header row, which has no reading to check. The passed
+            // column is set here, and Mono raises this event again for it even when unchanged.
+            if (row < 0 || e.ColumnIndex == ManualTestPointPassedColumn.Index) return;
             dw[ManualTestPointPassedColumn.Index, row].Value = DoesPointPassLimits(row, dw, ManualTestPointLowerLimitColumn.Index, ManualTestPointUpperLimitColumn.Index, ManualTestPointLowerLimit2Column.Index, ManualTestPointUpperLimit2Column.Index, ManualTestPointValueColumn.Index, ManualTestPointValue2Column.Index);
         }
 
