@@ -1,12 +1,15 @@
 namespace Fenmelin.Calibration
 {
     /// <summary>
-    /// A test the station runs on an output channel: what the fixture and the meter need for it.
+    /// A test point or ramp that TestAndCalibration sets the fixture up for before it measures:
+    /// the CTF's DC/DC supply, the load resistor and the meter's low current scale.
     /// </summary>
     public interface ExecutableTest
     {
         bool UseCtfDcDc();
+
         int? GetResistorId();
+
         bool? UseFlukeLowCurrentScale();
     }
 }
