@@ -39,12 +39,15 @@ namespace FlexFieldControlLib
             get { return _fields.Count; }
             set
             {
+                // set again to the count it has (as a designer does after the constructor), it
+                // keeps the fields and the separators set since
+                if (value == _fields.Count) return;
                 Controls.Clear();
                 _fields.Clear();
                 _separators.Clear();
                 for (int i = 0; i <= value; i++)
                 {
-                    _separators.Add(new Label { AutoSize = true, Text = i == 0 || i == value ? "" : ".", BackColor = Color.Transparent });
+                    _separators.Add(new Label { Text = i == 0 || i == value ? "" : ".", BackColor = Color.Transparent });
                     if (i == value) break;
                     var field = new TextBox { BorderStyle = BorderStyle.None, TextAlign = HorizontalAlignment.Center, MaxLength = _maxLength, CharacterCasing = _casing, ReadOnly = _readOnly };
                     field.KeyDown += FieldKeyDown;
@@ -150,17 +153,24 @@ namespace FlexFieldControlLib
             field.Text = _casing == CharacterCasing.Lower ? text.ToLowerInvariant() : text;
         }
 
+        private int Measure(string text)
+        {
+            return text.Length == 0 ? 0 : TextRenderer.MeasureText(text, Font, Size.Empty, TextFormatFlags.NoPadding).Width;
+        }
+
         private void LayoutFields()
         {
             SuspendLayout();
             Controls.Clear();
-            int x = 2, fieldWidth = TextRenderer.MeasureText(new string('0', _maxLength), Font).Width + 4;
+            int x = 2, fieldWidth = Measure(new string('0', _maxLength)) + 4;
             for (int i = 0; i < _separators.Count; i++)
             {
                 Label separator = _separators[i];
                 separator.Location = new Point(x, 3);
                 Controls.Add(separator);
-                x += separator.Text.Length == 0 ? 0 : TextRenderer.MeasureText(separator.Text, Font).Width;
+                separator.AutoSize = false;
+                separator.Size = new Size(Measure(separator.Text), Font.Height);
+                x += separator.Width;
                 if (i == _fields.Count) break;
                 _fields[i].SetBounds(x, 3, fieldWidth, Font.Height);
                 Controls.Add(_fields[i]);

@@ -34,7 +34,7 @@ namespace Fenmelin.Tests
             return connection;
         }
 
-        static void WithWindow(string password, Action<Rde300Engineering, Rde300Client> use)
+        internal static void WithWindow(string password, Action<Rde300Engineering, Rde300Client> use)
         {
             using (RdeConnection connection = Connect(password))
             using (var window = new Rde300Engineering(connection.Client, connection.Configuration))
@@ -47,7 +47,7 @@ namespace Fenmelin.Tests
         }
 
         /// <summary>The control of type T, on its tab brought to the front as the user would.</summary>
-        static T Page<T>(Control window) where T : Control
+        internal static T Page<T>(Control window) where T : Control
         {
             T control = All<T>(window).Single();
             for (Control c = control; c != null; c = c.Parent)

@@ -1,5 +1,6 @@
 using Fenmelin.Algorithms;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
@@ -42,6 +43,7 @@ namespace Fenmelin.Modbus
             for (int i = 1; i <= 4; i++)
             {
                 step = (stop / i - start) / (n - 1);
+                double isc = 0, voc = 0, vmpp = 0, impp = 0, lastV = 0, lastC = 0;
                 for (int j = 0; j < n; j++)
                 {
                     double v = start + j * step;                    
@@ -50,7 +52,22 @@ namespace Fenmelin.Modbus
                     // Curve i starts at register 10000*i, each point taking 4 registers; curve 1
                     // fills 10000-11999 and curve 4 fills 40000-41999.
                     SetValue((UInt16)(1e4 * i) + 4 * j, new RdeIvPoint((float)v, (float)c));
+                    if (j == 0) isc = c;
+                    if (v * c > vmpp * impp) { vmpp = v; impp = c; }
+                    // Voc where the current crosses zero, between the points either side
+                    if (j > 0 && voc == 0 && c <= 0) voc = lastV + (v - lastV) * lastC / (lastC - c);
+                    lastV = v;
+                    lastC = c;
                 }
+                // Channel i's point count and IV-fit registers describe the curve it holds, as a
+                // device reports its last sweep.
+                SortedDictionary<Rde300Registers.RegisterAddress, RdeRegister> channel = Registers.RegisterMap[i];
+                SetValue(channel[Rde300Registers.RegisterAddress.NumberOfIvPointsAvailableToRead].StartRegister, (UInt32)n);
+                SetValue(channel[Rde300Registers.RegisterAddress.Isc].StartRegister, (float)isc);
+                SetValue(channel[Rde300Registers.RegisterAddress.Voc].StartRegister, (float)voc);
+                SetValue(channel[Rde300Registers.RegisterAddress.Vmpp].StartRegister, (float)vmpp);
+                SetValue(channel[Rde300Registers.RegisterAddress.Impp].StartRegister, (float)impp);
+                SetValue(channel[Rde300Registers.RegisterAddress.Pmax].StartRegister, (float)(vmpp * impp));
             }
         }
 
