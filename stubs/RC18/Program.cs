@@ -51,8 +51,15 @@ namespace Rc18StandIn
         [DllImport("libc")] public static extern IntPtr read(int fd, byte[] buffer, IntPtr count);
         [DllImport("libc")] public static extern IntPtr write(int fd, byte[] buffer, IntPtr count);
         [DllImport("libc")] public static extern int close(int fd);
+        [DllImport("libc")] public static extern int poll(PollFd[] fds, UIntPtr count, int milliseconds);
         [DllImport("libc")] public static extern int symlink(string target, string link);
         [DllImport("libc")] public static extern int unlink(string path);
+    }
+
+    struct PollFd
+    {
+        public int Fd;
+        public short Events, Returned;
     }
 
     public class Rc18
@@ -72,6 +79,7 @@ namespace Rc18StandIn
         readonly DateTime _start = DateTime.UtcNow;
         readonly object _lock = new object();
         int _master, _slave, _keyStarted, _unlockedBy;
+        volatile bool _closed, _serving;
 
         public Rc18()
         {
@@ -102,16 +110,22 @@ namespace Rc18StandIn
             return Marshal.PtrToStringAnsi(Native.ptsname(_master));
         }
 
-        /// <summary>Answers frames until the pseudo-terminal is closed.</summary>
+        /// <summary>Answers frames until Close.</summary>
         public void Serve()
         {
+            lock (_lock)
+            {
+                if (_closed) return;
+                _serving = true;
+            }
             var frame = new List<byte>();
             var chunk = new byte[512];
             DateTime last = DateTime.MinValue;
-            while (true)
+            while (!_closed)
             {
+                if (Native.poll(new[] { new PollFd { Fd = _master, Events = 1 } }, (UIntPtr)1, 100) <= 0) continue;
                 int n = (int)Native.read(_master, chunk, (IntPtr)chunk.Length);
-                if (n <= 0) return;
+                if (n <= 0) break;
                 // A silence between bytes ends a frame, as on a Modbus RTU line.
                 if ((DateTime.UtcNow - last).TotalMilliseconds > 20) frame.Clear();
                 last = DateTime.UtcNow;
@@ -124,9 +138,20 @@ namespace Rc18StandIn
                 byte[] reply = Answer(request);
                 if (reply != null) Native.write(_master, reply, (IntPtr)reply.Length);
             }
+            CloseTerminal();
         }
 
+        /// <summary>Stops answering and closes the pseudo-terminal, once Serve no longer reads it.</summary>
         public void Close()
+        {
+            lock (_lock)
+            {
+                _closed = true;
+                if (!_serving) CloseTerminal();
+            }
+        }
+
+        void CloseTerminal()
         {
             Native.close(_master);
             Native.close(_slave);
