@@ -76,7 +76,9 @@ namespace Ref_Cell_Client
                 {
                     string settings = string.Format("{0} baud, {1}", RefCellMain.getBaudRate(rate, Rates), RefCellMain.getDataFormatStr(format));
                     ModbusRTUClient client = new ModbusRTUClient(MinAddress, _comPort, RefCellMain.getBaudRate(rate, Rates), RefCellMain.getDataFormat(format));
-                    string error = client.Connect(MinAddress);
+                    string error;
+                    try { error = client.Connect(MinAddress); }
+                    catch (Exception e) { error = e.Message; }    // such as a port that is gone
                     if (!client.IsConnected())
                         return error;
                     try

@@ -16,9 +16,9 @@ namespace Fenmelin.Tests
     public class RefCellTests
     {
         /// <summary>Opens the window with the port of a new device picked; the device answers when serve is set.</summary>
-        static void WithWindow(bool serve, Action<RefCellMain> use)
+        static void WithWindow(bool serve, Action<RefCellMain> use, string firmware = "2.1.0.5300")
         {
-            var device = new Rc18();
+            var device = new Rc18 { Firmware = firmware };
             string port = device.Open();
             if (serve) new Thread(device.Serve) { IsBackground = true }.Start();
             // As under Application.Run, the window's async handlers go on on its own thread.
@@ -121,6 +121,24 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void OlderFirmwareIsHeldAt57600AndAskedToBeCycledAfterNewSettings()
+        {
+            WithWindow(true, window =>
+            {
+                Connect(window);
+                Tab(window, "Settings");
+                ComboBox rates = Find<ComboBox>(window, "comboBoxBaudRate");
+                Assert.Equal(new[] { "9600", "19200", "57600" }, rates.Items.Cast<string>());
+                Assert.Equal("57600", rates.SelectedItem);
+                Assert.False(rates.Enabled);
+                Find<NumericUpDown>(window, "numericUpDownModbusAddress").Value = 7;
+                Assert.Equal("Please cycle power of the RC18 and reconnect to the device at modbus address: 7",
+                    Message(() => Click(window, "buttonUpdateModbus")));
+                Assert.StartsWith("ERROR:  Failed to connect", Status(window));
+            }, "1.0.0.4000");
+        }
+
+        [Fact]
         public void FindSearchesOutTheDeviceAndConnects()
         {
             WithWindow(true, window =>
@@ -130,6 +148,21 @@ namespace Fenmelin.Tests
                 Assert.Equal(18, Find<NumericUpDown>(window, "ModbusAddressConnection").Value);
                 Assert.StartsWith("Found RC18 at Modbus address 18, 57600 baud, 8-N-1", Status(window));
                 Assert.Equal("Firmware Version: 2.1.0.5300", Find<Label>(window, "labelFirmwareVersion").Text.TrimEnd((char)0));
+            });
+        }
+
+        [Fact]
+        public void FindOnAPortThatIsGoneSaysWhy()
+        {
+            WithWindow(true, window =>
+            {
+                ComboBox ports = Find<ComboBox>(window, "comboBoxPort");
+                ports.Items.Add("/dev/ttyS_gone");
+                ports.SelectedItem = "/dev/ttyS_gone";
+                Click(window, "Findbutton");
+                Assert.Equal(18, Find<NumericUpDown>(window, "ModbusAddressConnection").Value);
+                Assert.DoesNotContain("Found", Status(window));
+                Assert.NotEqual("Scanning for devices...", Status(window));
             });
         }
 
