@@ -12,6 +12,7 @@ using Fenmelin.SMS;
 using MoxaE1210StandIn;
 using Xunit;
 using ZedGraph;
+using Label = System.Windows.Forms.Label;
 using static Fenmelin.Tests.WindowDriver;
 
 namespace Fenmelin.Tests
@@ -55,8 +56,33 @@ namespace Fenmelin.Tests
         static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 300 && !condition(); i++)
+            {
                 Thread.Sleep(100);
+                Application.DoEvents();
+            }
             Assert.True(condition());
+        }
+
+        static void WriteSoiled(Rde300Registers.RegisterAddress address, float value)
+        {
+            var client = new Rde300Client();
+            client.Connect("127.0.0.3");
+            client.WriteRegister(1, address, value);
+            client.Disconnect();
+        }
+
+        [Fact]
+        public void LoggerPageShowsTheGroupWithLiveValues()
+        {
+            SmsConfiguration config = ShippedGroup("Page station", ConfigurationManager.AppSettings["DB_CONNECTION"]);
+            var form = new Form();
+            form.Controls.Add(new SmsTabPage(config) { Dock = DockStyle.Fill });
+            form.Show();
+            Assert.Single(All<MoxaInfoControl>(form));
+            RdeInfoControl soiled = All<RdeInfoControl>(form).Single(c => c.GetRdeUserConfig().Name == "Soiled");
+            WriteSoiled(Rde300Registers.RegisterAddress.PvTemperature, 31.5f);
+            WaitFor(() => Find<Label>(soiled, "labelTemperature").Text == "31 °C");
+            form.Hide();
         }
 
         [Fact]
@@ -72,10 +98,7 @@ namespace Fenmelin.Tests
             WaitFor(() => soiled.Retrieve(soiledId) > 0 && soiled.GetDouble("irradiance", 0, 0) == 1000);
             Assert.Equal(1.0, soiled.GetDouble("irradiance_ratio", 0, 0));
 
-            var client = new Rde300Client();
-            client.Connect("127.0.0.3");
-            client.WriteRegister(1, Rde300Registers.RegisterAddress.Irradiance, 500f);
-            client.Disconnect();
+            WriteSoiled(Rde300Registers.RegisterAddress.Irradiance, 500f);
             WaitFor(() => soiled.Retrieve(soiledId) > 0 && soiled.GetDouble("irradiance_ratio", 0, 0) == 0.5);
 
             var events = new DataStore(dl, "select e.occurred_at_software_startup from wash_station_event e, wash_station_event_type t where e.wash_station_event_type_id = t.wash_station_event_type_id and e.rde_id = @0 and t.wash_station_event_type_software_key = @1");
@@ -125,11 +148,7 @@ namespace Fenmelin.Tests
                 foreach (RdeControl control in All<RdeControl>(demo))
                     Click(control, "buttonConnect");
                 CurveList ratio = Find<ZedGraphControl>(demo, "zedGraphControlDirtyCleanRatio").GraphPane.CurveList;
-                for (int i = 0; i < 150 && (ratio.Count == 0 || ratio[0].Points.Count < 2); i++)
-                {
-                    Thread.Sleep(100);
-                    Application.DoEvents();
-                }
+                WaitFor(() => ratio.Count > 0 && ratio[0].Points.Count > 1);
                 Assert.Equal(1.0, ratio[0].Points[1].Y);
                 foreach (RdeControl control in All<RdeControl>(demo))
                     Click(control, "buttonDisconnect");
