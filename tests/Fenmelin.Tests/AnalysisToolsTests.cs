@@ -4,6 +4,12 @@ using System.Linq;
 using Fenmelin.Algorithms.FirmwareFitting;
 using Fenmelin.Database;
 using SolreNix.SystemB.Communication.Data;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Fenmelin.Modcal_Reporter;
+using Fenmelin.UI;
+using SolreNix.SystemB;
 using Xunit;
 
 namespace Fenmelin.Tests
@@ -27,6 +33,32 @@ namespace Fenmelin.Tests
             var dl = new DataLayer();
             Assert.True(dl.IntializeDatabaseConnection(SystemInitializer.GetUnifiedDatabaseConnectionString()));
             return dl;
+        }
+
+        /// <summary>
+        /// Stores what a chamber's recipe run stores for one IV sweep of a DUT on channel 2: the
+        /// recipe, task and their executions, the IV CURVE test execution, the result with its
+        /// points, and DataAnalyzer's analysis of it. Returns the IV_RESULT_ID.
+        /// </summary>
+        public static int StoreRecipeRun(BaseDb dl, string recipe, string dut, bool lightsOn)
+        {
+            int recipeId = dl.InsertRecord("insert into RECIPE (RECIPE_NAME, RECIPE_VERSION, RECIPE_ARCHIVED, RECIPE_TIMESTAMP) values (@0, 1, 0, @1)", recipe, DateTime.Now);
+            int taskId = dl.InsertRecord("insert into TASK (RECIPE_ID, ORDER_ID, TASK_DESCRIPTION, TASK_TIMESTAMP) values (@0, 0, @1, @2)", recipeId, "Soak", DateTime.Now);
+            int recipeExecution = dl.InsertRecord("insert into RECIPE_EXECUTION (RECIPE_ID, CHAMBER_ID, RECIPE_EXECUTION_TIMESTAMP) values (@0, 1, @1)", recipeId, DateTime.Now);
+            int taskExecution = dl.InsertRecord("insert into TASK_EXECUTION (RECIPE_EXECUTION_ID, TASK_ID, TASK_STATUS_ID, TASK_EXECUTION_TIMESTAMP) values (@0, @1, 3, @2)", recipeExecution, taskId, DateTime.Now);
+            int system = dl.InsertRecord("insert into IV_SYSTEM (IV_SYSTEM_IP, IV_SYSTEM_TIMESTAMP) values ('127.0.0.1', @0)", DateTime.Now);
+            int channel = dl.InsertRecord("insert into IV_SYSTEM_CHANNEL (IV_SYSTEM_ID, CHANNEL_INDEX, IV_SYSTEM_CHANNEL_TIMESTAMP) values (@0, 2, @1)", system, DateTime.Now);
+            int execution = dl.InsertRecord("insert into IV_TEST_EXECUTION (IV_TEST_EXECUTION_TIMESTAMP, IV_SYSTEM_CHANNEL_ID, TASK_EXECUTION_ID, DUT_ID, CHAMBER_DUT_LOCATION) values (@0, @1, @2, @3, 2)",
+                DateTime.Now, channel, taskExecution, dut);
+            dl.InsertRecord("insert into IV_TEST_PARAMETER (IV_TEST_EXECUTION_ID, IV_TEST_PARAMETER_VALUE, IV_TEST_PARAMETER_TIMESTAMP) values (@0, 'IV CURVE', @1)", execution, DateTime.Now);
+            int result = dl.InsertRecord("insert into IV_RESULT (IV_RESULT_TIMESTAMP, IV_TEST_EXECUTION_ID, MODULE_TEMPERATURE, CHAMBER_LIGHT_INTENSITY) values (@0, @1, 25, @2)",
+                DateTime.Now, execution, lightsOn ? 1000 : 0);
+            List<MeasurementPoint> points = DiodeCurve(41, 38);
+            foreach (MeasurementPoint point in points)
+                point.Save(dl, result, false);
+            DataAnalyzer.PerformAnalysis(dl, lightsOn, points, result, SystemCommand.INTERVAL_IV, 2, lightsOn ? 1000 : 0, 1.6,
+                new Dictionary<int, Dictionary<string, string>>(), null);
+            return result;
         }
 
         [Fact]
@@ -86,6 +118,66 @@ namespace Fenmelin.Tests
                     Assert.InRange(power[19].Y, 220, 260);
                 }
             }
+        }
+
+        [Fact]
+        public void ModCalReporterWritesTheReportOfAStoredIvResult()
+        {
+            DataLayer dl = Connect();
+            string dut = "MODCAL-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            int result = StoreRecipeRun(dl, "ModCal " + dut, dut, true);
+            using (var types = new EditModuleTypes(dl))
+            {
+                foreach (var row in new[] { new object[] { dut + " DUT", "0.0005", "-0.003", "-0.004", "1", "0" }, new object[] { dut + " REF", "0.0005", "-0.003", "-0.004", "0", "1" } })
+                {
+                    int r = types.dwTable.Insert();
+                    for (int c = 0; c < row.Length; c++)
+                        types.dwTable[c + 1, r].Value = row[c];
+                }
+                types.dwTable.Save();
+            }
+            using (var mismatches = new EditSpectralMismatchTypes(dl))
+            {
+                int r = mismatches.dwTable.Insert();
+                mismatches.dwTable[1, r].Value = dut;
+                mismatches.dwTable[2, r].Value = "1.0";
+                mismatches.dwTable.Save();
+            }
+            var type = new DataStore(dl, "select MODULE_TYPE_ID from MODULE_TYPE where MODULE_TYPE_NAME = @0");
+            type.Retrieve(dut + " REF");
+            int referenceType = type.GetInt("MODULE_TYPE_ID", 0, -1);
+            dl.InsertRecord("insert into MOD_CAL_REFERENCE_DATA (MODULE_TYPE_ID, REFERENCE_DATA_TIMESTAMP, IV_RESULT_ID, CALIBRATED_ISC) values (@0, @1, @2, 9)",
+                referenceType, DateTime.Now.AddDays(-1), result);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Fenmelin ModCal Template.rtf"), @"C:\Fenmelin\ModCal\Fenmelin ModCal Template.rtf", true);
+
+            using (var form = new ModCalReporter())
+            {
+                form.Show();
+                WindowDriver.Find<ComboBox>(form, "DUTID").Text = dut;
+                WindowDriver.Click(form, "GO");
+                WindowDriver.Find<ListView>(form, "listViewIvResults").Items[0].Selected = true;
+                WindowDriver.Find<ComboBox>(form, "comboBoxModType").SelectedItem = dut + " DUT";
+                WindowDriver.Find<ComboBox>(form, "comboBoxRefModType").SelectedItem = dut + " REF";
+                WindowDriver.Find<ComboBox>(form, "comboBoxRefChannel").SelectedIndex = 0;
+                WindowDriver.Find<ComboBox>(form, "comboBoxSpectral").SelectedItem = dut;
+                form.GetType().GetMethod("listViewIvResults_MouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
+                WindowDriver.Answer<ModCalReportInfo>(info =>
+                {
+                    info.textBoxModuleSN.Text = "SN-42";
+                    info.textBoxCalReportNumber.Text = "R-7";
+                    WindowDriver.Click(info, "DONE");
+                });
+                WindowDriver.Click(form, "Report Information");
+                WindowDriver.Click(form, "Create Basic Report");
+            }
+
+            string file = @"C:\Fenmelin\ModCal\" + dut + "_ID" + result + ".rtf";
+            string report = File.ReadAllText(file);
+            File.Delete(file);
+            Assert.Contains("Module serial number: SN-42", report);
+            Assert.Contains("Calibration report: R-7", report);
+            Assert.Matches(@"Isc: 9\.0\d\d A", report);
+            Assert.Matches(@"Pmax: 2[67]\d\.\d{3} W", report);
         }
 
         [Fact]

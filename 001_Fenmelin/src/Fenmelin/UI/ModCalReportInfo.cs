@@ -38,12 +38,13 @@ namespace Fenmelin.UI
          }
 
       /// <summary>
-      /// Hides rather than closes, so the instance and its typed text survive for the caller to
-      /// read. Closing a form shown modelessly would dispose it.
+      /// Ends the dialog without disposing it: a form shown with ShowDialog is only hidden when
+      /// its DialogResult is set, so the instance and its typed text survive for the caller to
+      /// read.
       /// </summary>
       private void buttonDONE_Click(object sender, EventArgs e)
          {
-         this.Hide();
+         this.DialogResult = DialogResult.OK;
          }
 
       protected override void Dispose( bool disposing )

@@ -12,14 +12,8 @@ using log4net;
 using log4net.Config;
 using System.Reflection;
 
-using Fenmelin.Data;
-using Fenmelin.Configuration;
 using Fenmelin.Database;
-using Fenmelin.Algorithms.IvSweep;
-using Fenmelin.Algorithms.StcExternalSensor;
 using Fenmelin.Algorithms.FirmwareFitting;
-using Fenmelin.Algorithms.SpectralResponse;
-using Fenmelin.Reporting;
 using Fenmelin.Modcal_Reporter;
 
 using ZedGraph;
@@ -313,7 +307,7 @@ namespace Fenmelin.UI
 
 				// The graph is drawn only after the table is filled, so a failure in drawing still
 				// leaves the corrected values shown.
-				var graphPane = UI.ReportGenerator.GenerateIvTrace(_graphs, _dl, ivResultId, true, true);
+				var graphPane = ReportGenerator.GenerateIvTrace(_graphs, _dl, ivResultId, true, true);
 
 				SystemsTabPage.RefreshGraph(this, graphPane);
 
@@ -663,7 +657,7 @@ namespace Fenmelin.UI
 				// appear in their respective boxes.
 				List<ComboBox> coms = new List<ComboBox>{comboBoxModType, comboBoxRefModType, comboBoxSpectral};
 				coms.ForEach(s => s.Items.Clear());
-				coms.ForEach(s => s.SelectedText = "");
+				coms.ForEach(s => s.Text = "");
 				var moduleTypes = GetModuleData();
 				var module = moduleTypes.Where(s => s.Value.IsDut).ToList();
 				var refs = moduleTypes.Where(s => s.Value.IsRef);
