@@ -181,6 +181,31 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void RecipeExplorerShowsTheIvResultOfARecipeRun()
+        {
+            DataLayer dl = Connect();
+            string recipe = "Explorer " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            StoreRecipeRun(dl, "Explorer default", "DUT-0", true);
+            StoreRecipeRun(dl, recipe, "DUT-E1", true);
+
+            using (var explorer = new RecipeExplorer(dl))
+            {
+                explorer.Show();
+                TreeView tree = WindowDriver.Find<TreeView>(explorer, "treeViewIVResults");
+                TreeNode execution = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Recipe Name: " + recipe + " - Vers. 1").Nodes[0];
+                execution.Expand();
+                TreeNode testExecution = execution.Nodes[0].Nodes[0];
+                Assert.Equal("DUT-E1: IV CURVE", testExecution.Text);
+                tree.SelectedNode = testExecution.Nodes[0];
+
+                IvReportControl report = WindowDriver.All<IvReportControl>(explorer).Single();
+                Assert.Equal(41, report.dwData.RowCount);
+                Assert.Contains(report.dwAnalysis.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[0].Value == "PMax");
+                Assert.Same(report.dwData, explorer.DataTab);
+            }
+        }
+
+        [Fact]
         public void SandboxGetsTheStoredCurvesFromTheDatabase()
         {
             DataLayer dl = Connect();

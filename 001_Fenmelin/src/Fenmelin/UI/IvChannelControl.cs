@@ -301,7 +301,7 @@ namespace Fenmelin.UI
             Size = new Size(400, 300);
         }
 
-        private static TabPage Page(string text, Control content)
+        internal static TabPage Page(string text, Control content)
         {
             var page = new TabPage(text);
             page.Controls.Add(content);
