@@ -443,6 +443,12 @@ namespace Fenmelin
             while (waitingForResponse && !timedOut)
             {                              
                 System.Threading.Thread.Sleep(sleepTime);
+                // Mono's SerialPort never raises DataReceived, so bytes that have arrived are
+                // handed to its handler here.
+                if (serialPort.IsOpen && serialPort.BytesToRead > 0)
+                {
+                    DataReceivedHandler(serialPort, null);
+                }
                 if ( DateTime.Now > timeoutTime ) {
                     timedOut = true;
                 }                

@@ -1,0 +1,84 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace Fenmelin.Tests
+{
+    /// <summary>
+    /// The UV intensity sensor's serial interface on a pseudo-terminal whose other end is the
+    /// sensor stand-in (or nothing), joined by socat; tests/run preloads stubs/IntensitySensor's
+    /// pty-serial.so so that Mono opens a pseudo-terminal as a serial port.
+    /// </summary>
+    public class IntensitySensorTests
+    {
+        static readonly string StandIn = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+            "../../../../../stubs/IntensitySensor/bin/Debug/net48/IntensitySensorStandIn.exe"));
+
+        /// <summary>Starts socat with a pseudo-terminal linked at the returned path and the other end on the given address.</summary>
+        static string Line(string otherEnd, out Process socat)
+        {
+            string port = Path.Combine(Path.GetTempPath(), "uv-sensor-" + Guid.NewGuid().ToString("N"));
+            socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + port + " " + otherEnd) { UseShellExecute = false });
+            for (int i = 0; i < 50 && !File.Exists(port); i++) Thread.Sleep(100);
+            return port;
+        }
+
+        [Fact]
+        public void SensorCalibrationWritesReadsBackAndReads()
+        {
+            Process socat;
+            var sensor = new IntensitySensorSerialInterface(Line("\"EXEC:mono " + StandIn + "\"", out socat), 160);
+            try
+            {
+                sensor.setCharacterWriteSleepTime(0);
+                sensor.Open();
+                Assert.Equal(160, sensor.readAddress());
+                sensor.setAddress(160);
+
+                var uv = new Sensor485("UV");
+                Assert.True(sensor.writeCalibrationData(uv, 0, 70, 0.001, -20, 0.5));
+                double[] constants = sensor.readCalibration(0);
+                Assert.Equal(new[] { 70, 0.001, -20, 0.5 }, constants, new Close());
+
+                uv.setVoltages(sensor.readSensors(16, true));
+                // The sensor computes its calibrated value from the constants it holds.
+                double expected = 70 * uv.PhotodioideVoltageUVB * (1 + 0.001 * (uv.ThermistorVoltageUVB + 20)) + 0.5;
+                Assert.InRange(uv.CalibratedSensorValue, expected - 0.2, expected + 0.2);
+
+                Assert.Equal(161, sensor.writeAddress(161));
+                Assert.Equal(161, sensor.readAddress());
+            }
+            finally
+            {
+                sensor.Close();
+                socat.Kill();
+            }
+        }
+
+        [Fact]
+        public void PortWithNoSensorReadsNoAddress()
+        {
+            Process socat;
+            string port = Line("pty,raw,echo=0", out socat);
+            var sensor = new IntensitySensorSerialInterface(port, 160);
+            try
+            {
+                sensor.Open();
+                Assert.Equal(-1, sensor.readAddress());
+            }
+            finally
+            {
+                sensor.Close();
+                socat.Kill();
+            }
+        }
+
+        class Close : System.Collections.Generic.IEqualityComparer<double>
+        {
+            public bool Equals(double x, double y) { return Math.Abs(x - y) <= 1e-5 * Math.Max(1, Math.Abs(x)); }
+            public int GetHashCode(double x) { return 0; }
+        }
+    }
+}
