@@ -93,13 +93,15 @@ namespace Fenmelin.Tests
             SoilingMonitoringStation station = Start(config);
             var dl = new DataLayer();
             dl.IntializeDatabaseConnection(connection);
-            var soiled = new DataStore(dl, "select irradiance, irradiance_ratio from rde_result where rde_id = @0 order by rde_result_id desc");
+            var soiled = new DataStore(dl, "select irradiance, irradiance_ratio, power_index_ratio from rde_result where rde_id = @0 order by rde_result_id desc");
             int soiledId = station.RdeIds["127.0.0.3"];
             WaitFor(() => soiled.Retrieve(soiledId) > 0 && soiled.GetDouble("irradiance", 0, 0) == 1000);
             Assert.Equal(1.0, soiled.GetDouble("irradiance_ratio", 0, 0));
 
             WriteSoiled(Rde300Registers.RegisterAddress.Irradiance, 500f);
-            WaitFor(() => soiled.Retrieve(soiledId) > 0 && soiled.GetDouble("irradiance_ratio", 0, 0) == 0.5);
+            WriteSoiled(Rde300Registers.RegisterAddress.PowerIndex, 0.9512346f / 4);
+            WaitFor(() => soiled.Retrieve(soiledId) > 0 && soiled.GetDouble("power_index_ratio", 0, 0) == 0.25);
+            Assert.Equal(0.5, soiled.GetDouble("irradiance_ratio", 0, 0));
 
             var events = new DataStore(dl, "select e.occurred_at_software_startup from wash_station_event e, wash_station_event_type t where e.wash_station_event_type_id = t.wash_station_event_type_id and e.rde_id = @0 and t.wash_station_event_type_software_key = @1");
             Devices.Value.Inputs[0] = true;

@@ -225,6 +225,7 @@ namespace Fenmelin.SMS
                             rdeResult.Isc = (float)result[_registersToRead[Rde300Registers.RegisterAddress.ShortCircuitCurrent]];
                             rdeResult.Temperature = (float)result[_registersToRead[Rde300Registers.RegisterAddress.PvTemperature]];
                             rdeResult.Pmax = (float)result[_registersToRead[Rde300Registers.RegisterAddress.Pmax]];
+                            rdeResult.PowerIndex = (float)result[_registersToRead[Rde300Registers.RegisterAddress.PowerIndex]];
                             _resultCallback(_ipAddress, rdeResult, _currentDateTime.Value);
                         }
                         // Cleared only after a successful read, which ends this acquisition.

@@ -267,7 +267,8 @@ namespace Fenmelin.SMS {
                     Isc = vals.Average(s => s.Isc),
                     Irradiance = vals.Average(s => s.Irradiance),
                     Temperature = vals.Average(s => s.Temperature),
-                    Pmax = vals.Average(s => s.Pmax)
+                    Pmax = vals.Average(s => s.Pmax),
+                    PowerIndex = vals.Average(s => s.PowerIndex)
                 };
 
                 // A sample is stored only if at least one RDE's average irradiance is above the
