@@ -206,6 +206,27 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void RegressionRunReportsEachParameterAndCountsTheFailures()
+        {
+            var xml = new System.Text.StringBuilder("<curves><curve name=\"Mono60\"><parameters>");
+            foreach (var expected in new Dictionary<string, double> { { "Isc", 9 }, { "Voc", 30 }, { "Pmpp", 269.86 }, { "Vmpp", 32.07 }, { "Impp", 8.41 }, { "Rsc", 300 }, { "Roc", 0.2 } })
+                xml.AppendFormat("<parameter name=\"{0}\" value=\"{1}\"/>", expected.Key, expected.Value);
+            xml.Append("</parameters><points>");
+            foreach (MeasurementPoint point in DiodeCurve(81, 38))
+                xml.AppendFormat("<point v=\"{0}\" i=\"{1}\"/>", point.Voltage, point.Current);
+            File.WriteAllText("regression.xml", xml.Append("</points></curve></curves>").ToString());
+            File.Delete(Fenmelin.IvCurveTestCase.filepath);
+
+            int failures = Fenmelin.IvCurveTestCase.Main(new[] { "regression.xml" });
+
+            string[] report = File.ReadAllLines(Fenmelin.IvCurveTestCase.filepath);
+            Assert.Equal("Mono60", report[0]);
+            Assert.Matches("^Isc,9,(8\\.99|9\\.00)[^,]*,[^,]*,pass$", report.Single(l => l.StartsWith("Isc,")));
+            Assert.EndsWith(",fail", report.Single(l => l.StartsWith("Voc,")));
+            Assert.Equal(report.Count(l => l.EndsWith(",fail")), failures);
+        }
+
+        [Fact]
         public void SandboxGetsTheStoredCurvesFromTheDatabase()
         {
             DataLayer dl = Connect();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Xml;
 using SolreNix.SystemB;
 using SolreNix.SystemB.Communication.Data;
 namespace Fenmelin
@@ -342,12 +343,57 @@ namespace Fenmelin
             }
         }
 
-        //Main subprogram
-        public static int Main()
+        /// <summary>
+        /// Reads the curves of a curves file as the curve-fitting sandbox saves it: each curve's
+        /// points and its expected Voc, Roc, Isc, Rsc, Pmpp, Vmpp and Impp. The fill factor and
+        /// efficiency expected follow from those, at the case's light intensity and module area.
+        /// </summary>
+        public static List<IvCurveTestCase> LoadCurves(string path)
         {
-            // The list is never filled here, so Main writes a total of 0 unless curves are added
-            // before Initialization.
+            List<IvCurveTestCase> curves = new List<IvCurveTestCase>();
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+            doc.Load(path);
+            foreach (XmlNode curve in doc.SelectNodes("curves/curve"))
+            {
+                Dictionary<string, double> expected = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase);
+                foreach (XmlNode parameter in curve.SelectNodes("./parameters/parameter"))
+                {
+                    expected[parameter.Attributes["name"].Value] = double.Parse(parameter.Attributes["value"].Value);
+                }
+                XmlNodeList points = curve.SelectNodes("./points/point");
+                IvCurveTestCase testCase = new IvCurveTestCase();
+                testCase.nameOfCurve = curve.Attributes["name"].Value;
+                testCase.V = new double[points.Count];
+                testCase.I = new double[points.Count];
+                for (int i = 0; i < points.Count; i++)
+                {
+                    testCase.V[i] = double.Parse(points[i].Attributes["v"].Value);
+                    testCase.I[i] = double.Parse(points[i].Attributes["i"].Value);
+                }
+                expected.TryGetValue("Pmpp", out testCase.pMaxFromCurve);
+                expected.TryGetValue("Vmpp", out testCase.vMaxPFromCurve);
+                expected.TryGetValue("Impp", out testCase.iMaxPFromCurve);
+                expected.TryGetValue("Isc", out testCase.iscFromCurve);
+                expected.TryGetValue("Voc", out testCase.vocFromCurve);
+                expected.TryGetValue("Roc", out testCase.rocFromCurve);
+                expected.TryGetValue("Rsc", out testCase.rscFromCurve);
+                testCase.fillFactorFromCurve = testCase.pMaxFromCurve / (testCase.iscFromCurve * testCase.vocFromCurve);
+                testCase.efficiencyFromCurve = testCase.pMaxFromCurve / (testCase.lightIntensity * testCase.moduleAreaMetersSquared) * 100;
+                curves.Add(testCase);
+            }
+            return curves;
+        }
+
+        //Main subprogram
+        public static int Main(string[] args)
+        {
+            // The curves come from the curves files named on the command line.
             List<IvCurveTestCase> listOfCurves = new List<IvCurveTestCase>();
+            foreach (string path in args)
+            {
+                listOfCurves.AddRange(LoadCurves(path));
+            }
 
 
             Initialization(listOfCurves);
