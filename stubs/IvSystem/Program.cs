@@ -173,8 +173,10 @@ namespace IvSystemStandIn
                         // chip 1 current, 2 voltage; the raw value is the ADC voltage of the range
                         double fullScale = data[0] == 2 ? new[] { 250.0, 20, 2 }[Math.Min((int)data[1], 2)] : new[] { 20.0, 5, 1, 0.1, 0.01, 0.001, 0.0001 }[Math.Min((int)data[1], 6)];
                         double physical = data[0] == 2 ? v : c.Module.MeasuredCurrent(v);
-                        double raw = Math.Max(-2, Math.Min(2, physical / fullScale * 2));
-                        return Floats(raw * fullScale / 2, raw);
+                        // the ADC reads 0.5 % high and 1 mV over; the calibration held for the range (I0 at
+                        // 0x1100, V0 at 0x1F00, 0x200 apart) maps its reading back to volts or amps
+                        double raw = Math.Max(-2, Math.Min(2, physical / fullScale * 2 * 1.005 + 0.001));
+                        return Floats(Calibrated(nvm, (data[0] == 2 ? 0x1F00 : 0x1100) + 0x200 * data[1], raw, fullScale), raw);
                     }
                 case SET_V_RAMP:
                 case SWEEP_ENG:
@@ -204,6 +206,20 @@ namespace IvSystemStandIn
                 return Empty;
             }
             return null;
+        }
+
+        /// <summary>
+        /// A reading through the two-point calibration written at the address (type byte, count 4,
+        /// then low measured, low truth, high measured, high truth as little-endian floats), or
+        /// through the range's nominal scale while none is written.
+        /// </summary>
+        static double Calibrated(byte[] nvm, int at, double raw, double fullScale)
+        {
+            if (nvm[at + 1] != 4) return raw * fullScale / 2;
+            float lowMeasured = BitConverter.ToSingle(nvm, at + 2), lowTruth = BitConverter.ToSingle(nvm, at + 6);
+            float highMeasured = BitConverter.ToSingle(nvm, at + 10), highTruth = BitConverter.ToSingle(nvm, at + 14);
+            if (highMeasured == lowMeasured) return raw * fullScale / 2;
+            return lowTruth + (raw - lowMeasured) * (highTruth - lowTruth) / (highMeasured - lowMeasured);
         }
 
         byte[] Sweep(Channel c, double start, double stop, double step)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Fenmelin.Calibration;
 using Fenmelin.Database;
+using SolreNix.SystemB;
 using Xunit;
 using static Fenmelin.Tests.WindowDriver;
 
@@ -133,24 +134,135 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
-        public void PassFailResultShowsUntilTheBoardIsReset()
+        public void TestStartRunsAPassFailPlanWhoseResultShowsUntilTheBoardIsReset()
         {
             DataLayer dl = Connect();
             int typeId = NewBoard(dl, "31002");
             int planId = Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Visual inspection' TEST_PLAN_TYPE_NAME='Pass/Fail'/>").Value;
-            int boardId = Part.GetOutputChannelId(dl, "31002");
-            ActionsPermissionsManager apm = Admin(dl);
-            using (var form = new SimplePassFailTest(dl, apm, "Visual inspection", "31002", boardId, planId))
+            using (var start = StartAndLogIn())
             {
-                form.Show();
-                Click(form, "Pass");
+                Assert.Equal("Fenmelin Testing - admin", start.Text);
+                Find<TextBox>(start, "textBoxSerialNumber").Text = "31002";
+                Click(start, "Load Test Plans");
+                Assert.Equal("Visual inspection", Find<ComboBox>(start, "comboBoxTestPlans").Text);
+                Answer<SimplePassFailTest>(test => Click(test, "Pass"));
+                Click(start, "Begin Test");
             }
             using (var check = new PartTypeStatusCheck(dl, "31002"))
                 Assert.Equal("Passed", Find<Label>(check, "labelStatus").Text);
 
             System.Threading.Thread.Sleep(1100);
-            OutputChannelTestReset.Reset(apm, dl, boardId);
+            OutputChannelTestReset.Reset(Admin(dl), dl, Part.GetOutputChannelId(dl, "31002"));
             Assert.Equal(TestStatus.NoData, TestPlan.GetSimpleTestStatuses(dl, "31002")[planId].TestStatus);
+        }
+
+        /// <summary>The serial's calibration plan on the IV tester stand-in's 20 V range, connected to the tester through Find IV Systems.</summary>
+        static TestAndCalibration OpenCalibration(DataLayer dl, string serial)
+        {
+            int typeId = NewBoard(dl, serial);
+            dl.InsertRecord("insert into OUTPUT_CHANNEL_SCALE(OUTPUT_CHANNEL_SCALE_NAME, OUTPUT_CHANNEL_SCALE_TYPE_ID, OUTPUT_CHANNEL_TYPE_ID, OUTPUT_CHANNEL_SCALE_RANGE, PERCENTAGE_OF_FULL_SCALE_CALIBRATION_VERIFICATION, PERCENTAGE_OF_READING_CALIBRATION_VERIFICATION, MINIMUM_MEASUREMENT, MAXIMUM_MEASUREMENT) values('V1', 1, @0, 20, 0.01, 0.05, -15, 15)", typeId);
+            dl.InsertRecord("insert into OUTPUT_CHANNEL_SCALE(OUTPUT_CHANNEL_SCALE_NAME, OUTPUT_CHANNEL_SCALE_TYPE_ID, OUTPUT_CHANNEL_TYPE_ID, OUTPUT_CHANNEL_SCALE_RANGE, MINIMUM_MEASUREMENT, MAXIMUM_MEASUREMENT) values('I0', 2, @0, 20, 1, 8)", typeId);
+            string point = "<SCALE_TEST_POINT OUTPUT_CHANNEL_SCALE_NAME='V1' HVPS_PLUS='12' HVPS_MINUS='-22' READ_DMM='MEAS:VOLT:DC? 20' ";
+            Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Calibration' TEST_PLAN_TYPE_NAME='Calibration'>" +
+                point + "SCALE_TEST_POINT_NAME='V1 low' SCALE_TEST_POINT_TYPE_NAME='Calibration' VF='-8'/>" +
+                point + "SCALE_TEST_POINT_NAME='V1 high' SCALE_TEST_POINT_TYPE_NAME='Calibration' VF='8'/>" +
+                point + "SCALE_TEST_POINT_NAME='V1 at 5 V' SCALE_TEST_POINT_TYPE_NAME='Verification' VF='5' EXPECTED_CALIBRATED_READING='5' EXPECTED_CALIBRATED_READING_TOLERANCE='0.01'/>" +
+                point + "SCALE_TEST_POINT_NAME='V1 at 10 V' SCALE_TEST_POINT_TYPE_NAME='Accuracy' VF='10' LOWER_LIMIT='9.99' UPPER_LIMIT='10.01' USE_CALIBRATED_LIMITS='True'/>" +
+                "<TEST_RAMP TEST_RAMP_NAME='I0 ramp' SCALE_UNDER_TEST='I0' RAMP_VOLTAGE_SCALE='V1' RAMP_CURRENT_SCALE='I0' RAMP_START_VOLTAGE='0' RAMP_END_VOLTAGE='30' RAMP_POINTS='10'/></TEST_PLAN>");
+
+            var form = new TestAndCalibration(dl, Admin(dl), serial, new CTFUSB());
+            form.Show();
+            Answer<FindIvSystems>(f => { Find<TextBox>(f, "textBoxAddress").Text = "127.0.0.1"; Click(f, "Connect"); });
+            form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "IV System").DropDownItems[0].PerformClick();
+            Find<ListView>(form, "listViewTestPlans").Items[0].Selected = true;
+            return form;
+        }
+
+        static TestStart StartAndLogIn()
+        {
+            Answer<Fenmelin.UI.LoginForm>(login =>
+            {
+                Find<TextBox>(login, "textBoxUserName").Text = "admin";
+                Click(login, "Login");
+            });
+            var start = new TestStart();
+            start.Show();
+            return start;
+        }
+
+        static void SelectScale(TestAndCalibration form, string scale)
+        {
+            Find<ListView>(form, "listViewScales").Items.Cast<ListViewItem>().Single(i => i.Text == scale).Selected = true;
+        }
+
+        static void ShowTab(TestAndCalibration form, string tab)
+        {
+            TabControl tabs = Find<TabControl>(form, "tabControlTests");
+            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == tab);
+            Application.DoEvents();
+        }
+
+        static TestStatus ReadTestPoint(DataLayer dl, TestAndCalibration form, string serial)
+        {
+            ShowTab(form, "Test Points");
+            var points = Find<DataGridView>(form, "dataGridViewTestPoints");
+            points.CurrentCell = points[0, 0];
+            Click(form, "buttonRead");
+            return ScaleTestPoint.GetTestPointStatuses(dl, serial)[((ScaleTestPoint)points.Rows[0].Tag).DatabaseId].TestStatus;
+        }
+
+        [Fact]
+        public void CalibrationWrittenToTheTesterBringsAFailingPointWithinItsLimits()
+        {
+            DataLayer dl = Connect();
+            using (TestAndCalibration form = OpenCalibration(dl, "41001"))
+            {
+                SelectScale(form, "V1");
+                Assert.Equal(TestStatus.HAS_NOT_PASSED, ReadTestPoint(dl, form, "41001"));
+
+                ShowTab(form, "Calibration");
+                var calibration = Find<DataGridView>(form, "dataGridViewCalibrationPoints");
+                calibration.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Calibrate Scale").PerformClick();
+                ShowTab(form, "Verification");
+                var verification = Find<DataGridView>(form, "dataGridViewVerificationPoints");
+                verification.CurrentCell = verification[0, 0];
+                Click(form, "buttonVerify");
+                Assert.Equal(true, verification["VerificationPassedColumn", 0].Value);
+                Assert.Equal(TestStatus.HAS_PASSED, ReadTestPoint(dl, form, "41001"));
+            }
+
+            var bci = new BlockingCommandInterpreter(System.Net.IPAddress.Loopback, 15457);
+            var written = ReadIvCalibrationCommand.ParseResponses(new System.Collections.Generic.Dictionary<CalibrationLocation, System.Collections.Generic.List<CommandResponse>> {
+                { CalibrationLocation.GetLocation("V1"), ReadIvCalibrationCommand.GetCalibration(0, CalibrationLocation.GetLocation("V1")).Select(c => bci.Execute((UdpCommand)c)).ToList() } });
+            bci.Close();
+            using (var viewer = new CalibrationViewer(dl))
+            {
+                viewer.Show();
+                DataWindow boards = All<DataWindow>(viewer).Single(w => w.Columns.Contains("OUTPUT_CHANNEL_SERIAL_NUMBER"));
+                Assert.Contains(Enumerable.Range(0, boards.RowCount).Select(r => boards["OUTPUT_CHANNEL_SERIAL_NUMBER", r].Value), v => "41001".Equals(v));
+            }
+            var record = new DataStore(dl, "select a.* from CALIBRATION_RECORD a, OUTPUT_CHANNEL b where a.OUTPUT_CHANNEL_ID = b.OUTPUT_CHANNEL_ID and b.OUTPUT_CHANNEL_SERIAL_NUMBER = @0");
+            Assert.Equal(1, record.Retrieve("41001"));
+            Assert.Equal(written.calibrations[CalibrationLocation.GetLocation("V1")].HighPoint.MeasuredValue, record.GetDouble("RAW_ADC_VOLTAGE_HIGH", 0, 0), 4);
+        }
+
+        [Fact]
+        public void RampStoresItsResultAndReadings()
+        {
+            DataLayer dl = Connect();
+            using (TestAndCalibration form = OpenCalibration(dl, "41002"))
+            {
+                SelectScale(form, "I0");
+                ShowTab(form, "Ramps");
+                var ramps = Find<DataGridView>(form, "dataGridViewTestRamps");
+                ramps.CurrentCell = ramps[0, 0];
+                Click(form, "buttonRunRamp");
+            }
+            var readings = new DataStore(dl, @"select b.TEST_RAMP_RESULT_INDEX from TEST_RAMP_RESULT a, TEST_READING b, OUTPUT_CHANNEL c
+                                                where a.TEST_RAMP_RESULT_ID = b.TEST_RAMP_RESULT_ID and b.OUTPUT_CHANNEL_ID = c.OUTPUT_CHANNEL_ID and c.OUTPUT_CHANNEL_SERIAL_NUMBER = @0");
+            Assert.Equal(22, readings.Retrieve("41002"));
+            Assert.Equal(11, Enumerable.Range(0, 22).Max(r => readings.GetInt("TEST_RAMP_RESULT_INDEX", r, 0)));
+            Assert.Equal(TestStatus.Fail, TestRamp.GetRampTestStatuses(dl, "41002").Values.Single().TestStatus);
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Windows.Forms;
-using Fenmelin.Data;
+using Fenmelin.Database;
 using SolreNix.SystemB;
 using SolreNix.SystemB.Communication.Data;
 using Fenmelin.UI;
@@ -357,6 +357,7 @@ namespace Fenmelin.Calibration
 				// NaN values are stored as 0.
 				TestReading.InsertTestReading(_dl, testRampResultId, i, outputChannelId, testPoint.VoltageScaleId, float.IsNaN(p.Voltage) ? 0.0f : p.Voltage, this._softwareVersionNumber, this._firmwareVersionNumber);
 				TestReading.InsertTestReading(_dl, testRampResultId, i, outputChannelId, testPoint.CurrentScaleId, float.IsNaN(p.Current) ? 0.0f : p.Current, this._softwareVersionNumber, this._firmwareVersionNumber);
+				i++;
 			}
 
 			FunctionalSuite suite = new FunctionalSuite(_dl, testRampResultId, scale, points);

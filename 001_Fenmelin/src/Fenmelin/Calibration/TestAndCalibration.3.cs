@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
+using Fenmelin.Database;
 using SolreNix.SystemB;
 using Fenmelin.UI;
 

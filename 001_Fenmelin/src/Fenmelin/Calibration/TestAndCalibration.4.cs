@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using Fenmelin.IesVu30Bd;
 using SolreNix;
-using Fenmelin.Utilities; using Fenmelin.Database; using Fenmelin.Network;
+using Fenmelin.Database;
 using Fenmelin.UI;
 using SolreNix.SystemB;
 

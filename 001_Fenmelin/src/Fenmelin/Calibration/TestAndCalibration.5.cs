@@ -1,18 +1,9 @@
 using Fenmelin.Database;
-using Fenmelin.IO;
-using Fenmelin.IO.Instrument;
-using Fenmelin.IO.Instrument.Channel;
 
 using SolreNix.SystemB.Communication;
 using SolreNix.SystemB.Communication.Data;
 using Fenmelin.Properties;
 using Fenmelin.UI;
-using Framework.Adapters.SerialPort;
-using Framework.Utilities.FrameworkFactory;
-using Framework.Utilities.FrameworkFactory.Interface;
-using Hardware.Instrument.NiDaqmx;
-using Hardware.Instrument.PowerSupply;
-using NationalInstruments.DAQmx;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;

@@ -9,18 +9,12 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Fenmelin.Agilent;
 using Fenmelin.Calibration;
-using Fenmelin.Communication;
 using Fenmelin.Database;
-using Fenmelin.Database.Calibration;
 using Fenmelin.UI;
 using Fenmelin.Hardware;
 using SolreNix;
-using SolreNix.Commands;
 using SolreNix.SystemB;
-using SolreNix.SystemB.Commands;
 using SolreNix.SystemB.Communication;
-using Fenmelin.Test.TestData;
-using Fenmelin.Utilities;
 
 namespace Fenmelin.Calibration
 {
