@@ -40,7 +40,8 @@ namespace Fenmelin.Tests
         /// recipe, task and their executions, the IV CURVE test execution, the result with its
         /// points, and DataAnalyzer's analysis of it. Returns the IV_RESULT_ID.
         /// </summary>
-        public static int StoreRecipeRun(BaseDb dl, string recipe, string dut, bool lightsOn)
+        public static int StoreRecipeRun(BaseDb dl, string recipe, string dut, bool lightsOn,
+            Dictionary<int, Dictionary<string, string>> moduleParameters = null)
         {
             int recipeId = dl.InsertRecord("insert into RECIPE (RECIPE_NAME, RECIPE_VERSION, RECIPE_ARCHIVED, RECIPE_TIMESTAMP) values (@0, 1, 0, @1)", recipe, DateTime.Now);
             int taskId = dl.InsertRecord("insert into TASK (RECIPE_ID, ORDER_ID, TASK_DESCRIPTION, TASK_TIMESTAMP) values (@0, 0, @1, @2)", recipeId, "Soak", DateTime.Now);
@@ -57,7 +58,7 @@ namespace Fenmelin.Tests
             foreach (MeasurementPoint point in points)
                 point.Save(dl, result, false);
             DataAnalyzer.PerformAnalysis(dl, lightsOn, points, result, SystemCommand.INTERVAL_IV, 2, lightsOn ? 1000 : 0, 1.6,
-                new Dictionary<int, Dictionary<string, string>>(), null);
+                moduleParameters ?? new Dictionary<int, Dictionary<string, string>>(), null);
             return result;
         }
 
@@ -224,6 +225,26 @@ namespace Fenmelin.Tests
             Assert.Matches("^Isc,9,(8\\.99|9\\.00)[^,]*,[^,]*,pass$", report.Single(l => l.StartsWith("Isc,")));
             Assert.EndsWith(",fail", report.Single(l => l.StartsWith("Voc,")));
             Assert.Equal(report.Count(l => l.EndsWith(",fail")), failures);
+        }
+
+        [Fact]
+        public void DarkIvResultIsAnalysedByTheDarkIvPlugIn()
+        {
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DarkIvAnalysis.dll"), @"c:\Fenmelin\Analysis\DarkIvAnalysis.dll", true);
+            DataLayer dl = Connect();
+            string dut = "DARK-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var channel2 = new Dictionary<string, string> { { "subID", dut }, { "serverConnection", SystemInitializer.GetUnifiedDatabaseConnectionString() } };
+
+            int result = StoreRecipeRun(dl, "Dark " + dut, dut, false, new Dictionary<int, Dictionary<string, string>> { { 2, channel2 } });
+
+            var analysis = new DataStore(dl, @"select a.IV_ANALYSIS_TYPE, s.PARAMETER_NAME, p.IV_ANALYSIS_PARAMETER_FIT_VALUE from IV_ANALYSIS a, IV_ANALYSIS_PARAMETER p, SETUP_PARAMETER s
+                where a.IV_RESULT_ID = @0 and p.IV_ANALYSIS_ID = a.IV_ANALYSIS_ID and s.PARAMETER_ID = p.PARAMETER_ID order by s.PARAMETER_NAME");
+            Assert.Equal(2, analysis.Retrieve(result));
+            Assert.Equal("DotNET DarkIV", analysis.GetString("IV_ANALYSIS_TYPE", 0));
+            Assert.Equal("Temperature", analysis.GetString("PARAMETER_NAME", 0));
+            Assert.Equal(25.0, analysis.GetDouble("IV_ANALYSIS_PARAMETER_FIT_VALUE", 0, 0));
+            Assert.Equal("WorkFlowID", analysis.GetString("PARAMETER_NAME", 1));
+            Assert.Equal(result, analysis.GetDouble("IV_ANALYSIS_PARAMETER_FIT_VALUE", 1, 0));
         }
 
         [Fact]

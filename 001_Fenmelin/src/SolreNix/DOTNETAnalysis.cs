@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.ComponentModel.Composition;
+using SolreNix.SystemB.Communication.Data;
 
 namespace SolreNix
 {
@@ -67,6 +69,29 @@ namespace SolreNix
             // updateAnalysisParameters.
             _parameters = new List<Fenmelin.AnalysisParameter>();
             this.AnalyzerName = "DotNET DarkIV";
+        }
+
+        /// <summary>
+        /// The analyzer MEF creates to export AnalyzeDarkIv.
+        /// </summary>
+        public DOTNETAnalysis()
+            : this(new List<float>(), new List<float>(), new List<Fenmelin.AnalysisParameter>())
+        {
+        }
+
+        /// <summary>
+        /// The dark IV analysis DataAnalyzer imports from c:\Fenmelin\Analysis\DarkIvAnalysis.dll:
+        /// loads the curve and takes the channel's module parameters as the custom parameters.
+        /// </summary>
+        [Export("DarkIvAnalysis")]
+        public Fenmelin.DataAnalyzer AnalyzeDarkIv(List<MeasurementPoint> points,
+            Dictionary<string, Fenmelin.AnalysisParameter> customParameterValues, Dictionary<string, string> moduleParameters)
+        {
+            List<float> voltages, currents;
+            MeasurementPoint.MeasurementPointsToLists(points, out voltages, out currents);
+            loadIV(voltages, currents);
+            loadCustomParameters(moduleParameters);
+            return this;
         }
 
         #endregion
