@@ -129,20 +129,22 @@ namespace Fenmelin.Tests
             int result = StoreRecipeRun(dl, "ModCal " + dut, dut, true);
             using (var types = new EditModuleTypes(dl))
             {
+                var table = WindowDriver.Find<DataWindow>(types, "dwTable");
                 foreach (var row in new[] { new object[] { dut + " DUT", "0.0005", "-0.003", "-0.004", "1", "0" }, new object[] { dut + " REF", "0.0005", "-0.003", "-0.004", "0", "1" } })
                 {
-                    int r = types.dwTable.Insert();
+                    int r = table.Insert();
                     for (int c = 0; c < row.Length; c++)
-                        types.dwTable[c + 1, r].Value = row[c];
+                        table[c + 1, r].Value = row[c];
                 }
-                types.dwTable.Save();
+                table.Save();
             }
             using (var mismatches = new EditSpectralMismatchTypes(dl))
             {
-                int r = mismatches.dwTable.Insert();
-                mismatches.dwTable[1, r].Value = dut;
-                mismatches.dwTable[2, r].Value = "1.0";
-                mismatches.dwTable.Save();
+                var table = WindowDriver.Find<DataWindow>(mismatches, "dwTable");
+                int r = table.Insert();
+                table[1, r].Value = dut;
+                table[2, r].Value = "1.0";
+                table.Save();
             }
             var type = new DataStore(dl, "select MODULE_TYPE_ID from MODULE_TYPE where MODULE_TYPE_NAME = @0");
             type.Retrieve(dut + " REF");
