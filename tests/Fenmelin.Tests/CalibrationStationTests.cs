@@ -11,8 +11,16 @@ using static Fenmelin.Tests.WindowDriver;
 namespace Fenmelin.Tests
 {
     /// <summary>The calibration station's windows on the FenmelinCalibration database of the SQL Server stand-in.</summary>
-    public class CalibrationStationTests
+    public class CalibrationStationTests : IDisposable
     {
+        /// <summary>Leaves the shared IV tester stand-in in automatic mode, as the other tests expect it.</summary>
+        public void Dispose()
+        {
+            var bci = new BlockingCommandInterpreter(System.Net.IPAddress.Loopback, 15457);
+            bci.Execute(new EnterModeCommand(IvSystemMode.Automatic));
+            bci.Close();
+        }
+
         static DataLayer Connect()
         {
             var dl = new DataLayer();

@@ -80,6 +80,19 @@ namespace Fenmelin.Database
 
         public void Save()
         {
+            // Mono commits a value typed into the grid's new row without raising
+            // CellValueChanged, so a value the grid shows and the buffer lacks is copied first.
+            EndEdit();
+            for (int row = 0; row < Math.Min(Ds.Count(), RowCount); row++)
+            {
+                foreach (DataGridViewColumn column in Columns)
+                {
+                    if (Ds.GetObject(column.Name, row) == null && !String.IsNullOrEmpty(Convert.ToString(this[column.Index, row].Value)))
+                    {
+                        CellChangedHandler(this, new DataGridViewCellEventArgs(column.Index, row));
+                    }
+                }
+            }
             Ds.Save();
         }
 
@@ -111,8 +124,8 @@ namespace Fenmelin.Database
 
         private void InsertHandler(Object sender, DataGridViewRowEventArgs e)
         {
-            // Mono also raises UserAddedRow for the blank new row of an empty grid, which no user
-            // filled: a buffer row is added only when the grid holds more rows than the buffer.
+            // Mono raises UserAddedRow for the grid's blank new row before anything is typed in it:
+            // a buffer row is added only when the grid holds more rows than the buffer.
             if (e != null && Ds.Count() >= Rows.Count - 1)
             {
                 return;
@@ -176,6 +189,12 @@ namespace Fenmelin.Database
         {
             if (e.RowIndex >= 0 && _retrieving == false)
             {
+                // A value typed into the grid's new row adds its buffer row if Mono raised no
+                // UserAddedRow for it.
+                if (e.RowIndex >= Ds.Count())
+                {
+                    InsertHandler(null, null);
+                }
                 String columnName = this.Columns[e.ColumnIndex].Name;
                 if (_lookups.ContainsKey(columnName))
                 {
