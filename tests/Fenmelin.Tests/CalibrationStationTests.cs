@@ -272,5 +272,39 @@ namespace Fenmelin.Tests
             Assert.Equal(11, Enumerable.Range(0, 22).Max(r => readings.GetInt("TEST_RAMP_RESULT_INDEX", r, 0)));
             Assert.Equal(TestStatus.Fail, TestRamp.GetRampTestStatuses(dl, "41002").Values.Single().TestStatus);
         }
+
+        [Fact]
+        public void TemperaturePointsAreReadAndTheirCalibrationWritten()
+        {
+            DataLayer dl = Connect();
+            int typeId = NewBoard(dl, "41003");
+            dl.InsertRecord("insert into OUTPUT_CHANNEL_SCALE(OUTPUT_CHANNEL_SCALE_NAME, OUTPUT_CHANNEL_SCALE_TYPE_ID, OUTPUT_CHANNEL_TYPE_ID, OUTPUT_CHANNEL_SCALE_RANGE) values('TC', 3, @0, 200)", typeId);
+            string point = "<SCALE_TEST_POINT OUTPUT_CHANNEL_SCALE_NAME='TC' SCALE_TEST_POINT_TYPE_NAME='TC Reading' ABSOLUTE_TEST_POINT_TOLERANCE='5' REPEAT_COUNT='2' IS_CALIBRATION_POINT='True' ";
+            Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Temperature' TEST_PLAN_TYPE_NAME='Calibration'>" +
+                point + "SCALE_TEST_POINT_NAME='TC 20' VF='20'/>" + point + "SCALE_TEST_POINT_NAME='TC 30' VF='30'/></TEST_PLAN>");
+
+            using (var form = new TestAndCalibration(dl, Admin(dl), "41003", new CTFUSB()))
+            {
+                form.Show();
+                Answer<FindIvSystems>(f => { Find<TextBox>(f, "textBoxAddress").Text = "127.0.0.1"; Click(f, "Connect"); });
+                form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "IV System").DropDownItems[0].PerformClick();
+                Find<ListView>(form, "listViewTestPlans").Items[0].Selected = true;
+                SelectScale(form, "TC");
+                ShowTab(form, "Temperature");
+                var grid = Find<DataGridView>(form, "dataGridViewTempCal");
+                var cellClick = typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                for (int row = 0; row < 2; row++)
+                    cellClick.Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns["ColumnRunPoint"].Index, row) });
+                Assert.InRange(Convert.ToDouble(grid["RawTemperatureMeasurement", 0].Value), 20, 30);
+
+                var program = grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "toolStripMenuItemProgramTempCalibration");
+                typeof(ToolStrip).GetMethod("OnItemClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                                 .Invoke(grid.ContextMenuStrip, new object[] { new ToolStripItemClickedEventArgs(program) });
+            }
+            var record = new DataStore(dl, @"select a.REFERENCE_VALUE_LOW, a.REFERENCE_VALUE_HIGH from CALIBRATION_RECORD a, OUTPUT_CHANNEL b
+                                              where a.OUTPUT_CHANNEL_ID = b.OUTPUT_CHANNEL_ID and b.OUTPUT_CHANNEL_SERIAL_NUMBER = @0");
+            Assert.Equal(1, record.Retrieve("41003"));
+            Assert.Equal(-200, record.GetDouble("REFERENCE_VALUE_LOW", 0, 0), 3);
+        }
     }
 }
