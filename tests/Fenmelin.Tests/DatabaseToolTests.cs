@@ -103,5 +103,25 @@ namespace Fenmelin.Tests
                 Assert.Equal(1, Reported("select count(*) from RECIPE_EXECUTION where RECIPE_EXECUTION_ID = @0", recipeExecution));
             }
         }
+
+        [Fact]
+        public void PopulateSubIdsListsTheModulesScannedForTheChamberAndContinueHandsThemOn()
+        {
+            DataLayer dl = Connect("Fenmelin");
+            Chamber chamber = ChamberTests.Chamber1049("SubIdChamber", dl);
+            dl.Execute("update CHAMBER set CHAMBER_EQUIPMENT_ID = 1 where CHAMBER_CUSTOMER_NAME = @0", chamber.Name);
+            chamber.ApplicationCofiguration.DutIdPopulationConnectionString = @"Server=.\SQLEXPRESS;Database=Fenmelin;User ID=fenmelin;Password=fenmelin";
+            chamber.ApplicationCofiguration.DutIdPopulationStoredProcedureName = "GetMultiModuleIVSystemData";
+
+            using (var dialog = new PreTestConditioning(chamber))
+            {
+                dialog.Show();
+                Application.DoEvents();
+                Assert.Equal(6, Find<DataGridView>(dialog, "customerParametersDataGrid").Rows.Count);
+                Click(dialog, "Continue Test");
+                Assert.Equal(new[] { "SN240117-01", "SN240117-02", "SN240117-03", "SN240117-04", "SN240117-05", "SN240117-06" },
+                    dialog.DATA.Values.Select(row => row[0]));
+            }
+        }
     }
 }

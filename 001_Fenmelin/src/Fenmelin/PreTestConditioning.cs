@@ -238,7 +238,7 @@ namespace Fenmelin
         }
         public static void Main()
         {
-            Fenmelin.Chamber tesiChamber = new Chamber(ChamberArchetypeEnum.VirtualSn1004,Fenmelin.SolreNix_System.IvSystemModelEnum.Iv101,null,"Fenmelin LS1","Fenmelin LS1","10.1.183.145",12345,"");
+            Fenmelin.Chamber tesiChamber = new Chamber(ChamberArchetypeEnum.VirtualSn1004,Fenmelin.SolreNix_System.IvSystemModelEnum.Iv101,null,"Fenmelin LS1","Fenmelin LS1",SystemInitializer.GetConfigurationString("DUT_ID_POPULATION_IV_SYSTEM_IP_ADDRESS"),12345,"");
             Fenmelin.Database.DataLayer Dl = new Fenmelin.Database.DataLayer();
             Dl.IntializeDatabaseConnection("Server=.\\SQLEXPRESS;Database=Fenmelin;User ID=reluserrw;Password=<password>;MultipleActiveResultSets=true;");
             ApplicationConfiguration ac = new ApplicationConfiguration();

@@ -608,21 +608,16 @@ GO
 -- Stored procedures
 
 -- PreTestConditioning (settings DUT_ID_POPULATION_CONNECTION_STRING / DUT_ID_POPULATION_SP_NAME):
--- the scan-station DUT ids of the chamber with this equipment id, with the time each was
--- entered; the caller reads column 0 as a string and column 1 as a datetime.
+-- the sub ids of the modules scanned in at the scan station for this equipment id
+-- (SCAN_STATION_SUB_ID, below), in the order they were scanned; the caller reads column 0 as a
+-- string and column 1 as a datetime.
 CREATE PROCEDURE GetMultiModuleIVSystemData @pEquipmentID int
 AS
-SELECT d.DUT_ID AS SUB_ID,
-       MAX(d.DUT_ID_TIMESTAMP) AS SCANNED_TIME
-  FROM DUT_ID d, TASK_EXECUTION t, RECIPE_EXECUTION r, CHAMBER c
- WHERE d.TASK_EXECUTION_ID = t.TASK_EXECUTION_ID
-   AND t.RECIPE_EXECUTION_ID = r.RECIPE_EXECUTION_ID
-   AND r.CHAMBER_ID = c.CHAMBER_ID
-   AND c.CHAMBER_EQUIPMENT_ID = @pEquipmentID
-   AND d.DUT_ID IS NOT NULL
-   AND d.DUT_ID NOT LIKE 'Channel _'
- GROUP BY d.DUT_ID
- ORDER BY MAX(d.DUT_ID_TIMESTAMP) DESC;
+SELECT s.SUB_ID,
+       s.SCANNED_TIME
+  FROM SCAN_STATION_SUB_ID s
+ WHERE s.EQUIPMENT_ID = @pEquipmentID
+ ORDER BY s.SCANNED_TIME, s.SUB_ID;
 GO
 
 -- SolreNix/DOTNETAnalysis.cs and RalmeRelDarkIVDataAnalyzer.cs (default name; custom parameter
@@ -667,4 +662,28 @@ ALTER TABLE IV_TEST_EXECUTION ADD sync_timestamp datetime NULL;
 ALTER TABLE IV_RESULT ADD sync_timestamp datetime NULL;
 ALTER TABLE IV_DATA ADD sync_timestamp datetime NULL;
 ALTER TABLE IV_ANALYSIS ADD sync_timestamp datetime NULL;
+GO
+
+-- The scan station's side of Populate SubIDs (PreTestConditioning.cs): each module scanned in for
+-- a piece of equipment, read by GetMultiModuleIVSystemData. A chamber's equipment id is
+-- CHAMBER.CHAMBER_EQUIPMENT_ID of its row (found by CHAMBER_CUSTOMER_NAME); the shipped chamber
+-- LS1 (001_Fenmelin/systems.xml) and the chamber of PreTestConditioning.Main are equipment 1.
+-- Another chamber gets one with: update CHAMBER set CHAMBER_EQUIPMENT_ID = n where
+-- CHAMBER_CUSTOMER_NAME = 'its name'.
+CREATE TABLE SCAN_STATION_SUB_ID (
+    EQUIPMENT_ID int NOT NULL,
+    SUB_ID nvarchar(15) NOT NULL,
+    SCANNED_TIME datetime NOT NULL,
+    PRIMARY KEY (EQUIPMENT_ID, SUB_ID)
+)
+GO
+
+INSERT INTO CHAMBER (CHAMBER_CUSTOMER_NAME, CHAMBER_EQUIPMENT_ID, CHAMBER_TIMESTAMP) VALUES ('LS1', 1, GETDATE());
+INSERT INTO CHAMBER (CHAMBER_CUSTOMER_NAME, CHAMBER_EQUIPMENT_ID, CHAMBER_TIMESTAMP) VALUES ('Fenmelin LS1', 1, GETDATE());
+INSERT INTO SCAN_STATION_SUB_ID (EQUIPMENT_ID, SUB_ID, SCANNED_TIME) VALUES (1, 'SN240117-01', '2026-01-17 08:01:00');
+INSERT INTO SCAN_STATION_SUB_ID (EQUIPMENT_ID, SUB_ID, SCANNED_TIME) VALUES (1, 'SN240117-02', '2026-01-17 08:02:00');
+INSERT INTO SCAN_STATION_SUB_ID (EQUIPMENT_ID, SUB_ID, SCANNED_TIME) VALUES (1, 'SN240117-03', '2026-01-17 08:03:00');
+INSERT INTO SCAN_STATION_SUB_ID (EQUIPMENT_ID, SUB_ID, SCANNED_TIME) VALUES (1, 'SN240117-04', '2026-01-17 08:04:00');
+INSERT INTO SCAN_STATION_SUB_ID (EQUIPMENT_ID, SUB_ID, SCANNED_TIME) VALUES (1, 'SN240117-05', '2026-01-17 08:05:00');
+INSERT INTO SCAN_STATION_SUB_ID (EQUIPMENT_ID, SUB_ID, SCANNED_TIME) VALUES (1, 'SN240117-06', '2026-01-17 08:06:00');
 GO
