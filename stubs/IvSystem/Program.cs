@@ -2,7 +2,8 @@
 // one: it listens for System B command datagrams on 127.0.0.1:15457 (or --address), answers each
 // as the project's parsers read it (RTC echoed, long answers split into fragments), measures a
 // one-diode PV module per channel, keeps what is written (NVM, calibrations, MAC, settings),
-// and sends heartbeats and tracking data to the PC's listener on 127.0.0.1:15477.
+// and sends heartbeats and tracking data to the PC's listener on 127.0.0.1:15477. The calibration
+// bench's supplies (the NI-488.2 stand-in) send what they force to its bench port, 15458.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +38,7 @@ namespace IvSystemStandIn
     class Tester
     {
         public IPAddress Address = IPAddress.Loopback;
-        public int CommandPort = 15457, ListenerPort = 15477, HeartbeatSeconds = 5;
+        public int CommandPort = 15457, ListenerPort = 15477, BenchPort = 15458, HeartbeatSeconds = 5;
         public byte Model = 1;
 
         // SysCmd codes, as the project's SystemCommand enum numbers them
@@ -57,6 +58,8 @@ namespace IvSystemStandIn
         readonly object _lock = new object();
         readonly Random _noise = new Random(1);
         UdpClient _socket;
+        // the volts and amps a bench supply forces on the channel terminals while its output is on
+        double[] _forced;
 
         byte _mode;
         byte[] _mac = { 0x00, 0x50, 0xC2, 0xF7, 0xC0, 0x01 };
@@ -70,6 +73,7 @@ namespace IvSystemStandIn
             for (int i = 0; i < _channels.Length; i++) _channels[i].Module.Isc = 9.2 - 0.05 * i;
             _socket = new UdpClient(new IPEndPoint(Address, CommandPort));
             new Thread(Unsolicited) { IsBackground = true }.Start();
+            new Thread(Bench) { IsBackground = true }.Start();
             Console.WriteLine("IV tester stand-in on " + Address + ":" + CommandPort + ", heartbeats to 127.0.0.1:" + ListenerPort);
             while (true)
             {
@@ -170,11 +174,12 @@ namespace IvSystemStandIn
                     }
                 case READ:
                     {
-                        double v = c.OutputOn ? c.SetVoltage : c.OperatingVoltage;
-                        if (data.Length < 3) return Point(v, c.Module.MeasuredCurrent(v));
+                        double v = _forced != null ? _forced[0] : c.OutputOn ? c.SetVoltage : c.OperatingVoltage;
+                        double i = _forced != null ? _forced[1] : c.Module.MeasuredCurrent(v);
+                        if (data.Length < 3) return Point(v, i);
                         // chip 1 current, 2 voltage; the raw value is the ADC voltage of the range
                         double fullScale = data[0] == 2 ? new[] { 250.0, 20, 2 }[Math.Min((int)data[1], 2)] : new[] { 20.0, 5, 1, 0.1, 0.01, 0.001, 0.0001 }[Math.Min((int)data[1], 6)];
-                        double physical = data[0] == 2 ? v : c.Module.MeasuredCurrent(v);
+                        double physical = data[0] == 2 ? v : i;
                         // the ADC reads 0.5 % high and 1 mV over; the calibration held for the range (I0 at
                         // 0x1100, V0 at 0x1F00, 0x200 apart) maps its reading back to volts or amps
                         double raw = Math.Max(-2, Math.Min(2, physical / fullScale * 2 * 1.005 + 0.001));
@@ -212,6 +217,23 @@ namespace IvSystemStandIn
                 return Empty;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The bench supplies' messages: two doubles, the volts and amps one forces on the channel
+        /// terminals while its output is on, or none when it is off.
+        /// </summary>
+        void Bench()
+        {
+            var bench = new UdpClient(new IPEndPoint(Address, BenchPort));
+            while (true)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                byte[] message;
+                try { message = bench.Receive(ref from); }
+                catch (SocketException) { continue; }
+                lock (_lock) _forced = message.Length < 16 ? null : new[] { BitConverter.ToDouble(message, 0), BitConverter.ToDouble(message, 8) };
+            }
         }
 
         /// <summary>

@@ -4,11 +4,13 @@
 // an Agilent E3631A at 6 and an Agilent B2900 at 23; any other address has no listener and a
 // write to it throws. Each answers the SCPI the project writes: a supply keeps what is set, and
 // while its output is on it publishes its volts and amps in this process's "PV source" data slot
-// (what the RDE simulator's input reads); the multimeter measures that source, or, with none on,
-// the IV tester stand-in's channel whose output is on, asked over its UDP protocol.
+// (what the RDE simulator's input reads) and sends them to the IV tester stand-in, whose channel
+// they force; the multimeter measures that source, or, with none on, the IV tester stand-in's
+// channel whose output is on, asked over its UDP protocol.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 
@@ -95,12 +97,23 @@ namespace NationalInstruments.NI4882
             else if (command.StartsWith("OUTP ")) _output = command.EndsWith("ON") || command.EndsWith(" 1");
             else if (command.StartsWith("MEAS") && command.Contains("VOLT")) return Device.Number(_output ? _volts : 0);
             else if (command.StartsWith("MEAS") && command.Contains("CURR")) return Device.Number(_output ? _amps : 0);
-            if (_output) AppDomain.CurrentDomain.SetData("PV source", _published = new[] { _volts, _amps });
-            else if (_published != null && AppDomain.CurrentDomain.GetData("PV source") == _published) AppDomain.CurrentDomain.SetData("PV source", null);
+            if (_output) Publish(_published = new[] { _volts, _amps });
+            else if (_published != null && AppDomain.CurrentDomain.GetData("PV source") == _published) Publish(null);
             return null;
         }
 
         double[] _published;
+
+        /// <summary>
+        /// Sets the PV source, and hands it to the IV tester stand-in's bench port (UDP 15458) as
+        /// the volts and amps its channel's terminals are wired to (two doubles; none when off).
+        /// </summary>
+        static void Publish(double[] source)
+        {
+            AppDomain.CurrentDomain.SetData("PV source", source);
+            byte[] message = source == null ? new byte[0] : BitConverter.GetBytes(source[0]).Concat(BitConverter.GetBytes(source[1])).ToArray();
+            using (var udp = new UdpClient()) udp.Send(message, message.Length, new IPEndPoint(IPAddress.Loopback, 15458));
+        }
     }
 
     /// <summary>A Fluke 8845A: MEASure, CONFigure/FUNCtion, READ?, FETCh?; ranges and integration are accepted.</summary>

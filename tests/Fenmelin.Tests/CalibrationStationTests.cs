@@ -177,7 +177,12 @@ namespace Fenmelin.Tests
                 point + "SCALE_TEST_POINT_NAME='V1 at 5 V' SCALE_TEST_POINT_TYPE_NAME='Verification' VF='5' EXPECTED_CALIBRATED_READING='5' EXPECTED_CALIBRATED_READING_TOLERANCE='0.01'/>" +
                 point + "SCALE_TEST_POINT_NAME='V1 at 10 V' SCALE_TEST_POINT_TYPE_NAME='Accuracy' VF='10' LOWER_LIMIT='9.99' UPPER_LIMIT='10.01' USE_CALIBRATED_LIMITS='True'/>" +
                 "<TEST_RAMP TEST_RAMP_NAME='I0 ramp' SCALE_UNDER_TEST='I0' RAMP_VOLTAGE_SCALE='V1' RAMP_CURRENT_SCALE='I0' RAMP_START_VOLTAGE='0' RAMP_END_VOLTAGE='30' RAMP_POINTS='10'/></TEST_PLAN>");
+            return Open(dl, serial);
+        }
 
+        /// <summary>Test and Calibration for the serial, connected to the IV tester stand-in through Find IV Systems, on its first test plan.</summary>
+        static TestAndCalibration Open(DataLayer dl, string serial)
+        {
             var form = new TestAndCalibration(dl, Admin(dl), serial, new CTFUSB());
             form.Show();
             Answer<FindIvSystems>(f => { Find<TextBox>(f, "textBoxAddress").Text = "127.0.0.1"; Click(f, "Connect"); });
@@ -210,6 +215,25 @@ namespace Fenmelin.Tests
             Application.DoEvents();
         }
 
+        /// <summary>Clicks a context menu's item, which raises the menu's ItemClicked as the user's click does.</summary>
+        static void ClickItem(ContextMenuStrip menu, string name)
+        {
+            ToolStripItem item = menu.Items.Cast<ToolStripItem>().Single(i => i.Name == name);
+            typeof(ToolStrip).GetMethod("OnItemClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                             .Invoke(menu, new object[] { new ToolStripItemClickedEventArgs(item) });
+        }
+
+        /// <summary>The calibration of channel 1's scale, read back from the IV tester stand-in.</summary>
+        static TwoPointCalibration WrittenCalibration(string scale)
+        {
+            CalibrationLocation location = CalibrationLocation.GetLocation(scale);
+            var bci = new BlockingCommandInterpreter(System.Net.IPAddress.Loopback, 15457);
+            var written = ReadIvCalibrationCommand.ParseResponses(new System.Collections.Generic.Dictionary<CalibrationLocation, System.Collections.Generic.List<CommandResponse>> {
+                { location, ReadIvCalibrationCommand.GetCalibration(0, location).Select(c => bci.Execute((UdpCommand)c)).ToList() } });
+            bci.Close();
+            return written.calibrations[location];
+        }
+
         static TestStatus ReadTestPoint(DataLayer dl, TestAndCalibration form, string serial)
         {
             ShowTab(form, "Test Points");
@@ -239,10 +263,7 @@ namespace Fenmelin.Tests
                 Assert.Equal(TestStatus.HAS_PASSED, ReadTestPoint(dl, form, "41001"));
             }
 
-            var bci = new BlockingCommandInterpreter(System.Net.IPAddress.Loopback, 15457);
-            var written = ReadIvCalibrationCommand.ParseResponses(new System.Collections.Generic.Dictionary<CalibrationLocation, System.Collections.Generic.List<CommandResponse>> {
-                { CalibrationLocation.GetLocation("V1"), ReadIvCalibrationCommand.GetCalibration(0, CalibrationLocation.GetLocation("V1")).Select(c => bci.Execute((UdpCommand)c)).ToList() } });
-            bci.Close();
+            TwoPointCalibration written = WrittenCalibration("V1");
             using (var viewer = new CalibrationViewer(dl))
             {
                 viewer.Show();
@@ -251,7 +272,32 @@ namespace Fenmelin.Tests
             }
             var record = new DataStore(dl, "select a.* from CALIBRATION_RECORD a, OUTPUT_CHANNEL b where a.OUTPUT_CHANNEL_ID = b.OUTPUT_CHANNEL_ID and b.OUTPUT_CHANNEL_SERIAL_NUMBER = @0");
             Assert.Equal(1, record.Retrieve("41001"));
-            Assert.Equal(written.calibrations[CalibrationLocation.GetLocation("V1")].HighPoint.MeasuredValue, record.GetDouble("RAW_ADC_VOLTAGE_HIGH", 0, 0), 4);
+            Assert.Equal(written.HighPoint.MeasuredValue, record.GetDouble("RAW_ADC_VOLTAGE_HIGH", 0, 0), 4);
+        }
+
+        [Fact]
+        public void AgilentPointsCalibrateAndVerifyACurrentScaleTheBenchSupplyForces()
+        {
+            DataLayer dl = Connect();
+            int typeId = NewBoard(dl, "41004");
+            dl.InsertRecord("insert into OUTPUT_CHANNEL_SCALE(OUTPUT_CHANNEL_SCALE_NAME, OUTPUT_CHANNEL_SCALE_TYPE_ID, OUTPUT_CHANNEL_TYPE_ID, OUTPUT_CHANNEL_SCALE_RANGE) values('I0', 2, @0, 20)", typeId);
+            string point = "<SCALE_TEST_POINT OUTPUT_CHANNEL_SCALE_NAME='I0' SCALE_TEST_POINT_TYPE_NAME='Agilent Point' POWER_SUPPLY_NAME='B2900' EXTERNAL_POWER_SUPPLY_VOLTAGE_LIMIT='5' " +
+                           "READ_DMM='MEAS:CURR:DC? 10' LOWER_LIMIT='1' UPPER_LIMIT='9' USE_CALIBRATED_LIMITS='True' ABSOLUTE_TEST_POINT_TOLERANCE='0.01' ";
+            Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Current' TEST_PLAN_TYPE_NAME='Agilent Calibration'>" +
+                point + "SCALE_TEST_POINT_NAME='I0 at 2 A' EXTERNAL_POWER_SUPPLY_CURRENT_LIMIT='2' IS_CALIBRATION_POINT='True'/>" +
+                point + "SCALE_TEST_POINT_NAME='I0 at 8 A' EXTERNAL_POWER_SUPPLY_CURRENT_LIMIT='8' IS_CALIBRATION_POINT='True'/>" +
+                point + "SCALE_TEST_POINT_NAME='I0 at 5 A' EXTERNAL_POWER_SUPPLY_CURRENT_LIMIT='5'/></TEST_PLAN>");
+
+            using (TestAndCalibration form = Open(dl, "41004"))
+            {
+                SelectScale(form, "I0");
+                ShowTab(form, "Agilent Points");
+                ClickItem(Find<DataGridView>(form, "dataGridViewExternalPowerSupplyPoints").ContextMenuStrip, "toolStripMenuItemRunCalibrationAndVerification");
+            }
+            Assert.Equal(3, ScaleTestPoint.GetTestPointStatuses(dl, "41004").Values.Count(p => p.TestStatus == TestStatus.HAS_PASSED));
+            var record = new DataStore(dl, "select a.* from CALIBRATION_RECORD a, OUTPUT_CHANNEL b where a.OUTPUT_CHANNEL_ID = b.OUTPUT_CHANNEL_ID and b.OUTPUT_CHANNEL_SERIAL_NUMBER = @0");
+            Assert.Equal(1, record.Retrieve("41004"));
+            Assert.Equal(WrittenCalibration("I0").HighPoint.MeasuredValue, record.GetDouble("RAW_ADC_VOLTAGE_HIGH", 0, 0), 4);
         }
 
         [Fact]
@@ -283,12 +329,8 @@ namespace Fenmelin.Tests
             Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Temperature' TEST_PLAN_TYPE_NAME='Calibration'>" +
                 point + "SCALE_TEST_POINT_NAME='TC 20' VF='20'/>" + point + "SCALE_TEST_POINT_NAME='TC 30' VF='30'/></TEST_PLAN>");
 
-            using (var form = new TestAndCalibration(dl, Admin(dl), "41003", new CTFUSB()))
+            using (TestAndCalibration form = Open(dl, "41003"))
             {
-                form.Show();
-                Answer<FindIvSystems>(f => { Find<TextBox>(f, "textBoxAddress").Text = "127.0.0.1"; Click(f, "Connect"); });
-                form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "IV System").DropDownItems[0].PerformClick();
-                Find<ListView>(form, "listViewTestPlans").Items[0].Selected = true;
                 SelectScale(form, "TC");
                 ShowTab(form, "Temperature");
                 var grid = Find<DataGridView>(form, "dataGridViewTempCal");
@@ -297,9 +339,7 @@ namespace Fenmelin.Tests
                     cellClick.Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns["ColumnRunPoint"].Index, row) });
                 Assert.InRange(Convert.ToDouble(grid["RawTemperatureMeasurement", 0].Value), 20, 30);
 
-                var program = grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "toolStripMenuItemProgramTempCalibration");
-                typeof(ToolStrip).GetMethod("OnItemClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                                 .Invoke(grid.ContextMenuStrip, new object[] { new ToolStripItemClickedEventArgs(program) });
+                ClickItem(grid.ContextMenuStrip, "toolStripMenuItemProgramTempCalibration");
             }
             var record = new DataStore(dl, @"select a.REFERENCE_VALUE_LOW, a.REFERENCE_VALUE_HIGH from CALIBRATION_RECORD a, OUTPUT_CHANNEL b
                                               where a.OUTPUT_CHANNEL_ID = b.OUTPUT_CHANNEL_ID and b.OUTPUT_CHANNEL_SERIAL_NUMBER = @0");
