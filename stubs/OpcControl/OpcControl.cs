@@ -16,12 +16,14 @@ public class OpcControl
 
     // The PLC program's own reaction to the HMI bits (B3:1/4 run, B3:1/5 cancel, B3:1/7 load a
     // recipe from the PC) and to PC_LOAD_COMPLETE (B3:2/2). RECIPE_RUNNING is B3:0/0, TASK_STATE
-    // N7:0 (3 running, 0 idle), RECIPE_TO_LOAD_PC N7:5, CURRENT_TASK_DB_ID N7:6, TASK_1 N7:7,
+    // N7:0 (3 running, 5 ended, 0 idle), RECIPE_TO_LOAD_PC N7:5, CURRENT_TASK_DB_ID N7:6, TASK_1 N7:7,
     // NAME_RECIPE_TO_LOAD ST9:2 and PC_LOAD_NEEDED B3:2/0. The downloaded recipe: names ST62,
     // task count N63:0 and ids N63:1.., ramp and hold seconds L67 and L69.
     const string RunRecipe = "B3:1/4", CancelRecipe = "B3:1/5", LoadRecipe = "B3:1/7", LoadComplete = "B3:2/2";
     // Where in a topic's table the running recipe's start time is kept.
     const string RunStarted = "run started";
+    // How long the PLC reports a task ENDED before it starts the next one or ends the recipe.
+    const double EndedSeconds = 2;
 
     public void ConnectDisconnect(string server)
     {
@@ -124,8 +126,9 @@ public class OpcControl
     }
 
     /// <summary>
-    /// While a downloaded recipe runs, makes its current task the one whose ramp and hold time the
-    /// time since the start falls in, and ends the run after the last task.
+    /// While a downloaded recipe runs, makes its current task the one whose ramp and hold time, and
+    /// the ENDED report after them, the time since the start falls in, and ends the run after the
+    /// last task.
     /// </summary>
     static void Step(Dictionary<string, object> table)
     {
@@ -135,12 +138,14 @@ public class OpcControl
         double elapsed = (DateTime.Now - (DateTime)started).TotalSeconds;
         for (int task = 1; task <= count; task++)
         {
-            elapsed -= (int)Get(table, "L67:" + task, 0) + (int)Get(table, "L69:" + task, 0);
-            if (elapsed < 0)
+            double run = (int)Get(table, "L67:" + task, 0) + (int)Get(table, "L69:" + task, 0);
+            if (elapsed < run + EndedSeconds)
             {
                 table["N7:6"] = Get(table, "N63:" + task, (short)0);
+                table["N7:0"] = (short)(elapsed < run ? 3 : 5);
                 return;
             }
+            elapsed -= run + EndedSeconds;
         }
         React(table, CancelRecipe);
     }

@@ -108,11 +108,13 @@ namespace Fenmelin.Tests
                     chamber.RunRecipe(null);
                     Assert.True(Until(chamber.isRecipeRunning, 10));
                     Assert.True(Until(() => !chamber.isRecipeRunning(), 30));
-                    var steps = new DataStore(dl, @"select e.RECIPE_EXECUTION_ID, e.TASK_ID from TASK_EXECUTION e join TASK t on t.TASK_ID = e.TASK_ID
-                        join RECIPE r on r.RECIPE_ID = t.RECIPE_ID where r.RECIPE_NAME = @0 order by e.TASK_EXECUTION_ID");
+                    var steps = new DataStore(dl, @"select e.RECIPE_EXECUTION_ID, e.TASK_ID, s.TASK_STATUS_NAME from TASK_EXECUTION e join TASK t on t.TASK_ID = e.TASK_ID
+                        join RECIPE r on r.RECIPE_ID = t.RECIPE_ID join SETUP_TASK_STATUS s on s.TASK_STATUS_ID = e.TASK_STATUS_ID where r.RECIPE_NAME = @0 order by e.TASK_EXECUTION_ID");
                     Assert.Equal(2, steps.Retrieve(name));
                     Assert.Equal(taskIds, new[] { steps.GetInt("TASK_ID", 0, 0), steps.GetInt("TASK_ID", 1, 0) });
                     Assert.Equal(steps.GetInt("RECIPE_EXECUTION_ID", 0, 0), steps.GetInt("RECIPE_EXECUTION_ID", 1, -1));
+                    // each task's row ends in the state the PLC reports at the task's end
+                    Assert.Equal(new[] { "ENDED", "ENDED" }, new[] { steps.GetString("TASK_STATUS_NAME", 0), steps.GetString("TASK_STATUS_NAME", 1) });
                     main.Close();
                 }
             }

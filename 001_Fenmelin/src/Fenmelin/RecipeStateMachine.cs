@@ -463,10 +463,8 @@ namespace Fenmelin
 
             // if new task state does not equal the old task state
             // update the database with the new state
-            if (_currentState.PlcTaskState != plcTaskState)
+            if (newTaskId == _currentState.TaskId && _currentState.PlcTaskState != plcTaskState)
             {
-                // The status is written to the row of the task being left, before _currentState
-                // moves to the new task.
                 UpdateTaskStatus(_currentState.TaskExecutionId, plcTaskState);
             }
 
