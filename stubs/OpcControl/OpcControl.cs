@@ -16,8 +16,8 @@ public class OpcControl
 
     // The PLC program's own reaction to the HMI bits (B3:1/4 run, B3:1/5 cancel, B3:1/7 load a
     // recipe from the PC) and to PC_LOAD_COMPLETE (B3:2/2). RECIPE_RUNNING is B3:0/0, TASK_STATE
-    // N7:0 (3 running, 5 ended, 0 idle), RECIPE_TO_LOAD_PC N7:5, CURRENT_TASK_DB_ID N7:6, TASK_1 N7:7,
-    // NAME_RECIPE_TO_LOAD ST9:2 and PC_LOAD_NEEDED B3:2/0. The downloaded recipe: names ST62,
+    // N7:0 (3 running, 5 ended, 0 idle), RECIPE_TO_LOAD_PC N7:5, CURRENT_TASK_DB_ID N7:6, TASK_1
+    // N7:7, NAME_RECIPE_TO_LOAD ST9:2 and PC_LOAD_NEEDED B3:2/0. The downloaded recipe: names ST62,
     // task count N63:0 and ids N63:1.., ramp and hold seconds L67 and L69.
     const string RunRecipe = "B3:1/4", CancelRecipe = "B3:1/5", LoadRecipe = "B3:1/7", LoadComplete = "B3:2/2";
     // Where in a topic's table the running recipe's start time is kept.
