@@ -104,6 +104,8 @@ namespace Fenmelin.Tests
             Assert.Equal(0.5, soiled.GetDouble("irradiance_ratio", 0, 0));
 
             var events = new DataStore(dl, "select e.occurred_at_software_startup from wash_station_event e, wash_station_event_type t where e.wash_station_event_type_id = t.wash_station_event_type_id and e.rde_id = @0 and t.wash_station_event_type_software_key = @1");
+            // The washer's first pass reports the open input at start-up; the change comes after it.
+            WaitFor(() => events.Retrieve(station.RdeIds["127.0.0.2"], "WATER_FLOW_0") > 0);
             Devices.Value.Inputs[0] = true;
             WaitFor(() => events.Retrieve(station.RdeIds["127.0.0.2"], "WATER_FLOW_1") > 0);
             Assert.False(events.GetBoolean("occurred_at_software_startup", 0, true));
