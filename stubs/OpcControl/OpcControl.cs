@@ -16,13 +16,14 @@ public class OpcControl
 
     // The PLC program's own reaction to the HMI bits (B3:1/4 run, B3:1/5 cancel, B3:1/7 load a
     // recipe from the PC) and to PC_LOAD_COMPLETE (B3:2/2). RECIPE_RUNNING is B3:0/0, TASK_STATE
-    // N7:0 (3 running, 5 ended, 0 idle), RECIPE_TO_LOAD_PC N7:5, CURRENT_TASK_DB_ID N7:6, TASK_1
-    // N7:7, NAME_RECIPE_TO_LOAD ST9:2 and PC_LOAD_NEEDED B3:2/0. The downloaded recipe: names ST62,
-    // task count N63:0 and ids N63:1.., ramp and hold seconds L67 and L69.
+    // N7:0 (3 running, 5 ended, 6 aborted, 0 idle), RECIPE_TO_LOAD_PC N7:5, CURRENT_TASK_DB_ID
+    // N7:6, TASK_1 N7:7, NAME_RECIPE_TO_LOAD ST9:2 and PC_LOAD_NEEDED B3:2/0. The downloaded
+    // recipe: names ST62, task count N63:0 and ids N63:1.., ramp and hold seconds L67 and L69.
     const string RunRecipe = "B3:1/4", CancelRecipe = "B3:1/5", LoadRecipe = "B3:1/7", LoadComplete = "B3:2/2";
-    // Where in a topic's table the running recipe's start time is kept.
-    const string RunStarted = "run started";
-    // How long the PLC reports a task ENDED before it starts the next one or ends the recipe.
+    // Where in a topic's table the running recipe's start time and the time of its cancel are kept.
+    const string RunStarted = "run started", RunCancelled = "run cancelled";
+    // How long the PLC reports a task ENDED before it starts the next one or ends the recipe, and
+    // a cancelled task ABORTED before it clears the recipe.
     const double EndedSeconds = 2;
 
     public void ConnectDisconnect(string server)
@@ -108,9 +109,15 @@ public class OpcControl
             table[RunStarted] = DateTime.Now;
             Step(table);
         }
+        else if (address == CancelRecipe && table.ContainsKey(RunStarted) && !table.ContainsKey(RunCancelled))
+        {
+            table[RunCancelled] = DateTime.Now;
+            table["N7:0"] = (short)6;
+        }
         else if (address == CancelRecipe)
         {
             table.Remove(RunStarted);
+            table.Remove(RunCancelled);
             table["B3:0"] = (short)((short)Get(table, "B3:0", (short)0) & ~1);
             table["N7:0"] = (short)0;
         }
@@ -128,12 +135,17 @@ public class OpcControl
     /// <summary>
     /// While a downloaded recipe runs, makes its current task the one whose ramp and hold time, and
     /// the ENDED report after them, the time since the start falls in, and ends the run after the
-    /// last task.
+    /// last task, or after the ABORTED report of a cancelled one.
     /// </summary>
     static void Step(Dictionary<string, object> table)
     {
-        object started;
+        object started, cancelled;
         int count = (short)Get(table, "N63:0", (short)0);
+        if (table.TryGetValue(RunCancelled, out cancelled))
+        {
+            if ((DateTime.Now - (DateTime)cancelled).TotalSeconds >= EndedSeconds) React(table, CancelRecipe);
+            return;
+        }
         if (!table.TryGetValue(RunStarted, out started) || count <= 0) return;
         double elapsed = (DateTime.Now - (DateTime)started).TotalSeconds;
         for (int task = 1; task <= count; task++)
@@ -147,6 +159,7 @@ public class OpcControl
             }
             elapsed -= run + EndedSeconds;
         }
+        table.Remove(RunStarted);
         React(table, CancelRecipe);
     }
 

@@ -115,6 +115,12 @@ namespace Fenmelin.Tests
                     Assert.Equal(steps.GetInt("RECIPE_EXECUTION_ID", 0, 0), steps.GetInt("RECIPE_EXECUTION_ID", 1, -1));
                     // each task's row ends in the state the PLC reports at the task's end
                     Assert.Equal(new[] { "ENDED", "ENDED" }, new[] { steps.GetString("TASK_STATUS_NAME", 0), steps.GetString("TASK_STATUS_NAME", 1) });
+
+                    // played again and stopped in its first task, whose row ends in the ABORTED the PLC reports before it clears the recipe
+                    chamber.RunRecipe(null);
+                    Assert.True(Until(() => steps.Retrieve(name) == 3, 10));
+                    chamber.StopRecipe();
+                    Assert.True(Until(() => !chamber.isRecipeRunning() && steps.Retrieve(name) == 3 && steps.GetString("TASK_STATUS_NAME", 2) == "ABORTED", 10));
                     main.Close();
                 }
             }

@@ -214,8 +214,7 @@ namespace Fenmelin.Tests
 
             chamber.StopRecipe();
             Assert.True(registers.getBitRegister("HMI_CANCEL_RECIPE").read());
-            UpdatePass(chamber);
-            Assert.False(chamber.isRecipeRunning());
+            Assert.True(ChamberRunTests.Until(() => { UpdatePass(chamber); return !chamber.isRecipeRunning(); }, 5));
         }
     }
 }
