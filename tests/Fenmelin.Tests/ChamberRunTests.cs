@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Fenmelin.Database;
 using Fenmelin.UI;
@@ -15,7 +16,7 @@ namespace Fenmelin.Tests
     public class ChamberRunTests
     {
         /// <summary>Pumps the window's messages until found holds, at most the given seconds.</summary>
-        static bool Until(Func<bool> found, int seconds)
+        internal static bool Until(Func<bool> found, int seconds)
         {
             var clock = Stopwatch.StartNew();
             while (clock.Elapsed.TotalSeconds < seconds)
@@ -25,6 +26,35 @@ namespace Fenmelin.Tests
                 System.Threading.Thread.Sleep(100);
             }
             return found();
+        }
+
+        /// <summary>
+        /// Saves a recipe of the task under the name and hands use the tab of a standalone IV chamber
+        /// (a system without chamberArchetype) of that name on the tests' IV tester stand-in, once
+        /// the chamber is connected to it.
+        /// </summary>
+        internal static void OnStandaloneChamber(string name, Task task, Action<SystemsTabPage> use)
+        {
+            var recipe = new Recipe(name);
+            recipe.AddTask(task);
+            recipe.Save(Db());
+            File.WriteAllText(SystemInitializer.DefaultSystemsFilePath, "<systems><system name=\"" + name + "\" enabled=\"true\"><channelLayout><row>"
+                + string.Concat(Enumerable.Range(1, 6).Select(c => "<channel number=\"" + c + "\"/>"))
+                + "</row></channelLayout><ivSystem model=\"101\" ipAddress=\"127.0.0.1\"/></system></systems>");
+            try
+            {
+                using (var main = new MainForm())
+                {
+                    main.Show();
+                    Application.DoEvents();
+                    var page = (SystemsTabPage)All<SystemsTabControl>(main).Single().TabPages[0];
+                    Assert.Equal(PlcType.Virtual, page.TabChamber.PlcType);
+                    Assert.True(Until(() => page.TabChamber.SolrizoIv != null && page.TabChamber.SolrizoIv.IsConnected(), 20));
+                    use(page);
+                    main.Close();
+                }
+            }
+            finally { File.Delete(SystemInitializer.DefaultSystemsFilePath); }
         }
 
         [Fact]
@@ -39,33 +69,38 @@ namespace Fenmelin.Tests
             };
             var task = new Task { Description = "Ramp", TaskRunMode = Mode.TIMED, TaskRunTime = TimeSpan.FromSeconds(8), LightProfile = new LightingProfile("Lights Off") };
             task.AddProfile(ramp);
-            var recipe = new Recipe(name);
-            recipe.AddTask(task);
-            recipe.Save(dl);
-
-            // a <system> without chamberArchetype: the standalone IV tester, here on the tests' IV tester stand-in
-            File.WriteAllText(SystemInitializer.DefaultSystemsFilePath, "<systems><system name=\"" + name + "\" enabled=\"true\"><channelLayout><row>"
-                + string.Concat(Enumerable.Range(1, 6).Select(c => "<channel number=\"" + c + "\"/>"))
-                + "</row></channelLayout><ivSystem model=\"101\" ipAddress=\"127.0.0.1\"/></system></systems>");
-            try
+            OnStandaloneChamber(name, task, page =>
             {
-                using (var main = new MainForm())
-                {
-                    main.Show();
-                    Application.DoEvents();
-                    var page = (SystemsTabPage)All<SystemsTabControl>(main).Single().TabPages[0];
-                    Assert.Equal(PlcType.Virtual, page.TabChamber.PlcType);
-                    Assert.True(Until(() => page.TabChamber.SolrizoIv != null && page.TabChamber.SolrizoIv.IsConnected(), 20));
-                    page.TabChamber.RunRecipe(name);
-                    var analyses = new DataStore(dl, @"select a.ISC, a.VOC from IV_ANALYSIS a join IV_RESULT r on r.IV_RESULT_ID = a.IV_RESULT_ID
-                        join IV_TEST_EXECUTION t on t.IV_TEST_EXECUTION_ID = r.IV_TEST_EXECUTION_ID join TASK_EXECUTION e on e.TASK_EXECUTION_ID = t.TASK_EXECUTION_ID
-                        join TASK k on k.TASK_ID = e.TASK_ID join RECIPE c on c.RECIPE_ID = k.RECIPE_ID where c.RECIPE_NAME = @0");
-                    Assert.True(Until(() => analyses.Retrieve(name) > 0, 30));
-                    Assert.InRange(analyses.GetDouble("VOC", 0, 0), 35, 40);
-                    main.Close();
-                }
-            }
-            finally { File.Delete(SystemInitializer.DefaultSystemsFilePath); }
+                page.TabChamber.RunRecipe(name);
+                var analyses = new DataStore(dl, @"select a.ISC, a.VOC from IV_ANALYSIS a join IV_RESULT r on r.IV_RESULT_ID = a.IV_RESULT_ID
+                    join IV_TEST_EXECUTION t on t.IV_TEST_EXECUTION_ID = r.IV_TEST_EXECUTION_ID join TASK_EXECUTION e on e.TASK_EXECUTION_ID = t.TASK_EXECUTION_ID
+                    join TASK k on k.TASK_ID = e.TASK_ID join RECIPE c on c.RECIPE_ID = k.RECIPE_ID where c.RECIPE_NAME = @0");
+                Assert.True(Until(() => analyses.Retrieve(name) > 0, 30));
+                Assert.InRange(analyses.GetDouble("VOC", 0, 0), 35, 40);
+            });
+        }
+
+        [Fact]
+        public void LoopCountOfTwoRunsTheRecipeTwiceOnAStandaloneIvChamberAndClearsTheLoopLabel()
+        {
+            string name = Unique("Loop");
+            OnStandaloneChamber(name, new Task { Description = "Soak", TaskRunMode = Mode.TIMED, TaskRunTime = TimeSpan.FromSeconds(1), LightProfile = new LightingProfile("Lights Off") }, page =>
+            {
+                Func<string, object> field = f => typeof(SystemsTabPage).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+                page.UpdateRecipeList();
+                ((ComboBox)field("_comboBoxSelectedRecipe")).SelectedItem = name;
+                var label = (Label)field("_labelCurrentRecipeLoopNumber");
+                Answer<UserPrompt>(prompt => { Find<TextBox>(prompt, "1").Text = "2"; Click(prompt, "OK"); });
+                ((Button)field("_buttonPlay")).PerformClick();
+                Assert.Equal("Loop 1 of 2", label.Text);
+                // each run's end (the virtual PLC's IDLE after it) starts the next loop, and the last clears the label
+                Assert.True(Until(() => label.Text == "Loop 2 of 2", 30));
+                Assert.True(Until(() => label.Text == "", 30));
+                var runs = new DataStore(Db(), @"select s.TASK_STATUS_NAME from TASK_EXECUTION e join TASK t on t.TASK_ID = e.TASK_ID join RECIPE r on r.RECIPE_ID = t.RECIPE_ID
+                    join SETUP_TASK_STATUS s on s.TASK_STATUS_ID = e.TASK_STATUS_ID where r.RECIPE_NAME = @0");
+                Assert.Equal(2, runs.Retrieve(name));
+                Assert.Equal(new[] { "ENDED", "ENDED" }, new[] { runs.GetString("TASK_STATUS_NAME", 0), runs.GetString("TASK_STATUS_NAME", 1) });
+            });
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace Fenmelin.PLC
     public class VirtualPlc : PlcConfiguration
     {
 
-        private PlcTaskState taskState = PlcTaskState.UNKNOWN;
+        private PlcTaskState taskState = PlcTaskState.IDLE;
         private short currentTaskId = -1;
         private bool recipeRunning = false;
         private bool isRecipePaused = false;
@@ -71,7 +71,9 @@ namespace Fenmelin.PLC
 
         public override PlcTaskState getTaskState()
         {
-            return taskState;
+            // IDLE while no recipe runs, as an Allen-Bradley chamber reports it: the idle state
+            // machine's RUNNING to IDLE change ends the recipe (RecipeEnded) and goes on to its next loop.
+            return recipeRunning ? taskState : PlcTaskState.IDLE;
         }
 
         public override bool isRecipeRunning()
@@ -106,11 +108,13 @@ namespace Fenmelin.PLC
             {
                 executeTask(task);
             }
-            // Resets the run flags after the last task, whether the tasks ended or were cancelled.
+            // Resets the run flags after the last task, whether the tasks ended or were cancelled,
+            // and leaves no task and the IDLE state for the start of the next run.
             this.recipeRunning = false;
             isRecipeCanceled = false;
             isRecipePaused = false;
-            taskState = PlcTaskState.ENDED;
+            taskState = PlcTaskState.IDLE;
+            currentTaskId = -1;
         }
 
         private void initializeRecipe()
