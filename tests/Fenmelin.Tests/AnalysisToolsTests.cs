@@ -40,8 +40,7 @@ namespace Fenmelin.Tests
         /// recipe, task and their executions, the IV CURVE test execution, the result with its
         /// points, and DataAnalyzer's analysis of it. Returns the IV_RESULT_ID.
         /// </summary>
-        public static int StoreRecipeRun(BaseDb dl, string recipe, string dut, bool lightsOn,
-            Dictionary<int, Dictionary<string, string>> moduleParameters = null)
+        public static int StoreRecipeRun(BaseDb dl, string recipe, string dut, bool lightsOn)
         {
             int recipeId = dl.InsertRecord("insert into RECIPE (RECIPE_NAME, RECIPE_VERSION, RECIPE_ARCHIVED, RECIPE_TIMESTAMP) values (@0, 1, 0, @1)", recipe, DateTime.Now);
             int taskId = dl.InsertRecord("insert into TASK (RECIPE_ID, ORDER_ID, TASK_DESCRIPTION, TASK_TIMESTAMP) values (@0, 0, @1, @2)", recipeId, "Soak", DateTime.Now);
@@ -58,7 +57,7 @@ namespace Fenmelin.Tests
             foreach (MeasurementPoint point in points)
                 point.Save(dl, result, false);
             DataAnalyzer.PerformAnalysis(dl, lightsOn, points, result, SystemCommand.INTERVAL_IV, 2, lightsOn ? 1000 : 0, 1.6,
-                moduleParameters ?? new Dictionary<int, Dictionary<string, string>>(), null);
+                new Dictionary<int, Dictionary<string, string>>(), null);
             return result;
         }
 
@@ -233,20 +232,30 @@ namespace Fenmelin.Tests
         public void DarkIvResultIsAnalysedByTheDarkIvPlugIn()
         {
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DarkIvAnalysis.dll"), @"c:\Fenmelin\Analysis\DarkIvAnalysis.dll", true);
-            DataLayer dl = Connect();
             string dut = "DARK-" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            var channel2 = new Dictionary<string, string> { { "subID", dut }, { "serverConnection", SystemInitializer.GetUnifiedDatabaseConnectionString() } };
-
-            int result = StoreRecipeRun(dl, "Dark " + dut, dut, false, new Dictionary<int, Dictionary<string, string>> { { 2, channel2 } });
-
-            var analysis = new DataStore(dl, @"select a.IV_ANALYSIS_TYPE, s.PARAMETER_NAME, p.IV_ANALYSIS_PARAMETER_FIT_VALUE from IV_ANALYSIS a, IV_ANALYSIS_PARAMETER p, SETUP_PARAMETER s
-                where a.IV_RESULT_ID = @0 and p.IV_ANALYSIS_ID = a.IV_ANALYSIS_ID and s.PARAMETER_ID = p.PARAMETER_ID order by s.PARAMETER_NAME");
-            Assert.Equal(2, analysis.Retrieve(result));
-            Assert.Equal("DotNET DarkIV", analysis.GetString("IV_ANALYSIS_TYPE", 0));
+            var task = new Task { Description = "Dark", AreLightsOn = false, TaskRunMode = Mode.TIMED, TaskRunTime = TimeSpan.FromSeconds(4), LightProfile = new LightingProfile("Lights Off") };
+            task.AddProfile(new IVProfile
+            {
+                Channel = 2, IvMode = "VOLTAGERAMP", IvAnalysis = "VOLTAGERAMP", StartVoltage = 0, EndVoltage = 38, NumberOfPoints = 100,
+                TimeBetween = TimeSpan.FromSeconds(2), CurrentLimitSinking = 10, CurrentLimitSourcing = 10, ModuleArea = 1
+            });
+            var analysis = new DataStore(Connect(), @"select r.IV_RESULT_ID, r.MODULE_TEMPERATURE, s.PARAMETER_NAME, p.IV_ANALYSIS_PARAMETER_FIT_VALUE from IV_ANALYSIS a
+                join IV_RESULT r on r.IV_RESULT_ID = a.IV_RESULT_ID join IV_TEST_EXECUTION e on e.IV_TEST_EXECUTION_ID = r.IV_TEST_EXECUTION_ID
+                join IV_ANALYSIS_PARAMETER p on p.IV_ANALYSIS_ID = a.IV_ANALYSIS_ID join SETUP_PARAMETER s on s.PARAMETER_ID = p.PARAMETER_ID
+                where e.DUT_ID = @0 and a.IV_ANALYSIS_TYPE = 'DotNET DarkIV' order by a.IV_ANALYSIS_ID, s.PARAMETER_NAME");
+            // channel 2's sub id (USE_SUB_ID), whose workflow the plug-in looks up where Populate SubIDs finds the sub ids
+            ChamberRunTests.OnStandaloneChamber("Dark " + dut, task, page =>
+            {
+                page.TabChamber.UseSubId = true;
+                page.TabChamber.ApplicationCofiguration.DutIdPopulationConnectionString = SystemInitializer.GetUnifiedDatabaseConnectionString();
+                page.TabChamber.DutIdChanged(2, dut);
+                page.TabChamber.RunRecipe("Dark " + dut);
+                Assert.True(ChamberRunTests.Until(() => analysis.Retrieve(dut) >= 2, 30));
+            });
             Assert.Equal("Temperature", analysis.GetString("PARAMETER_NAME", 0));
-            Assert.Equal(25.0, analysis.GetDouble("IV_ANALYSIS_PARAMETER_FIT_VALUE", 0, 0));
+            Assert.Equal(analysis.GetDouble("MODULE_TEMPERATURE", 0, 0), analysis.GetDouble("IV_ANALYSIS_PARAMETER_FIT_VALUE", 0, 0), 6);
             Assert.Equal("WorkFlowID", analysis.GetString("PARAMETER_NAME", 1));
-            Assert.Equal(result, analysis.GetDouble("IV_ANALYSIS_PARAMETER_FIT_VALUE", 1, 0));
+            Assert.Equal(analysis.GetInt("IV_RESULT_ID", 1, 0), analysis.GetDouble("IV_ANALYSIS_PARAMETER_FIT_VALUE", 1, 0));
         }
 
         [Fact]

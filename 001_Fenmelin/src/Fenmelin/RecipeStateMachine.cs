@@ -591,6 +591,13 @@ namespace Fenmelin
                     {
                         area = _currentState.ModuleAreas[oneBasedChannel];
                     }
+                    // With sub ids (USE_SUB_ID) the channel's id is its module's sub id, whose
+                    // workflow the dark IV plug-in looks up where Populate SubIDs finds them.
+                    if (_chamber.UseSubId)
+                    {
+                        SetModuleParameter(oneBasedChannel, "subID", dutId);
+                        SetModuleParameter(oneBasedChannel, "serverConnection", _chamber.ApplicationCofiguration.DutIdPopulationConnectionString);
+                    }
                     // The analysis runs on a background thread but is joined for up to
                     // AnalysisThreadTimeout ms. After a timeout the display refresh goes ahead
                     // while the analysis may still be running.
