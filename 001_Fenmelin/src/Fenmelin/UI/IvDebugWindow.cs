@@ -64,7 +64,10 @@ namespace Fenmelin.UI
 
         private void ShowResponse(string line, PointPairList sweep, int oneBasedChannel)
         {
-            _textBoxLog.AppendText(line + Environment.NewLine);
+            // The newest line goes first, as the whole text: appending scrolls the box, and under
+            // Mono's X11 driver a scroll on this window's own thread can wait for an expose event
+            // that never comes while it holds the X display, which froze the main window on Play.
+            _textBoxLog.Text = line + Environment.NewLine + _textBoxLog.Text;
             if (sweep == null) return;
 
             GraphPane pane = _graphSweep.GraphPane;
