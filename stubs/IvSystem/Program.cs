@@ -397,11 +397,15 @@ namespace IvSystemStandIn
             Buffer.BlockCopy(data, 3, memory, address, Math.Min(count, Math.Min(data.Length - 3, memory.Length - address)));
         }
 
+        /// <summary>
+        /// A measured point. Its current is held within the channel's current range, ±20 A (the
+        /// widest current range, and the full scale of the compliance codes), as a channel reads.
+        /// </summary>
         static byte[] Point(double v, double i)
         {
             var p = new byte[9];
             Put(p, 1, (float)v);
-            Put(p, 5, (float)i);
+            Put(p, 5, (float)Math.Max(-20, Math.Min(20, i)));
             return p;
         }
 

@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using Fenmelin.Algorithms.FirmwareFitting;
 using Fenmelin.Database;
+using Fenmelin.Modcal_Reporter;
 using Fenmelin.UI;
 using Xunit;
 using static Fenmelin.Tests.MainProgramTests;
@@ -28,13 +32,13 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
-        public void VoltageRampTaskOnAStandaloneIvChamberStoresItsIntervalSweepsAndTheirAnalysis()
+        public void VoltageRampTaskOnAStandaloneIvChamberStoresItsIntervalSweepsTheirAnalysisAndTheReferenceCellsIntensity()
         {
             BaseDb dl = Db();
             string name = Unique("Ramp");
             var ramp = new IVProfile
             {
-                Channel = 2, IvMode = "VOLTAGERAMP", IvAnalysis = "VOLTAGERAMP", StartVoltage = 0, EndVoltage = 38, NumberOfPoints = 100,
+                Channel = 2, IvMode = "VOLTAGERAMP", IvAnalysis = "VOLTAGERAMP", StartVoltage = 0, EndVoltage = 51, NumberOfPoints = 52,
                 TimeBetween = TimeSpan.FromSeconds(2), CurrentLimitSinking = 10, CurrentLimitSourcing = 10, ModuleArea = 1
             };
             var task = new Task { Description = "Ramp", TaskRunMode = Mode.TIMED, TaskRunTime = TimeSpan.FromSeconds(8), LightProfile = new LightingProfile("Lights Off") };
@@ -43,10 +47,10 @@ namespace Fenmelin.Tests
             recipe.AddTask(task);
             recipe.Save(dl);
 
-            // a <system> without chamberArchetype: the standalone IV tester, here on the tests' IV tester stand-in
-            File.WriteAllText(SystemInitializer.DefaultSystemsFilePath, "<systems><system name=\"" + name + "\" enabled=\"true\"><channelLayout><row>"
-                + string.Concat(Enumerable.Range(1, 6).Select(c => "<channel number=\"" + c + "\"/>"))
-                + "</row></channelLayout><ivSystem model=\"101\" ipAddress=\"127.0.0.1\"/></system></systems>");
+            // the shipped standalone IV tester IV1 (no chamberArchetype), here on the tests' IV tester stand-in
+            string shipped = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "systems.xml"));
+            File.WriteAllText(SystemInitializer.DefaultSystemsFilePath, "<systems>" + Regex.Match(shipped, "<system name=\"IV1\".*?</system>", RegexOptions.Singleline).Value
+                .Replace("\"IV1\"", "\"" + name + "\"").Replace("127.0.0.2", "127.0.0.1") + "</systems>");
             try
             {
                 using (var main = new MainForm())
@@ -57,11 +61,16 @@ namespace Fenmelin.Tests
                     Assert.Equal(PlcType.Virtual, page.TabChamber.PlcType);
                     Assert.True(Until(() => page.TabChamber.SolrizoIv != null && page.TabChamber.SolrizoIv.IsConnected(), 20));
                     page.TabChamber.RunRecipe(name);
-                    var analyses = new DataStore(dl, @"select a.ISC, a.VOC from IV_ANALYSIS a join IV_RESULT r on r.IV_RESULT_ID = a.IV_RESULT_ID
+                    var analyses = new DataStore(dl, @"select a.ISC, a.VOC, r.IV_RESULT_ID, r.CHAMBER_LIGHT_INTENSITY from IV_ANALYSIS a join IV_RESULT r on r.IV_RESULT_ID = a.IV_RESULT_ID
                         join IV_TEST_EXECUTION t on t.IV_TEST_EXECUTION_ID = r.IV_TEST_EXECUTION_ID join TASK_EXECUTION e on e.TASK_EXECUTION_ID = t.TASK_EXECUTION_ID
                         join TASK k on k.TASK_ID = e.TASK_ID join RECIPE c on c.RECIPE_ID = k.RECIPE_ID where c.RECIPE_NAME = @0");
                     Assert.True(Until(() => analyses.Retrieve(name) > 0, 30));
                     Assert.InRange(analyses.GetDouble("VOC", 0, 0), 35, 40);
+                    // the reference cell readings of the heartbeats through IV1's referenceCellCalibration
+                    Assert.InRange(analyses.GetDouble("CHAMBER_LIGHT_INTENSITY", 0, 0), 990, 1010);
+                    // ModCal's measured Voc, the firmware fit of the stored sweep past Voc, agrees with the analysis
+                    double fitVoc = IvCurveFit.Fit(IvCurveGrabber.GetIvPoints(dl, analyses.GetInt("IV_RESULT_ID", 0, 0)), new IvFitRules(), new List<Exception>()).Voc;
+                    Assert.InRange(fitVoc, analyses.GetDouble("VOC", 0, 0) * 0.99, analyses.GetDouble("VOC", 0, 0) * 1.01);
                     main.Close();
                 }
             }

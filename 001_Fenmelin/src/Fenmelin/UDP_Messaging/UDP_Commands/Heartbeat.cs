@@ -34,6 +34,10 @@ namespace Fenmelin.UDP_Messaging.UDP_Commands
             byte[] data = datagram.GetData();
             Heartbeat beat = data.Length > 0 && data[0] == (byte)IvSystemModelEnum.Iv101 ? new Iv101HeartBeat() : new Heartbeat();
             beat.ParseData(data, datagram.Channel);
+            // The reference cell readings are read for every model, the IV101 too: a standalone
+            // tester's light intensity comes from them (Chamber.GetIntensity).
+            if (data.Length >= 52 && !float.IsNaN(GetFloat(data, 32)))
+                beat.RefCellData = new RefCellData(GetFloat(data, 32), GetFloat(data, 36), GetFloat(data, 40), GetFloat(data, 44), GetFloat(data, 48));
             return beat;
         }
 
@@ -50,8 +54,6 @@ namespace Fenmelin.UDP_Messaging.UDP_Commands
             CurrentMode = (TrackingMode)data[23];
             Rtd3Reading = GetFloat(data, 24);
             Rtd4Reading = GetFloat(data, 28);
-            if (data.Length >= 52 && !float.IsNaN(GetFloat(data, 32)))
-                RefCellData = new RefCellData(GetFloat(data, 32), GetFloat(data, 36), GetFloat(data, 40), GetFloat(data, 44), GetFloat(data, 48));
         }
 
         public bool HasNextUpdate()
