@@ -249,6 +249,9 @@ namespace Fenmelin.SMS
 
         private void GetRdeMetadata()
         {
+            _serialNumberRde = _rde.ReadRegister<string>(Rde300Registers.RegisterAddress.RdeSn);
+            _serialNumberPcba = _rde.ReadRegister<string>(Rde300Registers.RegisterAddress.PcbaSn);
+            _firmwareVersion = _rde.ReadFirmwareVersion();
         }
     }
 }
