@@ -70,6 +70,7 @@ namespace Fenmelin.SMS
 
         private void SetBackground()
         {
+            UiUtils.DoAction(this, new Action(() => BackColor = _connected ? Color.PaleGreen : SystemColors.Window));
         }
 
         #region Component Designer generated code
