@@ -341,7 +341,7 @@ namespace Ref_Cell_Client
             }
         }
 
-        private void buttonCalibrationUpdate_Click(object sender, EventArgs e)
+        private async void buttonCalibrationUpdate_Click(object sender, EventArgs e)
         {
             // Only cells whose text differs from the item's stored string are written, so rows
             // left unchanged cause no device traffic.
@@ -389,27 +389,27 @@ namespace Ref_Cell_Client
                     switch (calItem.ValueType)
                     {
                         case ModbusCalibrationItem.RegisterValueType.FLOAT:
-                            _client.WriteRegister<float>(calItem.Register, BitConverter.ToSingle(calItem.getValue(), 0));
+                            await writeRefCellFlash<float>(calItem.Register, BitConverter.ToSingle(calItem.getValue(), 0));
                             break;
 
                         case ModbusCalibrationItem.RegisterValueType.UINT16:
-                            _client.WriteRegister<ushort>(calItem.Register, BitConverter.ToUInt16(calItem.getValue(), 0));
+                            await writeRefCellFlash<ushort>(calItem.Register, BitConverter.ToUInt16(calItem.getValue(), 0));
                             break;
 
                         case ModbusCalibrationItem.RegisterValueType.UINT32:
-                            _client.WriteRegister<UInt32>(calItem.Register, BitConverter.ToUInt32(calItem.getValue(), 0));
+                            await writeRefCellFlash<UInt32>(calItem.Register, BitConverter.ToUInt32(calItem.getValue(), 0));
                             break;
 
                         case ModbusCalibrationItem.RegisterValueType.ASCII:
-                            _client.WriteRegister<byte[]>(calItem.Register, calItem.getValue());
+                            await writeRefCellFlash<byte[]>(calItem.Register, calItem.getValue());
                             break;
 
                         case ModbusCalibrationItem.RegisterValueType.DATE:
-                            _client.WriteRegister<byte[]>(calItem.Register, calItem.getValue());
+                            await writeRefCellFlash<byte[]>(calItem.Register, calItem.getValue());
                             break;
 
                         default:
-                            _client.WriteRegister<byte[]>(calItem.Register, calItem.getValue());
+                            await writeRefCellFlash<byte[]>(calItem.Register, calItem.getValue());
                             break;
                     }
                 }
