@@ -75,6 +75,7 @@ namespace Fenmelin.Tests
         public void LoggerPageShowsTheGroupWithLiveValues()
         {
             SmsConfiguration config = ShippedGroup("Page station", ConfigurationManager.AppSettings["DB_CONNECTION"]);
+            config.AllRdes[0].IpAddress = "127.0.0.9";
             var form = new Form();
             form.Controls.Add(new SmsTabPage(config) { Dock = DockStyle.Fill });
             form.Show();
@@ -82,6 +83,8 @@ namespace Fenmelin.Tests
             RdeInfoControl soiled = All<RdeInfoControl>(form).Single(c => c.GetRdeUserConfig().Name == "Soiled");
             WriteSoiled(Rde300Registers.RegisterAddress.PvTemperature, 31.5f);
             WaitFor(() => Find<Label>(soiled, "labelTemperature").Text == "31 °C");
+            RdeInfoControl silent = All<RdeInfoControl>(form).Single(c => c.GetRdeUserConfig().Name == "Clean");
+            WaitFor(() => soiled.BackColor != silent.BackColor);
             form.Hide();
         }
 
@@ -110,6 +113,14 @@ namespace Fenmelin.Tests
             WaitFor(() => events.Retrieve(station.RdeIds["127.0.0.2"], "WATER_FLOW_1") > 0);
             Assert.False(events.GetBoolean("occurred_at_software_startup", 0, true));
             Devices.Value.Inputs[0] = false;
+
+            var identity = new DataStore(dl, "select serial_number, pcba_serial_number, firmware_version, (select count(*) from rde_history h where h.rde_id = rde.rde_id) as histories from rde where rde_id = @0");
+            foreach (int id in station.RdeIds.Values)
+            {
+                WaitFor(() => identity.Retrieve(id) == 1 && identity.GetString("firmware_version", 0, "") == "3.0.0.3006");
+                Assert.Equal(new[] { "SN1001", "SN1002" }, new[] { identity.GetString("serial_number", 0, ""), identity.GetString("pcba_serial_number", 0, "") });
+                Assert.Equal(1, identity.GetInt("histories", 0, 0));
+            }
             Stop(station, config);
         }
 

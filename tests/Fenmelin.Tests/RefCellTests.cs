@@ -103,6 +103,33 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void ACalibrationWrittenOnTheAdvancedTabReadsBackAndChangesIsc()
+        {
+            WithWindow(true, window =>
+            {
+                Connect(window);
+                Click(window, "Read");
+                double isc = double.Parse(Find<TextBox>(window, "textBoxIsc").Text);
+                Tab(window, "Advanced");
+                DataGridView table = Find<DataGridView>(window, "RefCell_Cal_Table_DataGridView");
+                Func<string, DataGridViewCell> value = name => table.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == name).Cells[1];
+                value("Isc Cal Slope").Value = "0.115";
+                value("Part Number").Value = "RC18-B";
+                Click(window, "buttonCalibrationUpdate");
+                // The writes go on after the click returns; they take well under the two seconds.
+                for (DateTime end = DateTime.Now.AddSeconds(2); DateTime.Now < end; Thread.Sleep(20))
+                    Application.DoEvents();
+                Tab(window, "Sensor");
+                Tab(window, "Advanced");
+                Assert.Equal("0.115", value("Isc Cal Slope").Value);
+                Assert.Equal("RC18-B", value("Part Number").Value);
+                Tab(window, "Sensor");
+                Click(window, "Read");
+                Assert.InRange(double.Parse(Find<TextBox>(window, "textBoxIsc").Text) / isc, 1.13, 1.17);
+            });
+        }
+
+        [Fact]
         public void NewLinkSettingsReadBackAfterReconnecting()
         {
             WithWindow(true, window =>
