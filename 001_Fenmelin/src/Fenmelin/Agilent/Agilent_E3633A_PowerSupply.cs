@@ -24,11 +24,14 @@ namespace Fenmelin.Agilent
         }
 
         /// <summary>
-        /// Sets the voltage and the current limit; the supply's own range bounds the voltage.
+        /// Sets the voltage and the current limit; the supply's own range bounds the voltage. A
+        /// supply set to anything but zero is on until its output is turned off; zeroing it after
+        /// that leaves it off.
         /// </summary>
         public override void SetSupply(double voltageLimit, double voltage, double current)
         {
             Write("APPL {0},{1}", voltage, current);
+            SetOutputPower(voltage != 0 || current != 0);
         }
     }
 }
