@@ -1,7 +1,8 @@
 namespace Fenmelin.Calibration
 {
     /// <summary>
-    /// Pass/fail state of a test point, ramp or plan. The first four have status images.
+    /// Pass/fail state of a test point, ramp or plan. The first four have status images; Pass and
+    /// HAS_PASSED are Passed, Fail and HAS_FAILED are Failing, HAS_NOT_PASSED is NoData.
     /// </summary>
     public enum TestStatus
     {
@@ -9,11 +10,11 @@ namespace Fenmelin.Calibration
         PartialData,
         Failing,
         Passed,
-        Pass,
-        Fail,
         Blank,
-        HAS_PASSED,
-        HAS_NOT_PASSED,
-        HAS_FAILED
+        Pass = Passed,
+        Fail = Failing,
+        HAS_PASSED = Passed,
+        HAS_NOT_PASSED = NoData,
+        HAS_FAILED = Failing
     }
 }
