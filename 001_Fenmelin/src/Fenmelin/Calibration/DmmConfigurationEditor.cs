@@ -151,6 +151,7 @@ namespace Fenmelin.Calibration
         /// </summary>
         private void buttonOK_Click(object sender, EventArgs e)
         {
+            CopyTypedValues();
             if(_isDirty)
             {
                 DialogResult result = MessageBox.Show("Save changes?", "Would you like to save these changes?", MessageBoxButtons.YesNoCancel);
@@ -200,6 +201,9 @@ namespace Fenmelin.Calibration
             try
             {
                 int row = e.RowIndex;
+                // Mono raises no RowsAdded for a row typed into the grid's new row: it is added here.
+                if (this.dataGridViewDmmConfiguration.Rows[row].Tag == null)
+                    dataGridViewDmmConfiguration_RowsAdded(sender, new DataGridViewRowsAddedEventArgs(row + 1, 1));
                 DmmConfiguration config = (DmmConfiguration)this.dataGridViewDmmConfiguration.Rows[row].Tag;
                 if (dataGridViewDmmConfiguration[DmmConfigurationNameColumn.Index, row].Value != null)
                      config.Name = dataGridViewDmmConfiguration[DmmConfigurationNameColumn.Index, row].Value.ToString();
@@ -276,6 +280,8 @@ namespace Fenmelin.Calibration
             try
             {
                 int row = e.RowIndex;
+                if (this.dataGridViewCommand.Rows[row].Tag == null)
+                    dataGridViewCommand_RowsAdded(sender, new DataGridViewRowsAddedEventArgs(row + 1, 1));
                 DmmCommand command = (DmmCommand)this.dataGridViewCommand.Rows[row].Tag;
                 if (command == null) return;
                 if (dataGridViewCommand[DmmCommandTextColumn.Index, row].Value != null)
@@ -297,6 +303,7 @@ namespace Fenmelin.Calibration
         /// </summary>
         private void dataGridViewDmmConfiguration_SelectionChanged(object sender, EventArgs e)
         {
+            CopyTypedValues();
             var config = GetCurrentConfiguration();
             if (config != null)
             {
@@ -311,6 +318,20 @@ namespace Fenmelin.Calibration
                 }
                 _isCurrentlyLoading = false;
             }
+        }
+
+        /// <summary>
+        /// Mono commits the first value typed into a grid's new row without raising
+        /// CellValueChanged, so a name or text the grid shows and its row's object lacks is copied.
+        /// </summary>
+        private void CopyTypedValues()
+        {
+            foreach (DataGridViewRow row in dataGridViewDmmConfiguration.Rows)
+                if (row.Tag != null && ((DmmConfiguration)row.Tag).Name == null && row.Cells[DmmConfigurationNameColumn.Index].Value != null)
+                    dataGridViewDmmConfiguration_CellValueChanged(this, new DataGridViewCellEventArgs(DmmConfigurationNameColumn.Index, row.Index));
+            foreach (DataGridViewRow row in dataGridViewCommand.Rows)
+                if (row.Tag != null && ((DmmCommand)row.Tag).Text == null && row.Cells[DmmCommandTextColumn.Index].Value != null)
+                    dataGridViewCommand_CellValueChanged(this, new DataGridViewCellEventArgs(DmmCommandTextColumn.Index, row.Index));
         }
 
         protected override void Dispose(bool disposing)
