@@ -273,30 +273,40 @@ namespace Fenmelin.Tests
             var record = new DataStore(dl, "select a.* from CALIBRATION_RECORD a, OUTPUT_CHANNEL b where a.OUTPUT_CHANNEL_ID = b.OUTPUT_CHANNEL_ID and b.OUTPUT_CHANNEL_SERIAL_NUMBER = @0");
             Assert.Equal(1, record.Retrieve("41001"));
             Assert.Equal(written.HighPoint.MeasuredValue, record.GetDouble("RAW_ADC_VOLTAGE_HIGH", 0, 0), 4);
+
+            System.Threading.Thread.Sleep(1100);
+            OutputChannelTestReset.Reset(Admin(dl), dl, Part.GetOutputChannelId(dl, "41001"));
+            using (var check = new PartTypeStatusCheck(dl, "41001"))
+            {
+                Assert.Equal("No Test", Find<Label>(check, "labelStatus").Text);
+                Assert.All(Find<DataGridView>(check, "dataGridView1").Rows.Cast<DataGridViewRow>(), row => Assert.NotNull(row.Cells["TestStatusColumn"].Value));
+            }
         }
 
-        [Fact]
-        public void AgilentPointsCalibrateAndVerifyACurrentScaleTheBenchSupplyForces()
+        [Theory]
+        [InlineData("B2900", "41004")]
+        [InlineData("E3633A", "41005")]
+        public void AgilentPointsCalibrateAndVerifyACurrentScaleTheBenchSupplyForces(string supply, string serial)
         {
             DataLayer dl = Connect();
-            int typeId = NewBoard(dl, "41004");
+            int typeId = NewBoard(dl, serial);
             dl.InsertRecord("insert into OUTPUT_CHANNEL_SCALE(OUTPUT_CHANNEL_SCALE_NAME, OUTPUT_CHANNEL_SCALE_TYPE_ID, OUTPUT_CHANNEL_TYPE_ID, OUTPUT_CHANNEL_SCALE_RANGE) values('I0', 2, @0, 20)", typeId);
-            string point = "<SCALE_TEST_POINT OUTPUT_CHANNEL_SCALE_NAME='I0' SCALE_TEST_POINT_TYPE_NAME='Agilent Point' POWER_SUPPLY_NAME='B2900' EXTERNAL_POWER_SUPPLY_VOLTAGE_LIMIT='5' " +
+            string point = "<SCALE_TEST_POINT OUTPUT_CHANNEL_SCALE_NAME='I0' SCALE_TEST_POINT_TYPE_NAME='Agilent Point' POWER_SUPPLY_NAME='" + supply + "' EXTERNAL_POWER_SUPPLY_VOLTAGE_LIMIT='5' " +
                            "READ_DMM='MEAS:CURR:DC? 10' LOWER_LIMIT='1' UPPER_LIMIT='9' USE_CALIBRATED_LIMITS='True' ABSOLUTE_TEST_POINT_TOLERANCE='0.01' ";
             Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Current' TEST_PLAN_TYPE_NAME='Agilent Calibration'>" +
                 point + "SCALE_TEST_POINT_NAME='I0 at 2 A' EXTERNAL_POWER_SUPPLY_CURRENT_LIMIT='2' IS_CALIBRATION_POINT='True'/>" +
                 point + "SCALE_TEST_POINT_NAME='I0 at 8 A' EXTERNAL_POWER_SUPPLY_CURRENT_LIMIT='8' IS_CALIBRATION_POINT='True'/>" +
                 point + "SCALE_TEST_POINT_NAME='I0 at 5 A' EXTERNAL_POWER_SUPPLY_CURRENT_LIMIT='5'/></TEST_PLAN>");
 
-            using (TestAndCalibration form = Open(dl, "41004"))
+            using (TestAndCalibration form = Open(dl, serial))
             {
                 SelectScale(form, "I0");
                 ShowTab(form, "Agilent Points");
                 ClickItem(Find<DataGridView>(form, "dataGridViewExternalPowerSupplyPoints").ContextMenuStrip, "toolStripMenuItemRunCalibrationAndVerification");
             }
-            Assert.Equal(3, ScaleTestPoint.GetTestPointStatuses(dl, "41004").Values.Count(p => p.TestStatus == TestStatus.HAS_PASSED));
+            Assert.Equal(3, ScaleTestPoint.GetTestPointStatuses(dl, serial).Values.Count(p => p.TestStatus == TestStatus.HAS_PASSED));
             var record = new DataStore(dl, "select a.* from CALIBRATION_RECORD a, OUTPUT_CHANNEL b where a.OUTPUT_CHANNEL_ID = b.OUTPUT_CHANNEL_ID and b.OUTPUT_CHANNEL_SERIAL_NUMBER = @0");
-            Assert.Equal(1, record.Retrieve("41004"));
+            Assert.Equal(1, record.Retrieve(serial));
             Assert.Equal(WrittenCalibration("I0").HighPoint.MeasuredValue, record.GetDouble("RAW_ADC_VOLTAGE_HIGH", 0, 0), 4);
         }
 
@@ -317,6 +327,8 @@ namespace Fenmelin.Tests
             Assert.Equal(22, readings.Retrieve("41002"));
             Assert.Equal(11, Enumerable.Range(0, 22).Max(r => readings.GetInt("TEST_RAMP_RESULT_INDEX", r, 0)));
             Assert.Equal(TestStatus.Fail, TestRamp.GetRampTestStatuses(dl, "41002").Values.Single().TestStatus);
+            using (var check = new PartTypeStatusCheck(dl, "41002"))
+                Assert.Equal("FAILED", Find<Label>(check, "labelStatus").Text);
         }
 
         [Fact]

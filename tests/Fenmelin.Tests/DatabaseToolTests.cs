@@ -33,6 +33,56 @@ namespace Fenmelin.Tests
             return editor;
         }
 
+        /// <summary>OK, and "Save changes?" answered Yes.</summary>
+        static void SaveWithOk(DmmConfigurationEditor editor)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box == null) return;
+                timer.Dispose();
+                Click(box, "Yes");
+            };
+            timer.Start();
+            Click(editor, "OK");
+            Assert.Equal(DialogResult.Yes, editor.DialogResult);
+        }
+
+        /// <summary>Types the values into the cells of the grid's new row, one after the other.</summary>
+        static void TypeNewRow(DataGridView grid, params string[] values)
+        {
+            int row = grid.NewRowIndex;
+            for (int column = 0; column < values.Length; column++)
+            {
+                grid.CurrentCell = grid[column, row];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = values[column];
+                grid.EndEdit();
+            }
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void DmmConfigurationEditorSavesAConfigurationTypedIntoTheNewRows()
+        {
+            DataLayer dl = Connect("FenmelinCalibration");
+            using (var editor = new DmmConfigurationEditor(dl))
+            {
+                editor.Show();
+                TypeNewRow(Find<DataGridView>(editor, "dataGridViewDmmConfiguration"), "Keithley 2000", "1");
+                TypeNewRow(Find<DataGridView>(editor, "dataGridViewCommand"), "*RST", "1");
+                TypeNewRow(Find<DataGridView>(editor, "dataGridViewCommand"), "CONF:CURR:DC 1");
+                SaveWithOk(editor);
+            }
+
+            using (DmmConfigurationEditor reopened = OpenAt(dl, "Keithley 2000"))
+            {
+                var commands = Find<DataGridView>(reopened, "dataGridViewCommand");
+                Assert.Equal(new object[] { "*RST", "CONF:CURR:DC 1" }, new[] { commands[0, 0].Value, commands[0, 1].Value });
+            }
+        }
+
         [Fact]
         public void DmmConfigurationEditorSavesAChangedCommand()
         {
@@ -43,18 +93,7 @@ namespace Fenmelin.Tests
             using (DmmConfigurationEditor editor = OpenAt(dl, "Editor meter"))
             {
                 Find<DataGridView>(editor, "dataGridViewCommand")[0, 0].Value = "SYST:REM";
-                // "Save changes?" is answered Yes.
-                var timer = new Timer { Interval = 50 };
-                timer.Tick += (s, e) =>
-                {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                    if (box == null) return;
-                    timer.Dispose();
-                    Click(box, "Yes");
-                };
-                timer.Start();
-                Click(editor, "OK");
-                Assert.Equal(DialogResult.Yes, editor.DialogResult);
+                SaveWithOk(editor);
             }
 
             using (DmmConfigurationEditor reopened = OpenAt(dl, "Editor meter"))
