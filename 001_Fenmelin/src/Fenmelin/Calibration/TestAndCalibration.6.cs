@@ -56,10 +56,10 @@ namespace Fenmelin.Calibration
             _currentOutputChannelSerialNumber = serial;
             _softwareVersionNumber = FenmelinVersion.GetRevision();
 
-            // One image per status; Pass and Fail show as Passed and Failing do.
+            // One image per status (Pass and Fail are Passed and Failing).
             _statuses = new ImageList();
             foreach (TestStatus status in Enum.GetValues(typeof(TestStatus)))
-                _statuses.Images.Add(status.ToString(), TestingStatus.GetTestStatusImage(status == TestStatus.Pass ? TestStatus.Passed : status == TestStatus.Fail ? TestStatus.Failing : status));
+                _statuses.Images.Add(status.ToString(), TestingStatus.GetTestStatusImage(status));
 
             InitializeComponent();
 
