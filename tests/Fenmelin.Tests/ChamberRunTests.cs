@@ -75,6 +75,8 @@ namespace Fenmelin.Tests
             task.AddProfile(ramp);
             OnStandaloneChamber(name, task, page =>
             {
+                // as the tab's "Light Int." shows it, once a heartbeat has brought the reference cell readings
+                Assert.True(Until(() => page.TabChamber.GetIntensity() > 0, 10));
                 page.TabChamber.RunRecipe(name);
                 var analyses = new DataStore(dl, @"select a.ISC, a.VOC, r.IV_RESULT_ID, r.CHAMBER_LIGHT_INTENSITY from IV_ANALYSIS a join IV_RESULT r on r.IV_RESULT_ID = a.IV_RESULT_ID
                     join IV_TEST_EXECUTION t on t.IV_TEST_EXECUTION_ID = r.IV_TEST_EXECUTION_ID join TASK_EXECUTION e on e.TASK_EXECUTION_ID = t.TASK_EXECUTION_ID
