@@ -115,6 +115,37 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void IvSweepDebugOptionKeepsTheMainWindowAnsweringSoATrackingRunStoresItsResults()
+        {
+            string name = Unique("Debug");
+            var task = new Task { Description = "Track", TaskRunMode = Mode.TIMED, TaskRunTime = TimeSpan.FromSeconds(20), LightProfile = new LightingProfile("Lights Off") };
+            for (int channel = 1; channel <= 6; channel++)
+                task.AddProfile(new IVProfile
+                {
+                    Channel = channel, IvMode = "MPPT", IvAnalysis = "LIGHTIV", StartVoltage = 0, EndVoltage = 51, NumberOfPoints = 52, TimeBetween = TimeSpan.FromSeconds(1),
+                    IvSweepInterval = TimeSpan.FromSeconds(5), CurrentLimitSinking = 10, CurrentLimitSourcing = 10, ModuleArea = 1
+                });
+            SystemInitializer.SetConfigurationString("ENABLE_IV_SWEEP_DEBUG", "true");
+            try
+            {
+                OnStandaloneChamber(name, task, page =>
+                {
+                    Assert.True(Until(() => Application.OpenForms.OfType<IvDebugWindow>().Any(), 10));
+                    page.TabChamber.RunRecipe(name);
+                    var results = new DataStore(Db(), @"select r.IV_RESULT_ID from IV_RESULT r join IV_TEST_EXECUTION t on t.IV_TEST_EXECUTION_ID = r.IV_TEST_EXECUTION_ID
+                        join TASK_EXECUTION e on e.TASK_EXECUTION_ID = t.TASK_EXECUTION_ID join TASK k on k.TASK_ID = e.TASK_ID join RECIPE c on c.RECIPE_ID = k.RECIPE_ID where c.RECIPE_NAME = @0");
+                    Assert.True(Until(page.TabChamber.isRecipeRunning, 10));
+                    Assert.True(Until(() => !page.TabChamber.isRecipeRunning(), 40));
+                    // a tracking point a second and a sweep each 5 s on six channels, each stored
+                    // once the tab has drawn it: about 7 a second while the window answers
+                    Assert.InRange(results.Retrieve(name), 100, 200);
+                    foreach (IvDebugWindow window in Application.OpenForms.OfType<IvDebugWindow>().ToList()) window.Close();
+                });
+            }
+            finally { SystemInitializer.SetConfigurationString("ENABLE_IV_SWEEP_DEBUG", "false"); }
+        }
+
+        [Fact]
         public void RecipeDownloadedToAnAllenBradleyChamberRunsItsTasksInTurnAndIsRecordedUntilItEnds()
         {
             BaseDb dl = Db();

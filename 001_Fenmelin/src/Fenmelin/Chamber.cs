@@ -511,9 +511,12 @@ namespace Fenmelin
             
             if (IvDebugModeEnabled)
             {
-                Thread iv_debug_window_thread = new Thread(() => { Application.Run(new IvDebugWindow(IPAddress.Parse(SolrizoIv.IpAddress), this.ApplicationCofiguration)); });
-                iv_debug_window_thread.SetApartmentState(ApartmentState.STA);
-                iv_debug_window_thread.Start();
+                // The window runs on the main window's message loop, shown once the main window
+                // exists: a loop of its own shares Mono's one X11 connection and froze the main window.
+                Control mainWindow;
+                while ((mainWindow = SystemsTabPage.TopLevelControl) == null || !mainWindow.IsHandleCreated)
+                    Thread.Sleep(100);
+                mainWindow.BeginInvoke(new Action(() => new IvDebugWindow(IPAddress.Parse(SolrizoIv.IpAddress), this.ApplicationCofiguration).Show()));
             }
             while (_status == Status.Ready)
             {

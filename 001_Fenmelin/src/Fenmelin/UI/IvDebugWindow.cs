@@ -19,6 +19,7 @@ namespace Fenmelin.UI
         private readonly IvSystemListener.IvCommandResponseReceived _responseReceived;
         private TextBox _textBoxLog;
         private ZedGraphControl _graphSweep;
+        private const int MaxLogLength = 2000;
 
         public IvDebugWindow(IPAddress ivAddress, ApplicationConfiguration configuration)
         {
@@ -65,9 +66,11 @@ namespace Fenmelin.UI
         private void ShowResponse(string line, PointPairList sweep, int oneBasedChannel)
         {
             // The newest line goes first, as the whole text: appending scrolls the box, and under
-            // Mono's X11 driver a scroll on this window's own thread can wait for an expose event
-            // that never comes while it holds the X display, which froze the main window on Play.
-            _textBoxLog.Text = line + Environment.NewLine + _textBoxLog.Text;
+            // Mono a scroll waits on the X server for an event that another message loop may take.
+            // The whole text is laid out again on each line, so only its newest part is kept: an
+            // unbounded log took the main window's loop over by the second run.
+            string text = line + Environment.NewLine + _textBoxLog.Text;
+            _textBoxLog.Text = text.Length > MaxLogLength ? text.Substring(0, text.LastIndexOf(Environment.NewLine, MaxLogLength)) : text;
             if (sweep == null) return;
 
             GraphPane pane = _graphSweep.GraphPane;

@@ -591,7 +591,13 @@ namespace Fenmelin.UI
         public void UpdateIvData(BaseDb dl, int oneBasedChannel, List<int?> ivTestExecutionIds,
             int ivResultId, SystemCommand command)
         {
-            UpdateIvData(dl, oneBasedChannel, ivTestExecutionIds, ivResultId, command, true);
+            // The IV data comes on the listener's thread. The graphs are built on the UI thread,
+            // since ZedGraph measures text as it builds them, and under Mono text measured on two
+            // threads at once corrupts the drawing library and freezes the window.
+            if (InvokeRequired)
+                Invoke(new Action(() => UpdateIvData(dl, oneBasedChannel, ivTestExecutionIds, ivResultId, command, true)));
+            else
+                UpdateIvData(dl, oneBasedChannel, ivTestExecutionIds, ivResultId, command, true);
         }
 
 
