@@ -146,6 +146,35 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void StopOnAStandaloneIvChamberEndsTheTaskAbortedAndTheLoopAndTheNextPlayRuns()
+        {
+            string name = Unique("Stop");
+            OnStandaloneChamber(name, new Task { Description = "Soak", TaskRunMode = Mode.TIMED, TaskRunTime = TimeSpan.FromSeconds(60), LightProfile = new LightingProfile("Lights Off") }, page =>
+            {
+                Func<string, object> field = f => typeof(SystemsTabPage).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+                page.UpdateRecipeList();
+                ((ComboBox)field("_comboBoxSelectedRecipe")).SelectedItem = name;
+                var label = (Label)field("_labelCurrentRecipeLoopNumber");
+                var runs = new DataStore(Db(), @"select s.TASK_STATUS_NAME from TASK_EXECUTION e join TASK t on t.TASK_ID = e.TASK_ID join RECIPE r on r.RECIPE_ID = t.RECIPE_ID
+                    join SETUP_TASK_STATUS s on s.TASK_STATUS_ID = e.TASK_STATUS_ID where r.RECIPE_NAME = @0 order by e.TASK_EXECUTION_ID");
+                Answer<UserPrompt>(prompt => { Find<TextBox>(prompt, "1").Text = "2"; Click(prompt, "OK"); });
+                ((Button)field("_buttonPlay")).PerformClick();
+                Assert.True(Until(() => runs.Retrieve(name) == 1 && runs.GetString("TASK_STATUS_NAME", 0) == "RUNNING", 20));
+                ((Button)field("_buttonStop")).PerformClick();
+                // the stopped task's row ends ABORTED, and the loop ends without a second run
+                Assert.True(Until(() => label.Text == "", 20));
+                Assert.Equal(1, runs.Retrieve(name));
+                Assert.Equal("ABORTED", runs.GetString("TASK_STATUS_NAME", 0));
+
+                Answer<UserPrompt>(prompt => Click(prompt, "OK"));
+                ((Button)field("_buttonPlay")).PerformClick();
+                Assert.True(Until(() => runs.Retrieve(name) == 2 && runs.GetString("TASK_STATUS_NAME", 1) == "RUNNING", 20));
+                ((Button)field("_buttonStop")).PerformClick();
+                Assert.True(Until(() => !page.TabChamber.isRecipeRunning(), 20));
+            });
+        }
+
+        [Fact]
         public void RecipeDownloadedToAnAllenBradleyChamberRunsItsTasksInTurnAndIsRecordedUntilItEnds()
         {
             BaseDb dl = Db();

@@ -241,6 +241,9 @@ namespace Fenmelin.PLC
                 if (isRecipeCanceled)
                 {
                     this.taskState = PlcTaskState.ABORTED;
+                    // Keeps ABORTED visible for 5 seconds while the recipe still runs, as ENDED
+                    // above, so the recipe state machine marks the task's row ABORTED.
+                    Thread.Sleep(5000);
                     this.recipeRunning = false;
                 }
             }
