@@ -49,12 +49,16 @@ namespace Fenmelin
         }
 
         /// <summary>
-        /// This hides write(object) and does not override it. A call through an AbRegister
-        /// reference runs the empty base write.
+        /// A call through an AbRegister reference reaches this through the write(object) override.
         /// </summary>
         public void write(int value)
         {
             file.plc.writeInteger(file.fileNumber, offset, value);
+        }
+
+        public override void write(object value)
+        {
+            write(System.Convert.ToInt32(value));
         }
 
         public int read(int defaultValue)
@@ -111,6 +115,11 @@ namespace Fenmelin
         {   
             file.plc.writeFloat(file.fileNumber, offset, value);
         }
+
+        public override void write(object value)
+        {
+            write(System.Convert.ToSingle(value));
+        }
     }
 
     public class AbBit : AbRegister
@@ -147,6 +156,11 @@ namespace Fenmelin
         {
             file.plc.writeBit(file.fileNumber, offset, bit, value);
         }
+
+        public override void write(object value)
+        {
+            write(System.Convert.ToBoolean(value));
+        }
     }
 
     public class AbOutput : AbRegister
@@ -171,6 +185,11 @@ namespace Fenmelin
         public void write(bool value)
         {
             file.plc.writeOutput(file.fileNumber, offset, bit, value);
+        }
+
+        public override void write(object value)
+        {
+            write(System.Convert.ToBoolean(value));
         }
     }
 
