@@ -149,6 +149,7 @@ namespace Fenmelin
             {
                 new FenmelinException(e);
                 MessageBox.Show("Error saving user permissions: " + e);
+                return;
             }
 
             RefreshCaches();
@@ -257,6 +258,9 @@ namespace Fenmelin
 
         public void ValidateLogins()
         {
+            if (_securityLevels.Count == 0 || _logins.Count == 0)
+                return;
+
             int highestSecurityLevel = _securityLevels.Keys.Max();
             int currentHighestSecurityLevel = _logins.Values.Max(s => s.SecurityLevelId);
 
@@ -355,9 +359,9 @@ namespace Fenmelin
 			}
 		}
 
-		Dictionary<string, Action> _actions;
-		Dictionary<int, SecurityLevel> _securityLevels;
-		Dictionary<string, LoginId> _logins;
+		Dictionary<string, Action> _actions = new Dictionary<string, Action>();
+		Dictionary<int, SecurityLevel> _securityLevels = new Dictionary<int, SecurityLevel>();
+		Dictionary<string, LoginId> _logins = new Dictionary<string, LoginId>();
 		readonly BaseDb _dl;
 		LoginId _defaultLoginId;
 		LoginId _currentLoginId;
