@@ -450,23 +450,24 @@ namespace Fenmelin.Algorithms.FirmwareFitting
 
         private void openCurvesFileToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Existing curves are cleared before the dialog opens, so cancelling still leaves the
-            // list empty.
-            _state = FormState.NoCurve;
-            _allTestCases.Clear();
+            // Existing curves are cleared only after a file is chosen and read, so cancelling
+            // keeps the current list.
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = _ivCurveFilter;
             if (DialogResult.OK != dialog.ShowDialog()) return;
+            List<IvCurveTestCase> loaded = new List<IvCurveTestCase>();
             XmlDocument doc = new XmlDocument();
             // Setting XmlResolver to null stops the document from resolving external entities or
             // DTDs while loading.
             doc.XmlResolver = null;
+            try
+            {
             doc.Load(dialog.FileName);
             foreach (XmlNode curve in doc.SelectNodes("curves/curve"))
             {
                 IvCurveTestCase testCase = new IvCurveTestCase();
-                // A curve, parameter or point missing its attribute throws, and nothing here
-                // catches it.
+                // A curve, parameter or point missing its attribute throws; the error is shown
+                // and the current list is kept.
                 testCase.Name = curve.Attributes["name"].Value.ToString();
                 foreach (XmlNode parameter in curve.SelectNodes("./parameters/parameter"))
                 {
@@ -480,7 +481,19 @@ namespace Fenmelin.Algorithms.FirmwareFitting
                         new MeasurementPoint(float.Parse(point.Attributes["v"].Value.ToString()),
                             float.Parse(point.Attributes["i"].Value.ToString())));
                 }
-                _allTestCases.Add(testCase);
+                loaded.Add(testCase);
+            }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.ToString());
+                return;
+            }
+            _state = FormState.NoCurve;
+            _allTestCases.Clear();
+            foreach (IvCurveTestCase loadedCase in loaded)
+            {
+                _allTestCases.Add(loadedCase);
             }
         }
 
