@@ -154,24 +154,23 @@ namespace Fenmelin
 
             for (int i = 0; i < timesToWrite; i++)//write multiple arrays
             {
-                // The block start is computed from 0, so the offset parameter is not added to the
-                // block addresses.
+                // Block i starts at offset + i*arrayLimit.
                 next = i*arrayLimit;
                 newValue = value.Skip(next).Take(arrayLimit).ToArray();
 
-                control.write(getFloatAddress(file, next, arrayLimit), newValue);
+                control.write(getFloatAddress(file, offset + next, arrayLimit), newValue);
             }
             // A remainder of 1 is sent as a single float write instead of an array of length 1. A
-            // remainder of 0 still reaches the else branch with an empty array.
+            // remainder of 0 writes no final block.
             if (remainder == 1)
             {
-                writeFloat(file, length - 1, value[length - 1]);
+                writeFloat(file, offset + length - 1, value[length - 1]);
             }
-            else
+            else if (remainder > 1)
             {
                 next = timesToWrite*arrayLimit;
                 float[] remainingArray = value.Skip(next).Take(remainder).ToArray();
-                control.write(getFloatAddress(file,timesToWrite*arrayLimit,remainder), remainingArray);//write final array
+                control.write(getFloatAddress(file,offset + timesToWrite*arrayLimit,remainder), remainingArray);//write final array
             }
         }
 
@@ -294,19 +293,18 @@ namespace Fenmelin
             for (int i = 0; i < timesToRead; i++)//read multiple arrays
             {
                 next = i * arrayLimit;
-                floatList.AddRange((float[])control.read(getFloatAddress(file, next, arrayLimit)));
+                floatList.AddRange((float[])control.read(getFloatAddress(file, offset + next, arrayLimit)));
             }
             if (remainder == 1)
             {
                 // A single trailing value is read on its own. If that read fails, 1 is stored in
                 // its place.
-                floatList.Add(nvl(readFloat(file, length - 1),1));
+                floatList.Add(nvl(readFloat(file, offset + length - 1),1));
             }
-            else
+            else if (remainder > 1)
             {
-                // With a remainder of 0 this still issues a read of length 0, and the cast expects
-                // a float[] back.
-                floatList.AddRange((float[])control.read(getFloatAddress(file, timesToRead * arrayLimit, remainder)));//add final array
+                // Only a remainder above 1 needs a final block read; a remainder of 0 issues none.
+                floatList.AddRange((float[])control.read(getFloatAddress(file, offset + timesToRead * arrayLimit, remainder)));//add final array
             }
             return floatList.ToArray();
         }
