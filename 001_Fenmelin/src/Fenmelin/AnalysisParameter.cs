@@ -97,7 +97,7 @@ namespace Fenmelin {
             double fitValue = (double.IsInfinity(this.FittedValue) || double.IsNaN(this.FittedValue)) ? -99999.0 : this.FittedValue;
 
             //make sure that the exponential representation is being used when necessary. 
-            String fitValueFormat = (checkDecimalPlaces(this.InitalGuess, 3) && checkDecimalPlaces(this.FittedValue, 3)) ? "{0:0.###}" : "{0:0,###E+0}";
+            String fitValueFormat = (checkDecimalPlaces(this.InitalGuess, 3) && checkDecimalPlaces(this.FittedValue, 3)) ? "{0:0.###}" : "{0:0.###E+0}";
 
             string sql = @"insert into IV_ANALYSIS_PARAMETER(IV_ANALYSIS_PARAMETER_TIMESTAMP, IV_ANALYSIS_PARAMETER_INITIAL_VALUE, IV_ANALYSIS_PARAMETER_FIT, IV_ANALYSIS_PARAMETER_FIT_VALUE, IV_ANALYSIS_PARAMETER_FIT_VALUE_STRING, PARAMETER_ID, IV_ANALYSIS_ID)
                                                        values(@0,@1,@2,@3,@4,@5,@6)";
