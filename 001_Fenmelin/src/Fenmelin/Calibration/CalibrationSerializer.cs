@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -10,7 +11,7 @@ namespace Fenmelin.Calibration
     {
         /// <summary>
         /// Writes a calibration_set root with each control's XML appended. Any exception, including
-        /// a failed write, is caught and ignored, so the caller gets no signal either way.
+        /// a failed write, is caught and reported to the user in a message box.
         /// </summary>
         public static void Serialize(Dictionary<CalibrationLocation, CalibrationControl> controls)
         {
@@ -31,9 +32,9 @@ namespace Fenmelin.Calibration
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show("Calibrations could not be saved: " + ex.Message, "Save failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
         }
@@ -59,7 +60,7 @@ namespace Fenmelin.Calibration
                         bool allCommon = locationNodes.Count < 10;
 
                         // Locations not present in the dictionary are skipped. A node without a
-                        // location attribute throws, and the load ends silently.
+                        // location attribute throws, and the load ends with the error shown.
                         foreach (XmlNode xmlNode in locationNodes)
                         {
                             CalibrationLocation location = CalibrationLocation.GetLocation(xmlNode.Attributes["location"].InnerText, allCommon);
@@ -69,9 +70,9 @@ namespace Fenmelin.Calibration
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show("Calibrations could not be loaded: " + ex.Message, "Load failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
         }
