@@ -1,6 +1,7 @@
 using NationalInstruments.NI4882;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -117,7 +118,7 @@ namespace Fenmelin.Calibration
         public virtual double? ReadValue()
         {
             double value;
-            if (double.TryParse(device.ReadString(), out value)) return value;
+            if (double.TryParse(device.ReadString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value)) return value;
             return null;
         }
 
