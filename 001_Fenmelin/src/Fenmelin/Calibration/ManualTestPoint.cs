@@ -162,6 +162,7 @@ namespace Fenmelin.Calibration
 	                                                c.UPPER_LIMIT,
 	                                                c.LOWER_LIMIT_2,
 	                                                c.UPPER_LIMIT_2,
+	                                                c.RESULT_COUNT,
 	                                                a.TEST_READING_TIMESTAMP
                                                 from 
 	                                                test_reading a
@@ -193,10 +194,11 @@ namespace Fenmelin.Calibration
                     ReferenceReading2 = ds.GetDouble("REFERENCE_READING_2", i)
                 };
 
-                // This point is built only to carry limits. Its ResultCount is left null, so
-                // GetTestStatus checks the first reading only, even for two-result points.
+                // This point is built only to carry limits and the result count, so
+                // GetTestStatus checks the second reading for two-result points.
                 ManualTestPoint mtp = new ManualTestPoint
                 {
+                    ResultCount = ds.GetInt("RESULT_COUNT", i),
                     LowerLimit = ds.GetDouble("LOWER_LIMIT", i),
                     UpperLimit = ds.GetDouble("UPPER_LIMIT", i),
                     LowerLimit2 = ds.GetDouble("LOWER_LIMIT_2", i),
