@@ -164,8 +164,14 @@ namespace Fenmelin.Calibration
             {
                 return;
             }
-            // The cast throws when the focused row has no saved type id.
-            int outputChannelTypeId = (int) dwOutputChannels["OUTPUT_CHANNEL_TYPE_ID", boardTypeId ?? -1].Value;
+            // Nothing is imported when the focused row has no saved type id.
+            object typeIdValue = dwOutputChannels["OUTPUT_CHANNEL_TYPE_ID", boardTypeId ?? -1].Value;
+            if (typeIdValue == null || typeIdValue is DBNull)
+            {
+                MessageBox.Show("You must first save the ouput channel type before importing a test plan");
+                return;
+            }
+            int outputChannelTypeId = Convert.ToInt32(typeIdValue);
             TestPlan.LoadFromXml(dlg.FileName, outputChannelTypeId, _dl);
         }
     }
