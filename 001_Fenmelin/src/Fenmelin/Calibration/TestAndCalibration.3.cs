@@ -406,8 +406,9 @@ namespace Fenmelin.Calibration
                 DisconnectCtf();
                 MessageBox.Show("Auto calibration and verification has successfully completed.");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("Error: " + ex.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
             finally
