@@ -17,6 +17,7 @@ namespace Fenmelin.Calibration
          if( DialogResult.No == MessageBox.Show( "Are you sure you want to calibrate all current scales?",
             "Are you sure?", MessageBoxButtons.YesNo, MessageBoxIcon.Question ) )
          { return; }
+         bool anyFailed = false;
 
 
          Cursor = Cursors.WaitCursor;
@@ -32,6 +33,7 @@ namespace Fenmelin.Calibration
 
             if( !executeExternalPowerSupplyCalibration( true, true, false ) )
             {
+               anyFailed = true;
                _running = false;
                _canceled = true;
            
@@ -41,7 +43,7 @@ namespace Fenmelin.Calibration
          // The CTF link is released only after every scale has been processed.
          DisconnectCtf();
          Cursor = Cursors.Default;
-         MessageBox.Show( "Autocalibration has successfully completed." );
+         MessageBox.Show( anyFailed ? "Autocalibration completed, but one or more scales failed." : "Autocalibration has successfully completed." );
       }
 
       private void cTFInterfaceToolStripMenuItem_Click( object sender, EventArgs e )
@@ -56,6 +58,7 @@ namespace Fenmelin.Calibration
          if( DialogResult.No == MessageBox.Show( "Are you sure you want to verify all current scales?",
             "Are you sure?", MessageBoxButtons.YesNo, MessageBoxIcon.Question ) )
          { return; }
+         bool anyFailed = false;
 
 
          Cursor = Cursors.WaitCursor;
@@ -68,6 +71,7 @@ namespace Fenmelin.Calibration
 
             if( !executeExternalPowerSupplyCalibration( false, true, false ) )
             {
+               anyFailed = true;
                _running = false;
                _canceled = true; 
                setCursor( Cursors.Default );
@@ -75,12 +79,12 @@ namespace Fenmelin.Calibration
          }
          DisconnectCtf();
          Cursor = Cursors.Default;
-         MessageBox.Show( "Autoverification has successfully completed." );
+         MessageBox.Show( anyFailed ? "Autoverification completed, but one or more scales failed." : "Autoverification has successfully completed." );
       }
 
       private void dataGridViewTempCal_CellClick( object sender, DataGridViewCellEventArgs e )
       {
-         if( e.ColumnIndex != ColumnRunPoint.Index ) return;
+         if( e.ColumnIndex != ColumnRunPoint.Index || e.RowIndex < 0 ) return;
 
          var point = (ScaleTestPoint) dataGridViewTempCal.Rows[e.RowIndex].Tag;
          string scaleName = OutputChannelScale.GetOutputChannelScaleName( _dl, point.ScaleId );
