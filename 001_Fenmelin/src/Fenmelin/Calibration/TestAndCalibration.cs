@@ -67,6 +67,10 @@ namespace Fenmelin.Calibration
                     }
                 }
             }
+            if (enterLowCurrentScale)
+            {
+                EnterLowCurrentScale();
+            }
             TestReading ret = null;
             for (int i = 0; i < repeatCount; i++)
             {
@@ -296,8 +300,8 @@ namespace Fenmelin.Calibration
 						}
 					case "HEAT_SINK_TEMP_2":
 						{
-							// Both heat sink scales read thermistor index 0.
-							return ReadHeatSinkThermistor(scaleTestPoint.DatabaseId, 0);
+							// The second heat sink scale reads thermistor index 1.
+							return ReadHeatSinkThermistor(scaleTestPoint.DatabaseId, 1);
 						}
 					case "V":
 						{
@@ -337,8 +341,8 @@ namespace Fenmelin.Calibration
 						}
 					case "I4":
 						{
-							// The I4 to I6 scales pass enterLowCurrentScale. Read does not act on
-							// that flag itself.
+							// The I4 to I6 scales pass enterLowCurrentScale. Read then switches
+							// the sense resistor to the low current state.
 							return Read(scaleTestPoint.DatabaseId, ivAverages, 4, false, true, repeat, repeatCount, scaleTestPoint.DmmSetupCommands, scaleTestPoint.DmmReadCommand, scaleTestPoint, true);
 						}
 					case "I5":
