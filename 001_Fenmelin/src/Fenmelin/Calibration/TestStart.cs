@@ -110,6 +110,7 @@ namespace Fenmelin.Calibration
             // Clears the previous result first, so a lookup that stops early leaves no stale part
             // type or plan list.
             this._partType = null;
+            this._boardId = -1;
             this.comboBoxTestPlans.Items.Clear();
             this.comboBoxTestPlans.Text = String.Empty;
             this.textBoxPartTypeName.Text = String.Empty;
@@ -351,6 +352,7 @@ namespace Fenmelin.Calibration
 
         private void InvalidateControls()
         {
+            this._boardId = -1;
             this.textBoxPartTypeName.Text = null;
             this.comboBoxTestPlans.Items.Clear();
             this.comboBoxTestPlans.Text = null;
