@@ -39,13 +39,12 @@ namespace Fenmelin
         }
 
         /// <summary>
-        /// Uses reference identity while Equals compares by value, so two equal instances made
-        /// separately do not match as dictionary keys; lookups depend on reusing the cached
-        /// instances.
+        /// Combines the name and address, so instances that are equal under Equals
+        /// give the same hash code and match as dictionary keys.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ((Name == null ? 0 : Name.GetHashCode()) * 397) ^ Location;
         }
 
         public override string ToString()
