@@ -253,7 +253,12 @@ namespace Fenmelin {
            int count = 0;
            
            foreach (var cmd in cmd_list) {
-              _client.Execute(cmd);
+              CommandResponse response = _client.Execute(cmd);
+              if (CommandResponseStatus.Normal != response.Status) {
+                 HideProgress();
+                 MessageBox.Show("Calibration write did not complete; the system calibration may be only partly written.");
+                 return;
+              }
               // Progress uses the count before incrementing, so the last step shows (n-1)/n; with
               // 5 commands it reaches 80, never 100, before being hidden.
               ShowProgress((int)(100.0f * count++ / cmd_list.Count));
