@@ -56,7 +56,7 @@ namespace Fenmelin
             this.Name = name;
             this.PlcType = Fenmelin.PlcType.Beckhoff;
             IvSystemModel = model;
-            _ivSystemIpAddress = ivIpAddress;
+            _ivSystemIpAddress = ivIpAddress != null ? ivIpAddress.Trim() : ivIpAddress;
             _ivSystemControlPort = port;
             _archetype = archetype;
 
