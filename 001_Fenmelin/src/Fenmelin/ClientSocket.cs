@@ -123,6 +123,7 @@ namespace Fenmelin
 		public void getDevices(out Dictionary<String, String> getIPs)
 		{
 			System.Collections.Generic.Dictionary<String, String> listIPs = new Dictionary<string, string>();
+			lock (this.IVsystems)
 			foreach (String keys in this.IVsystems.Keys)
 			{
 				listIPs.Add(keys, this.IVsystems[keys].ipstr);
@@ -133,6 +134,7 @@ namespace Fenmelin
 		public List<string> getIPAddresses()
 		{
 			List<string> listIPs = new List<string>();
+			lock (this.IVsystems)
 			foreach (String keys in this.IVsystems.Keys)
 			{
 				listIPs.Add(this.IVsystems[keys].ipstr);
@@ -208,12 +210,12 @@ namespace Fenmelin
 							this.netStr = "\t" + entry.descStr + entry.time1str + entry.time2str + "mac:\t" + entry.macstr + "ip:\t" + this.strIP + "\r\n" + this.entry.substr + this.entry.gatstr;
 							try
 							{
-								IVsystems.Add(entry.macstr, entry);
+								lock (IVsystems) IVsystems.Add(entry.macstr, entry);
 							}
 							catch (Exception ex)
 							{
 							    new FenmelinException(ex);
-								IVsystems[entry.macstr] = entry;
+								lock (IVsystems) IVsystems[entry.macstr] = entry;
 							}
 						}
 					}
