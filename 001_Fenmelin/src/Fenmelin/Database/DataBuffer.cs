@@ -23,8 +23,8 @@ namespace Fenmelin.Database
         protected TimeSpan _maximumRetrievalTime = new TimeSpan(0, 0, 30);
         protected Index _pkIndex;
         /// <summary>
-        /// Keys are object[] arrays compared by reference, so a lookup only hits with the very
-        /// array instance that was stored.
+        /// Keys are object[] arrays compared by reference; GetValueByPrimaryKey matches their
+        /// values element by element.
         /// </summary>
         protected Dictionary<object[], DataRow> _pkDictionary;
         private String _query;
@@ -94,7 +94,7 @@ namespace Fenmelin.Database
 
         public object GetValueByPrimaryKey(String column, params object[] keyValue)
         {
-            return _pkDictionary[keyValue].GetRowValue(_columns[column]);
+            return _pkDictionary.First(p => p.Key.SequenceEqual(keyValue)).Value.GetRowValue(_columns[column]);
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace Fenmelin.Database
             }
             // DBNull from the reader comes back as nullValue, or as null when no nullValue is
             // given.
-            if (output != DBNull.Value)
+            if (output != null && output != DBNull.Value)
             {
                 return output;
             }
