@@ -199,10 +199,11 @@ namespace Fenmelin.Database
                 if (_lookups.ContainsKey(columnName))
                 {
                     int? lookupId = null;
-                    if (this[e.ColumnIndex, e.RowIndex].Value != null)
+                    if (this[e.ColumnIndex, e.RowIndex].Value != null
+                        && this[e.ColumnIndex, e.RowIndex].Value.ToString() != string.Empty)
                     {
-                        // The empty entry added to each combo box has no id, so selecting it makes
-                        // this lookup throw KeyNotFoundException.
+                        // The empty entry added to each combo box has no id, so selecting it
+                        // stores null.
                         lookupId = _lookups[columnName][
                             this[e.ColumnIndex, e.RowIndex].Value.ToString()];
                     }
@@ -377,6 +378,12 @@ namespace Fenmelin.Database
                 {
                     this.Columns.Add(dgvColumn);
                 }
+                else if (Columns[column] is DataGridViewComboBoxColumn && dgvColumn is DataGridViewComboBoxColumn)
+                {
+                    var existingCombo = (DataGridViewComboBoxColumn) Columns[column];
+                    existingCombo.Items.Clear();
+                    existingCombo.Items.AddRange(((DataGridViewComboBoxColumn) dgvColumn).Items.Cast<object>().ToArray());
+                }
                 if (_hiddenColumns.Contains(column))
                 {
                     Columns[column].Visible = false;
@@ -384,6 +391,10 @@ namespace Fenmelin.Database
                 if (_readonlyColumns.Contains(column))
                 {
                     Columns[column].ReadOnly = true;
+                }
+                else
+                {
+                    Columns[column].ReadOnly = false;
                 }
             }
             for (int i = 0; i < retrieved; i++)
@@ -396,8 +407,9 @@ namespace Fenmelin.Database
                     var value = Ds.GetObject(column, i);
                     if (_lookups.ContainsKey(column) && value != null)
                     {
-                        // A stored id that is missing from the lookup throws KeyNotFoundException.
-                        value = _reverseLookups[column][(int) value];
+                        // A stored id that is missing from the lookup is shown as an empty cell.
+                        string lookupName;
+                        value = _reverseLookups[column].TryGetValue((int) value, out lookupName) ? lookupName : null;
                     }
                     this[column, i].Value = value;
                 }
