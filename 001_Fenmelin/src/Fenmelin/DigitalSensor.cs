@@ -175,7 +175,7 @@ namespace Fenmelin
         /// <param name="newSet"></param>
         public void changeCalbrationConstants(int newSet)
         {
-            if (newSet < CalibrationDictionary.Count - 1)
+            if (newSet < CalibrationDictionary.Count)
             {
                 this._calibrationConstantsSetToUse = newSet;
             }
@@ -340,7 +340,7 @@ namespace Fenmelin
             {
                 if (Math.Abs(value) > 1)
                 {
-                    while (Math.Pow(10, power) < Math.Abs(value))
+                    while (Math.Pow(10, power) <= Math.Abs(value))
                     {
                         power++;
                     }
