@@ -298,7 +298,7 @@ namespace Fenmelin
             buffer[data.Length + 14] = (byte)0xbe; //Message end 3
             buffer[data.Length + 15] = (byte)0xef; //Message end 4
 
-            buffer[data.Length + 10] = (byte)(buffer[data.Length + 10] & 0x80);
+            buffer[data.Length + 10] = (byte)(buffer[data.Length + 10] & 0x7f);
             EthernetMessage.computeChecksum(buffer);
 
             if (invalidateChecksum)
