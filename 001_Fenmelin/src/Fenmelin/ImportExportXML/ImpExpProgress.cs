@@ -11,6 +11,7 @@ namespace Fenmelin.ImportExportXML
     public class ImpExpProgress : Form
     {
         public bool cancelOp;
+        private bool fullOnUpdate;
         
         public ImpExpProgress(int max)
         {
@@ -19,6 +20,7 @@ namespace Fenmelin.ImportExportXML
             // A max of 0 or 1 switches the bar to a 0-100 mode in which each update jumps straight
             // to full.
             this.progressBarImpExp.Maximum = max > 1 ? max: 100;
+            this.fullOnUpdate = max <= 1;
             this.progressBarImpExp.Value = 0;
             this.FormClosing += new FormClosingEventHandler(cancelHandler);
             Application.EnableVisualStyles();
@@ -26,7 +28,7 @@ namespace Fenmelin.ImportExportXML
 
         public void UpdateProgress()
         {
-            if (progressBarImpExp.Maximum == 100)
+            if (fullOnUpdate)
             {
                 // Setting 100, then 99, then 100 makes the bar draw at full at once, because a
                 // lowered value is painted without animation.
