@@ -418,6 +418,8 @@ namespace Fenmelin
 
         public void setLed(bool on)
         {
+            waitingForResponse = true;
+            responseHandler = bytes => waitingForResponse = false;
             LedCommand led = new LedCommand(deviceAddress);
             led.turnOn( on );
             sendCommand(led);
@@ -426,6 +428,8 @@ namespace Fenmelin
 
         public void SetThermostatParamaters(bool on, Double lowerLimit, Double upperLimit)
         {        
+            waitingForResponse = true;
+            responseHandler = bytes => waitingForResponse = false;
             ThermostatParametersCommand thermostatParamaters = new ThermostatParametersCommand(deviceAddress, on, lowerLimit, upperLimit);            
             sendCommand(thermostatParamaters);
             waitForResponse();
