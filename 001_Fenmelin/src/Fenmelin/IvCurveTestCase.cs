@@ -109,10 +109,9 @@ namespace Fenmelin
 
             // The allowed band scales with curveValue. For 1% and a curve value of 200 the limit
             // is 2, so an analysis value of 201.5 passes. When the curve value is 0 only an exact
-            // match passes, and when it is negative the limit is negative, so every parameter
-            // fails.
+            // match passes, and when it is negative the limit is taken from its magnitude.
             if (DifferenceCalculator(curveValue, analysisValue) <= 
-                (errorValue / 100) * curveValue)
+                (errorValue / 100) * Math.Abs(curveValue))
             {
                 // Both branches count the parameter so that numberOfParameters ends up as the
                 // total checked, passed or failed.
