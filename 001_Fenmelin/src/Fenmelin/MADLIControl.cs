@@ -237,9 +237,12 @@ namespace Fenmelin
                                 break;
                             }
                         }
-                        // Blocks until four more bytes arrive, or until the port's read timeout
-                        // throws.
-                        port.Read(result, 0, 4);
+                        // Reads four more bytes only once they are buffered, so a missing reply
+                        // leaves the checksum unmatched instead of blocking.
+                        if (port.BytesToRead >= 4)
+                        {
+                            port.Read(result, 0, 4);
+                        }
                         Thread.Sleep(20);
                         // Reply checksum sets the high bit instead of masking it, which tells a
                         // reply apart from the command frame (high bit clear) that comes back
@@ -277,6 +280,10 @@ namespace Fenmelin
         public MadliResponse getRam(UInt16 ballastAddress, byte ramAddress)
         {
             byte[] command = getMALDICommand(MADLICOMMAND.GET_RAM, ballastAddress, ramAddress);
+            if (!_connnected)
+            {
+                return new MadliResponse(null);
+            }
             // Removing before adding keeps one handler attached over repeated calls.
             port.DataReceived -= new SerialDataReceivedEventHandler(madliResponse);
             port.DataReceived += new SerialDataReceivedEventHandler(madliResponse);
@@ -284,20 +291,28 @@ namespace Fenmelin
 
             port.Write(command, 0, 4);
 
-            // Waits with no timeout until the handler fills currentData. If no reply ever comes,
-            // this never returns.
-            while (!dataReady)
+            // Waits up to 600 ms, like GetBallastStatus, for the handler to fill currentData; with
+            // no reply the response has ChecksumCorrect false.
+            DateTime deadline = DateTime.Now.AddMilliseconds(600);
+            while (!dataReady && DateTime.Now < deadline)
                 Thread.Sleep(1);
 
-            return new MadliResponse(currentData);
+            port.DataReceived -= new SerialDataReceivedEventHandler(madliResponse);
+            return new MadliResponse(dataReady ? currentData : null);
         }
 
         public void madliResponse(object sender, SerialDataReceivedEventArgs e)
         {
             // Runs on the serial thread. ReceivedBytesThreshold of 4 makes the event fire once
-            // four bytes are buffered.
-            port.Read(currentData, 0, 4);
-            dataReady = true;
+            // four bytes are buffered. The echoed command frame (high bit clear) is skipped.
+            while (!dataReady && port.BytesToRead >= 4)
+            {
+                port.Read(currentData, 0, 4);
+                if ((currentData[3] & 0x80) != 0)
+                {
+                    dataReady = true;
+                }
+            }
         }
     }
 
@@ -314,12 +329,12 @@ namespace Fenmelin
             // On null or a wrong length every field stays 0, and ChecksumCorrect stays false.
             if (data != null && data.Length == 4)
             {
-                // Bytes are read in reverse order here: state comes from the last byte and the
-                // checksum from byte 2.
-                state = data[3];
-                checksum = data[2];
-                data1 = data[1];
-                data0 = data[0];
+                // Bytes are read in frame order: state comes from byte 0 and the
+                // checksum from the last byte.
+                state = data[0];
+                checksum = data[3];
+                data1 = data[2];
+                data0 = data[1];
                 // Same high-bit-set checksum as replies in GetBallastStatus. The & 0xFF keeps the
                 // int comparison within a byte.
                 ChecksumCorrect = (((state + data0 + data1) | 0x80) & 0xFF) == checksum;
