@@ -96,9 +96,9 @@ namespace Fenmelin
             // inside the loop does not throw.
             foreach (uint index in messages.Keys)
             {
-                // The indexer throws KeyNotFoundException if another thread removed this key after
-                // the snapshot was taken.
-                if (messages[index].TimeStamp < threshold)
+                // A key that another thread removed after the snapshot was taken is skipped.
+                EthernetMessage candidate;
+                if (messages.TryGetValue(index, out candidate) && candidate.TimeStamp < threshold)
                 {
                     EthernetMessage garbage;
                     messages.TryRemove(index, out garbage);
