@@ -155,9 +155,9 @@ namespace Fenmelin.Modbus
             switch (ValueType)
             {
                 case RegisterValueType.FLOAT:
-                    // Parsing uses the current culture and throws on bad text; nothing here
-                    // catches that.
-                    Value = BitConverter.GetBytes(float.Parse(s));
+                    // Parsing uses the invariant culture, matching getStringValue, and throws on
+                    // bad text; nothing here catches that.
+                    Value = BitConverter.GetBytes(float.Parse(s, CultureInfo.InvariantCulture));
                     break;
                 case RegisterValueType.UINT16:
                     Value = BitConverter.GetBytes(ushort.Parse(s));
