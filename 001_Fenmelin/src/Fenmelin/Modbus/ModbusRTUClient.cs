@@ -140,8 +140,13 @@ namespace Fenmelin.Modbus
         {
             Address = address;
             dataError = "";
-            // Each call makes a new SerialPort. Any port opened by an earlier call is not closed
-            // here.
+            // Each call makes a new SerialPort. Any port opened by an earlier call is closed
+            // first.
+            if (_client != null)
+            {
+                _client.ErrorReceived -= HandleError;
+                Disconnect();
+            }
             _client = new SerialPort(sComPort, sBaud, sParity, sBits, sStopBits);
             _client.ErrorReceived += new SerialErrorReceivedEventHandler(HandleError);
             try
@@ -225,10 +230,10 @@ namespace Fenmelin.Modbus
             command.Data = new byte[] { (byte)(register >> 8), (byte)(register), (byte)(count >> 8), (byte)(count) };
             ModbusFrame result = (ModbusFrame)SendFrame(command);
 
+            ReadTimeout = result == null || result.FunctionCode == FunctionCode.Timeout;
+            CrcError = result != null && result.FunctionCode == FunctionCode.ReadError;
             if (result != null)
             {
-                ReadTimeout = result.FunctionCode == FunctionCode.Timeout;
-                CrcError = result.FunctionCode == FunctionCode.ReadError;
                 if (result.Data != null)
                 {
                     byte[] bytes = new byte[DATA_PACKETSIZE];
