@@ -126,7 +126,7 @@ namespace Fenmelin.Modbus
                     }
                 case "System.Int16": { var ptr = BitConverter.GetBytes((Int16)value); Array.Reverse(ptr); return ptr; }
                 case "System.UInt16": { var ptr = BitConverter.GetBytes((UInt16)value); Array.Reverse(ptr); return ptr; }
-                case "System.UInt32": return BitConverter.GetBytes((UInt32)value);
+                case "System.UInt32": { var ptr = BitConverter.GetBytes((UInt32)value); Array.Reverse(ptr); return ptr; }
                 case "System.String": { byte[] tmp1 = Encoding.Default.GetBytes((String)value); byte[] returnVal = new byte[tmp1.Length + 1]; Array.Copy(tmp1, returnVal, tmp1.Length); return returnVal; }
                 case "System.Boolean": { byte[] returnVal = new byte[2] { 0x00, ((Boolean)value == false ? (Byte)0x00 : (Byte)0x01) }; return returnVal; }
             }
@@ -191,7 +191,7 @@ namespace Fenmelin.Modbus
                     }
                     break;
                 case "System.Boolean":
-                    value = BitConverter.ToBoolean(data, offset);
+                    value = BitConverter.ToBoolean(data, offset + 1);
                     break;
             }
             return value;
@@ -273,7 +273,9 @@ namespace Fenmelin.Modbus
                     val = System.Text.Encoding.ASCII.GetBytes(temp); 
                     break;
                 case "System.Byte[]": 
-                    val = temp.ToCharArray(); 
+                    // Export writes the bytes in wire order as hex pairs, for example "0A-FF".
+                    try { val = temp.Split('-').Select(s => Convert.ToByte(s, 16)).ToArray(); }
+                    catch (Exception) { val = null; }
                     break;
                 case "System.Int16":    
                     Int16 valInt16; 
