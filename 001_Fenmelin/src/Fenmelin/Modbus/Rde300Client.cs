@@ -925,12 +925,13 @@ namespace Fenmelin.Modbus
             // This walks backward one day at a time from today, with one write and one read per
             // day, which is about 365 round trips.
             DateTime readingDate = DateTime.Now;
+            DateTime stopDate = readingDate.AddYears(-1).Date;
             List<RdeSoilingDailyAvgRecord> result = new List<RdeSoilingDailyAvgRecord>();
             try
             {
-                // DateTime.Now is evaluated again on every pass, so the stop date is worked out
-                // freshly each time.
-                while (readingDate.Date != DateTime.Now.AddYears(-1).Date)
+                // The stop date is worked out once from the starting date, so it stays fixed
+                // for the whole run.
+                while (readingDate.Date != stopDate)
                 {
                     // ReadSoilingHistoryDay catches its own errors, so a failed day adds a
                     // placeholder record instead of ending the loop.
