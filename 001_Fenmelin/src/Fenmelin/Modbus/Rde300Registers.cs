@@ -496,14 +496,14 @@ namespace Fenmelin.Modbus
                 // numbers used for the channel maps.
                 int channel = p + 1;
 
-                // 2500 points per channel, three registers apart, fills the channel's block up to
-                // 17497 for channel 1.
+                // 2500 points per channel, four registers apart, fills the channel's block up to
+                // 19999 for channel 1.
                 for (int i = 0; i < 2500; i++)
                 {
-                    // Point i of a channel starts at channel * 10000 + 3 * i. Channel 1 runs from
-                    // 10000 up to the start of point 2500 at 17497, and channel 2 begins at 20000,
+                    // Point i of a channel starts at channel * 10000 + 4 * i. Channel 1 runs from
+                    // 10000 up to the start of point 2500 at 19996, and channel 2 begins at 20000,
                     // so the 2500 points fit inside each channel's 10000 block.
-                    RdeRegister r = new RdeRegister("Channel " + channel + " IV Point " + (i + 1), RegisterAddress.IvPoint, 4, new RdeIvPoint(0, 0), channel, channel * 10000 + 3 * i, null, null);
+                    RdeRegister r = new RdeRegister("Channel " + channel + " IV Point " + (i + 1), RegisterAddress.IvPoint, 4, new RdeIvPoint(0, 0), channel, channel * 10000 + 4 * i, null, null);
                     // All points share the key RegisterAddress.IvPoint, so only the first point is
                     // placed in the channel map. The other 2499 per channel can be reached only
                     // through the flat Registers list.
