@@ -64,9 +64,12 @@ namespace Fenmelin.Modbus
 
         private void buttonConnect_Click(object sender, EventArgs e)
         {
+            rdeDbId = -1;
             _client.Connect(rdeIpAddress.Text);
             // A Windows Forms timer raises Tick on the UI thread, so GetData can update the graph
             // directly. Each click creates a fresh timer; 5000 ms gives one poll every 5 seconds.
+            if (_timer != null)
+                _timer.Dispose();
             _timer = new System.Windows.Forms.Timer();
             _timer.Interval = 5000;
             _timer.Tick += new EventHandler(GetData);
@@ -209,6 +212,10 @@ namespace Fenmelin.Modbus
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && _timer != null)
+            {
+                _timer.Dispose();
             }
             base.Dispose(disposing);
         }
