@@ -4,8 +4,8 @@ using System;
 namespace Fenmelin.Modbus
 {
     /// <summary>
-    /// Derives from SerialPort but opens a separate inner port, so settings made on this object
-    /// itself do not reach the port that is opened.
+    /// Derives from SerialPort but opens a separate inner port, so of the settings made on this
+    /// object itself only the baud rate reaches the port that is opened.
     /// </summary>
     class SerialComm : System.IO.Ports.SerialPort
     {
@@ -26,8 +26,8 @@ namespace Fenmelin.Modbus
         private String sComPort = "COM1";
         private System.IO.Ports.SerialPort sPort;
         /// <summary>
-        /// Baud, parity, bits and stop bits are never assigned in the shown code and keep their
-        /// default values when the port is opened.
+        /// Baud, parity, bits and stop bits are assigned on Connect from this object's baud rate
+        /// and the data format given to the constructor.
         /// </summary>
         private int sBaud;
         private System.IO.Ports.Parity sParity;
@@ -52,6 +52,12 @@ namespace Fenmelin.Modbus
         public void Connect(int address)
         {
             Address = address;
+            sBaud = BaudRate;
+            sBits = 8;
+            sParity = Format == RtuDataFormat.EightE1 ? System.IO.Ports.Parity.Even
+                : Format == RtuDataFormat.EightO1 ? System.IO.Ports.Parity.Odd
+                : System.IO.Ports.Parity.None;
+            sStopBits = Format == RtuDataFormat.EightN2 ? System.IO.Ports.StopBits.Two : System.IO.Ports.StopBits.One;
             // A new port is created on each call, and the previous port is not closed first.
             sPort = new System.IO.Ports.SerialPort(sComPort, sBaud, sParity, sBits, sStopBits);
             sPort.Open();
