@@ -885,12 +885,14 @@ namespace Fenmelin.PLC
 
         private bool ipAddressDirty = true;
         /// <summary>
-        /// Blocks until the update loop has read the address, so it spins forever if that read
-        /// never succeeds.
+        /// Blocks until the update loop has read the address, or until a full pass of the loop
+        /// or, while a dialog pauses the loop, 30 s have gone by without reading it.
         /// </summary>
         public override string getIvSystemIpAddress()
         {
-            while (ipAddressDirty)
+            long startIndex = loopIndex;
+            DateTime giveUp = DateTime.Now.AddSeconds(30);
+            while (ipAddressDirty && loopIndex - startIndex < 2 && DateTime.Now < giveUp)
             {
                 Thread.Sleep(10);
             }
@@ -1085,7 +1087,7 @@ namespace Fenmelin.PLC
         }
         public short[] readCooldownParameters(int length)
         {
-            return plc.readShortArray(taskProfilesFile, length);
+            return plc.readShortArray(taskCooldownFile, length);
         }
         public void writeTaskProfiles(short[] profiles)
         {
