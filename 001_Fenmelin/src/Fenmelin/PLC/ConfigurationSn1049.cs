@@ -100,10 +100,14 @@ namespace Fenmelin.PLC
             if (stream.PlcHeartbeatType == 1049)
             {
                 //addl fields: analog inputs, UV accumulation
+                if (_analogInputs == null || _analogInputs.Length < 4)
+                {
+                    _analogInputs = new float[4];
+                }
                 for (int i = 0; i < 4; i++)
                 {
-                    // Copies in place, so the current array and the stream's array must each hold
-                    // at least four entries.
+                    // Copies in place, so the stream's array must hold at least four entries;
+                    // a shorter current array is replaced above.
                     _analogInputs[i] = stream.AnalogInputs[i];
                 }
                 this._uvAccumulation = stream.UvAccumulation;
