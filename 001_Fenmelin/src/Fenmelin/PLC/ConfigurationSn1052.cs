@@ -107,10 +107,14 @@ namespace Fenmelin.PLC
             if (stream.PlcHeartbeatType == 1052)
             {
                 //addl fields: analog inputs, UV accumulation
+                if (_analogInputs.Length < 4)
+                {
+                    _analogInputs = new float[4];
+                }
                 for (int i = 0; i < 4; i++)
                 {
-                    // Writes into the current array in place, which needs both it and
-                    // stream.AnalogInputs to hold at least four entries.
+                    // Writes into the current array in place, so stream.AnalogInputs must hold
+                    // at least four entries; a shorter current array is replaced above.
                     _analogInputs[i] = stream.AnalogInputs[i];
                 }
                 this._uvAccumulation = stream.UvAccumulation;
