@@ -61,8 +61,9 @@ namespace Fenmelin.PLC
                 _instance._client.EnableBroadcast = true;
                 _instance._client.BeginReceive(new AsyncCallback(_instance.ReceiveCallback), null);
             }
-            catch
+            catch (Exception ex)
             {
+                new FenmelinException(ex);
             }
         }
 
