@@ -187,13 +187,13 @@ namespace Fenmelin.PLC
 
                 // Conditional start waits until the average temperature lies within StartThreshold
                 // plus or minus the tolerance, for example 50 plus or minus 2 gives 48 to 52. This
-                // wait does not check for cancel.
+                // wait ends early on cancel.
                 if (task.TaskStartMode == Mode.CONDITIONAL)
                 {
                     bool thresholdReached = false;
                     double? lowThreshold = task.StartThreshold - task.StartThresholdTolerance;
                     double? highThreshold = task.StartThreshold + task.StartThresholdTolerance;
-                    while (!thresholdReached)
+                    while (!thresholdReached && !isRecipeCanceled)
                     {
                         Thread.Sleep(100);
                         double averageTemperature = this.getAverageTemperature();
@@ -202,9 +202,11 @@ namespace Fenmelin.PLC
                 }
 
                 TimeSpan runTime = task.TaskRunTime;
-                // Pauses are measured against this empty local list, while resumeRecipe records
-                // them in pauseTimes, so a finished pause no longer counts against run time.
-                List<PauseTime> pauses = new List<PauseTime>();
+                // Pauses are measured against pauseTimes, which resumeRecipe fills on the UI thread
+                // and which starts empty for each task, so a finished pause does not count against
+                // run time.
+                lock (this.pauseTimes) this.pauseTimes.Clear();
+                List<PauseTime> pauses = this.pauseTimes;
                 bool ended = false;
                 this._taskStartedTime = DateTime.Now;
                 // A tick count of zero makes the first pass send IV commands at once.
@@ -261,7 +263,7 @@ namespace Fenmelin.PLC
                 parameterSet.Channel = oneBasedChannel - 1;
                 try
                 {
-                    this.chamber.SolrizoIv.ExecuteCommand(new ExitTrackingModeCommand(oneBasedChannel));
+                    this.chamber.SolrizoIv.ExecuteCommand(new ExitTrackingModeCommand(oneBasedChannel - 1));
                 }
                 catch (Exception ex)
                 {
@@ -534,6 +536,7 @@ namespace Fenmelin.PLC
                 result -= now - this.currentPauseTime.pauseStarted;
             }
 
+            lock (pauses)
             foreach (PauseTime pause in pauses)
             {
                 TimeSpan pauseTime = pause.pauseEnded - pause.pauseStarted;
@@ -574,7 +577,7 @@ namespace Fenmelin.PLC
             if (this.recipeRunning)
             {
                 this.currentPauseTime.pauseEnded = DateTime.Now;
-                this.pauseTimes.Add(currentPauseTime);
+                lock (this.pauseTimes) this.pauseTimes.Add(currentPauseTime);
                 this.isRecipePaused = false;
                 this.taskState = PlcTaskState.RUNNING;
             }
