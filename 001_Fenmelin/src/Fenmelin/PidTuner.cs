@@ -243,8 +243,8 @@ namespace Fenmelin
 
 		void writePidParam(AbPid register, string parameter, TextBox box)
 		{
-			// int.Parse throws on anything that is not a whole number in the current culture, so
-			// an entry such as 1.5 or an empty box stops the upload at this parameter.
+			// int.Parse takes a whole number in the current culture; the upload checks every box
+			// first, so an entry such as 1.5 or an empty box stops it before any write.
 			register.writeInt(parameter, int.Parse(box.Text.ToString()));
 		}
 
@@ -252,7 +252,7 @@ namespace Fenmelin
 		{
 			// float.Parse follows the current culture, which matches the text that setTextBox
 			// produced from float.ToString on the same machine. A value typed with a different
-			// decimal separator will throw or be read differently.
+			// decimal separator is refused by the upload's check or read differently.
 			register.write(float.Parse(box.Text.ToString()));
 		}
 
@@ -265,12 +265,25 @@ namespace Fenmelin
 		}
 
 		/// <summary>
-		/// Writes run in the order shown, one register at a time. If a box fails to parse, the
-		/// registers written before it keep their new values and the ones after it are left as they
-		/// were on the PLC, so the PLC can end up with a mix of old and new settings.
+		/// Writes run in the order shown, one register at a time. Every box is checked before
+		/// anything is written, so a box that does not parse writes nothing.
 		/// </summary>
 		void buttonUploadTuningParameters_Click(object sender, System.EventArgs e)
 		{
+			if (!new[] { textBoxKcLs, textBoxTiLs, textBoxTdLs, textBoxKcRs, textBoxTiRs, textBoxTdRs,
+				textBoxKcEx, textBoxTiEx, textBoxTdEx }.All(b => { int v; return int.TryParse(b.Text, out v); }))
+			{
+				MessageBox.Show("Each PID coefficient must be a whole number.", Text);
+				return;
+			}
+			if (!new[] { textBoxLsDut1, textBoxLsDut2, textBoxLsDut3, textBoxLsDut4, textBoxLsDut5, textBoxLsDut6, textBoxLsIn, textBoxLsEx, textBoxLsEC,
+				textBoxRsDut1, textBoxRsDut2, textBoxRsDut3, textBoxRsDut4, textBoxRsDut5, textBoxRsDut6, textBoxRsIn, textBoxRsEx, textBoxRsEC,
+				textBoxExDut1, textBoxExDut2, textBoxExDut3, textBoxExDut4, textBoxExDut5, textBoxExDut6, textBoxExIn, textBoxExEx, textBoxExEC }.All(b => { float v; return float.TryParse(b.Text, out v); }))
+			{
+				MessageBox.Show("Each weighting must be a number.", Text);
+				return;
+			}
+
 			Cursor = Cursors.WaitCursor;
 
 			// The "Kp", "Ki" and "Kd" labels on the form sit beside the KC, Ti and TD boxes, so
