@@ -116,15 +116,21 @@ namespace Fenmelin.RDE_Client
 
         private void buttonCcDisconnect_Click(object sender, EventArgs e)
         {
-            // Both commands write 1 with no mode change and outside HandleRdeAction, then reload
+            // Both commands write 1 with no mode change inside HandleRdeAction, then reload
             // to show the result.
-            ft.WriteRegister(0, Rde300Registers.RegisterAddress.ChargeControllerChargeConnect, (ushort)1);
+            HandleRdeAction(delegate
+                                {
+                                    ft.WriteRegister(0, Rde300Registers.RegisterAddress.ChargeControllerChargeConnect, (ushort)1);
+                                });
             loadParameters();
         }
 
         private void buttonCcReset_Click(object sender, EventArgs e)
         {
-            ft.WriteRegister(0, Rde300Registers.RegisterAddress.ChargeControllerReset, (ushort)1);
+            HandleRdeAction(delegate
+                                {
+                                    ft.WriteRegister(0, Rde300Registers.RegisterAddress.ChargeControllerReset, (ushort)1);
+                                });
             loadParameters();
         }
         
