@@ -49,6 +49,8 @@ namespace Fenmelin.RDE_Client
                         ft.SetSystemMode(RDE.RDEMode.Engineering);
                     }
 
+                    try
+                    {
                     DateTime t = Utils.GetTime(dateTimePickerDate, dateTimePickerTime);
                     // Each field goes to its own register, seconds first and year last.
                     ft.WriteRegister(RegisterAddress.RtClockSecond, (UInt16)t.Second);
@@ -57,10 +59,13 @@ namespace Fenmelin.RDE_Client
                     ft.WriteRegister(RegisterAddress.RtClockDay, (UInt16)t.Day);
                     ft.WriteRegister(RegisterAddress.RtClockMonth, (UInt16)t.Month);
                     ft.WriteRegister(RegisterAddress.RtClockYear, (UInt16)t.Year);
-
+                    }
+                    finally
+                    {
                     if (originalMode == RDE.RDEMode.Automatic)
                     {
                         ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    }
                     }
 
                     // Reads the clock back so the pickers show what the device now holds.
