@@ -24,6 +24,7 @@ namespace Fenmelin.RDE_Client
         /// </summary>
         private Dictionary<RegisterAddress, ComboBox> _comboBoxes;
         private string pcbaPN; //allows us to check for the presence of a charge controller
+        private bool periodRead; //set once the measurement period has been read or edited in the spinner
         private IContainer components;
         private Label label3;
         private Label label2;
@@ -44,6 +45,7 @@ namespace Fenmelin.RDE_Client
             : base(client)
         {
             InitializeComponent();
+            numericUpDownMeasurementPeriod.ValueChanged += (s, a) => periodRead = true;
             VisibleChanged += new EventHandler(RdeSettingsControl_VisibleChanged);
             // Maps each register to its combo box, whose SelectedIndex is the raw register value.
             _comboBoxes = new Dictionary<RegisterAddress, ComboBox>
@@ -52,7 +54,10 @@ namespace Fenmelin.RDE_Client
             };
 
             //check for charge controller, remove combo boxes if it doesn't exist
-            pcbaPN = (string)ft.ReadRegisters(0, RegisterAddress.PcbaPn)[RegisterAddress.PcbaPn];
+            HandleRdeAction(() =>
+            {
+                pcbaPN = (string)ft.ReadRegisters(0, RegisterAddress.PcbaPn)[RegisterAddress.PcbaPn];
+            });
             if (pcbaPN != null)
             {
                 // Only the first 9 characters of the part number are used for the charge
@@ -107,9 +112,13 @@ namespace Fenmelin.RDE_Client
             // blank instead of showing a stale value.
             comboBoxes.ForEach(s => { s.SelectedIndex = -1; s.Refresh(); });
             numericUpDownMeasurementPeriod.Value = 0; numericUpDownMeasurementPeriod.Refresh();
+            periodRead = false;
             // The part number is read again because hardware may change between refreshes, and
             // Update relies on this copy.
-            pcbaPN = (string)ft.ReadRegisters(0, RegisterAddress.PcbaPn)[RegisterAddress.PcbaPn];
+            HandleRdeAction(() =>
+            {
+                pcbaPN = (string)ft.ReadRegisters(0, RegisterAddress.PcbaPn)[RegisterAddress.PcbaPn];
+            });
             if (pcbaPN != null)
             {
                 pcbaPN = pcbaPN.Substring(0, pcbaPN.Length > 9 ? 9 : pcbaPN.Length);
@@ -117,7 +126,10 @@ namespace Fenmelin.RDE_Client
 
             // A null period reads as 0.
             HandleRdeAction(() =>
-                    numericUpDownMeasurementPeriod.Value = (decimal)((float?)ft.ReadRegister(1, RegisterAddress.MeasurementPeriod) ?? 0)); //iControl 1
+            {
+                numericUpDownMeasurementPeriod.Value = (decimal)((float?)ft.ReadRegister(1, RegisterAddress.MeasurementPeriod) ?? 0); //iControl 1
+                periodRead = true;
+            });
 
             HandleRdeAction(() =>
             {
@@ -161,6 +173,8 @@ namespace Fenmelin.RDE_Client
                     ft.SetSystemMode(RDE.RDEMode.Engineering);
                 }
 
+                try
+                {
                 foreach (var item in _comboBoxes)
                 {
                     if ((item.Key == RegisterAddress.ChargeControllerPowerMode && pcbaPN != null && Rde300PartTypes.HasChargeController(pcbaPN))
@@ -181,13 +195,19 @@ namespace Fenmelin.RDE_Client
                     ft.WriteRegister(1, RegisterAddress.MeasurementInitiation, (ushort)comboBoxMeasurementInitiation.SelectedIndex);
                     ft.WriteRegister(2, RegisterAddress.MeasurementInitiation, (ushort)comboBoxMeasurementInitiation.SelectedIndex);
                 }
-                // The period is always written, even if its read failed and the field shows 0.
-                ft.WriteRegister(1, RegisterAddress.MeasurementPeriod, (float)numericUpDownMeasurementPeriod.Value);
-                ft.WriteRegister(2, RegisterAddress.MeasurementPeriod, (float)numericUpDownMeasurementPeriod.Value);
-
-                if (dRemode == RDE.RDEMode.Automatic)
+                // The period is written only when it was read or edited since the last refresh.
+                if (periodRead)
                 {
-                    ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    ft.WriteRegister(1, RegisterAddress.MeasurementPeriod, (float)numericUpDownMeasurementPeriod.Value);
+                    ft.WriteRegister(2, RegisterAddress.MeasurementPeriod, (float)numericUpDownMeasurementPeriod.Value);
+                }
+                }
+                finally
+                {
+                    if (dRemode == RDE.RDEMode.Automatic)
+                    {
+                        ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    }
                 }
             });
         }
