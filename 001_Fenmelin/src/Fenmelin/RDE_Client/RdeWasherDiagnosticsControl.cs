@@ -185,17 +185,6 @@ namespace Fenmelin.RDE_Client
 				Fenmelin.Modbus.Rde300Registers.RegisterAddress.TwelveVoltCurrentSense
 			};
 
-			var fwVersion = ft.ReadFirmwareVersion();
-			// Every dot-separated part must parse as an integer, or Convert.ToInt32 throws before
-			// any row is read.
-			var fw = fwVersion.Split('.').Select(n => { return Convert.ToInt32(n); }).ToArray();
-			// Firmware with a major version of 3 or more and a fourth version part below 3443 has
-			// its tank temperature treated as not yet implemented, so it is hidden unless
-			// engineering access is on. Version "3.1.0.3000" splits to {3, 1, 0, 3000} and
-			// matches. Versions with three parts or fewer never match.
-			if (fw.Length > 3 && fw[0] >= 3 && fw[3] < 3443)
-				notYetImplemented.Add(Fenmelin.Modbus.Rde300Registers.RegisterAddress.TankTemperature);
-
 			var units = new Dictionary<Fenmelin.Modbus.Rde300Registers.RegisterAddress, string>
 			{
 				{Fenmelin.Modbus.Rde300Registers.RegisterAddress.VolumeWashed, " ml" },
@@ -207,6 +196,17 @@ namespace Fenmelin.RDE_Client
 
 			HandleRdeAction(() =>
 			{
+				var fwVersion = ft.ReadFirmwareVersion();
+				// Every dot-separated part must parse as an integer, or Convert.ToInt32 throws before
+				// any row is read.
+				var fw = fwVersion.Split('.').Select(n => { return Convert.ToInt32(n); }).ToArray();
+				// Firmware with a major version of 3 or more and a fourth version part below 3443 has
+				// its tank temperature treated as not yet implemented, so it is hidden unless
+				// engineering access is on. Version "3.1.0.3000" splits to {3, 1, 0, 3000} and
+				// matches. Versions with three parts or fewer never match.
+				if (fw.Length > 3 && fw[0] >= 3 && fw[3] < 3443)
+					notYetImplemented.Add(Fenmelin.Modbus.Rde300Registers.RegisterAddress.TankTemperature);
+
 				var values = ft.ReadRegisters(0, registers);
 
 				foreach (var reg_addr in registers)
@@ -354,6 +354,8 @@ namespace Fenmelin.RDE_Client
 							ft.SetSystemMode(RDE.RDEMode.Engineering);
 						}
 
+						try
+						{
 						// The value is written only when the cell holds a string. A numeric value
 						// that is still unedited from a refresh is skipped.
 						var value = dataGridViewValues[ColumnValue.Index, row.Index].Value;
@@ -385,9 +387,13 @@ namespace Fenmelin.RDE_Client
 							}
 						}
 
-						if (mode == RDE.RDEMode.Automatic)
+						}
+						finally
 						{
-							ft.SetSystemMode(RDE.RDEMode.Automatic);
+							if (mode == RDE.RDEMode.Automatic)
+							{
+								ft.SetSystemMode(RDE.RDEMode.Automatic);
+							}
 						}
 					});
 				}
