@@ -191,6 +191,12 @@ namespace Fenmelin.RDE_Client
                     return result;
                 }
 
+            float? washTimeLength = radioButtonByVolume.Checked ? (float?)null : (float)textBoxWashTime.Value;
+            if (!showValidation((float)seconds, washTimeLength))
+            {
+                return result;
+            }
+
             HandleRdeAction(() => {
                 ft.WriteRegister(0, Rde300Registers.RegisterAddress.ScheduledWashingInterval, (float)seconds);
             });
@@ -233,7 +239,7 @@ namespace Fenmelin.RDE_Client
 
             // Only timed mode is checked against the interval. The interval is read back from the
             // instrument, not from the panel fields, so it is whatever updateWashingFrequency just
-            // wrote.
+            // wrote, or the old value if it refused the new one.
             if (!byVolume) {
                 float washingInterval = (float)ft.ReadRegister(0, Rde300Registers.RegisterAddress.ScheduledWashingInterval);
                 if (!showValidation(washingInterval, time)){
@@ -310,20 +316,25 @@ namespace Fenmelin.RDE_Client
                     ft.SetSystemMode(RDE.RDEMode.Engineering);
                 }
 
-                // updateWasherStart always returns true, so the remaining updates always run.
-                if (updateWasherStart())
+                try
                 {
-                    // Order matters here. updateWasherSettings and updateWashingEnabled check
-                    // against the interval register, so the new interval has to be written first.
-                    updateWashingFrequency();
-                    updateWasherSettings();
-                    updateWashingEnabled();
-                    updateMinimumWashingTemperature();
+                    // updateWasherStart always returns true, so the remaining updates always run.
+                    if (updateWasherStart())
+                    {
+                        // Order matters here. updateWasherSettings and updateWashingEnabled check
+                        // against the interval register, so the new interval has to be written first.
+                        updateWashingFrequency();
+                        updateWasherSettings();
+                        updateWashingEnabled();
+                        updateMinimumWashingTemperature();
+                    }
                 }
-
-                if (mode == RDE.RDEMode.Automatic)
+                finally
                 {
-                    ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    if (mode == RDE.RDEMode.Automatic)
+                    {
+                        ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    }
                 }
             });
         }
