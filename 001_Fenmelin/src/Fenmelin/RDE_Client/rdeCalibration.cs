@@ -69,11 +69,11 @@ namespace Fenmelin.RDE_Client
     public class RDE_Calibration
     {
         /// <summary>
-        /// This flag is static and shared by every instance. Each constructor overwrites it, so
-        /// building one calibration changes which entries a later one creates and which defaults it
-        /// fills.
+        /// This flag is static and shared by every instance. Each constructor overwrites it, but
+        /// each instance keeps its own copy for the entries it creates and the defaults it fills.
         /// </summary>
         public static bool isRDE100200 = false;
+        private bool deviceIsRDE100200 = false;
         /// <summary>
         /// The Channel Number of the device
         /// </summary>
@@ -109,6 +109,7 @@ namespace Fenmelin.RDE_Client
         public RDE_Calibration(bool isRDE100or200)
         {
             isRDE100200 = isRDE100or200;
+            deviceIsRDE100200 = isRDE100or200;
             createCalibrationTable();
             setCalibrationDefaults();
         }
@@ -139,11 +140,11 @@ namespace Fenmelin.RDE_Client
 
             // Pmax Ref and Voc Ref are left out for RDE-100/200 devices; the defaults list leaves
             // out the matching Pmax value.
-            if (!isRDE100200) CalibrationTable.Add("Pmax_Cal", new RDE_CalibrationItem("Pmax Ref", "W", null, Modbus.Rde300Registers.RegisterAddress.PmaxRef));
+            if (!deviceIsRDE100200) CalibrationTable.Add("Pmax_Cal", new RDE_CalibrationItem("Pmax Ref", "W", null, Modbus.Rde300Registers.RegisterAddress.PmaxRef));
             CalibrationTable.Add("Irradiance_Cal", new RDE_CalibrationItem("Irradiance Ref", "W/m²", 33, Modbus.Rde300Registers.RegisterAddress.IrradianceRef));
             CalibrationTable.Add("Temp_Cal", new RDE_CalibrationItem("Temp Ref", "°C", 34, Modbus.Rde300Registers.RegisterAddress.TempRef));
             CalibrationTable.Add("Voc_Tempco", new RDE_CalibrationItem("Voc Temperature Coefficient", "%/°C", 35, Modbus.Rde300Registers.RegisterAddress.VocTemperatureCoefficient));
-            if (!isRDE100200) CalibrationTable.Add("Voc_Ref", new RDE_CalibrationItem("Voc Ref", "V", null, Modbus.Rde300Registers.RegisterAddress.VocRef));
+            if (!deviceIsRDE100200) CalibrationTable.Add("Voc_Ref", new RDE_CalibrationItem("Voc Ref", "V", null, Modbus.Rde300Registers.RegisterAddress.VocRef));
             CalibrationTable.Add("Vmpp_Tempco", new RDE_CalibrationItem("Vmpp_Tempco", "%/°C", 37, Modbus.Rde300Registers.RegisterAddress.VmppTemperatureCoefficient));
             CalibrationTable.Add("Impp_Tempco", new RDE_CalibrationItem("Impp_Tempco", "%/°C", 38, Modbus.Rde300Registers.RegisterAddress.ImppTemperatureCoefficient));
             CalibrationTable.Add("Pmax_Tempco", new RDE_CalibrationItem("Pmax Temperature Coefficient", "%/°C", 39, Modbus.Rde300Registers.RegisterAddress.PmaxTemperatureCoefficient));
@@ -217,7 +218,7 @@ namespace Fenmelin.RDE_Client
             // Left out together with the Pmax_Cal entry so the positions still line up. Voc_Ref
             // has no matching skip: the ten entries from Irradiance_Cal onward on a full table get
             // only seven defaults, so later entries keep a Value of 0.
-            if (!isRDE100200) defaults.Add(0); //PMAX
+            if (!deviceIsRDE100200) defaults.Add(0); //PMAX
             defaults.Add(1000);
             defaults.Add(25);
             defaults.Add(0);
