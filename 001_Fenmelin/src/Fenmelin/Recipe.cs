@@ -64,18 +64,18 @@ namespace Fenmelin
         }
 
         /// <summary>
-        /// Elapsed test time minus PausedTime; while _testStop is still MinValue the span is
-        /// negative.
+        /// Elapsed test time minus PausedTime; while _testStop is still MinValue the current
+        /// time is used.
         /// </summary>
         public TimeSpan RunDuration
         {
             get
             {
-                if (_testStop != DateTime.MinValue)
+                if (_testStop == DateTime.MinValue)
                 {
                     return DateTime.Now - _testStarted - PausedTime;
                 }
-                // Reached only once a stop time is set, yet it still subtracts from the stop time.
+                // Reached only once a stop time is set, so it subtracts from the stop time.
                 return _testStop - _testStarted - PausedTime;
             }
         }
