@@ -177,13 +177,14 @@ namespace Fenmelin
 
             Fenmelin.Database.DataStore ds3 = new Fenmelin.Database.DataStore(ds, sqlTasks);
             count = ds3.Retrieve(recipeName);
-            // Only the last row decides the flag, while lowerCooldownIndex keeps the last order
-            // that had cooldown set.
+            // Any row with cooldown set turns the flag on, and lowerCooldownIndex keeps the last
+            // order that had cooldown set.
             for (int i = 0; i < count; i++)
             {
-                cooldown = Boolean.Parse(ds3.GetString("TASK_CONFIGURATION_VALUE", i));
-                if (cooldown)
+                bool taskCooldown = Boolean.Parse(ds3.GetString("TASK_CONFIGURATION_VALUE", i));
+                if (taskCooldown)
                 {
+                    cooldown = true;
                     lowerCooldownIndex = ds3.GetInt("ORDER_ID", i, -1);
                 }
             }
@@ -502,13 +503,13 @@ namespace Fenmelin
                     if (!chamber.ApplicationCofiguration.DisableLightIvCurrenLimiting)
                     {
                         // For example, 5 maps to 5 / (20 / 65536) = 16384 = 0x4000. A value of 20
-                        // or more gives 65536 or more, which does not fit in the two bytes
+                        // or more is capped at 0xFFFF so that it fits in the two bytes
                         // written.
-                        uint discreteVal = MakeDiscrete(0, 20, 16, profile.CurrentLimitSinking);
+                        uint discreteVal = Math.Min(MakeDiscrete(0, 20, 16, profile.CurrentLimitSinking), 0xFFFFu);
                         unPackedIv[21] = (byte)((discreteVal >> 8) & 0xff);
                         unPackedIv[22] = (byte)(discreteVal & 0xff);
 
-                        discreteVal = MakeDiscrete(0, 20, 16, profile.CurrentLimitSourcing);
+                        discreteVal = Math.Min(MakeDiscrete(0, 20, 16, profile.CurrentLimitSourcing), 0xFFFFu);
                         unPackedIv[23] = (byte)((discreteVal >> 8) & 0xff);
                         unPackedIv[24] = (byte)(discreteVal & 0xff);
                     }
