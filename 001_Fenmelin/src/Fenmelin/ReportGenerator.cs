@@ -483,6 +483,7 @@ namespace Fenmelin
                     axis.Scale.MinAuto = true;
                     axis.Scale.MaxAuto = true;
                     pane.Y2AxisList.Add(axis);
+                    item.IsY2Axis = true;
                     item.YAxisIndex = pane.Y2AxisList.IndexOf(axis);
                 }
             }
@@ -606,11 +607,11 @@ namespace Fenmelin
             // Create Lists
             PointPairList ivPoints = new PointPairList();
             PointPairList powerPoints = new PointPairList();
-            // y and y2 must each be at least as long as x.
+            // y and y2, when set, must each be at least as long as x.
             for (int i = 0; i < x.Length; i++)
             {
-                ivPoints.Add(x[i], y[i]);
-                powerPoints.Add(x[i], y2[i]);
+                if (y != null) ivPoints.Add(x[i], y[i]);
+                if (y2 != null) powerPoints.Add(x[i], y2[i]);
             }
 
             // Add to axes
