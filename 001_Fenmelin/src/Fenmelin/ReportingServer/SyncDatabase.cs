@@ -49,6 +49,16 @@ namespace Fenmelin.ReportingServer
             labelTable.Visible = show;
         }
 
+        private static void CloseConnections(DbCommand targetCommand, BaseDb sourceDb)
+        {
+            try
+            {
+                if (targetCommand != null && targetCommand.Connection != null) targetCommand.Connection.Close();
+            }
+            catch (Exception) { }
+            if (sourceDb != null) sourceDb.Disconnect();
+        }
+
         private void ButtonSynchronizeClick(object sender, EventArgs e)
         {
             bool firstLoop = true;
@@ -86,7 +96,11 @@ namespace Fenmelin.ReportingServer
                     ConnectToLocalDb(sourceConnectionString);
 
                 // cannot continue without valid connections
-                if (targetCommand == null || sourceDb == null) return;
+                if (targetCommand == null || sourceDb == null)
+                {
+                    CloseConnections(targetCommand, sourceDb);
+                    break;
+                }
                 
                 try
                 {
@@ -94,12 +108,14 @@ namespace Fenmelin.ReportingServer
                         sourceDb.GetConnection().State != System.Data.ConnectionState.Open ||
                         targetCommand.Connection.State != System.Data.ConnectionState.Open)
                         {
-                            return;
+                            CloseConnections(targetCommand, sourceDb);
+                            break;
                         }
                 }
                 catch (Exception)
                 {
-                    return;
+                    CloseConnections(targetCommand, sourceDb);
+                    break;
                 }
 
                 ShowProgressElements(true);
@@ -291,6 +307,8 @@ namespace Fenmelin.ReportingServer
                         targetCommand.ExecuteNonQuery();
                     }
                 }
+
+                CloseConnections(targetCommand, sourceDb);
 
                 // Hides the bars between passes, so they only show while a pass is actually
                 // copying.
