@@ -243,6 +243,7 @@ namespace Fenmelin.SMS {
             // If this turns out to be empty, it means that some of the RDEs did not return a response for the timeframe, we can't process it.
             if (concurrentResults.Count < 1)
             {
+                CleanResults();
                 return;
             }
 
