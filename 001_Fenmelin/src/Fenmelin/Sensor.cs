@@ -13,10 +13,10 @@ namespace Fenmelin
     public class Sensor
     {
         /// <summary>
-        /// Holds the enabled state that Enabled reads and writes at index 0, so that index must
-        /// exist before Enabled is used.
+        /// Holds the enabled state that Enabled reads and writes at index 0, which starts as
+        /// false.
         /// </summary>
-        private List<bool> _isEnabled = new List<bool>();
+        private List<bool> _isEnabled = new List<bool>() { false };
         public List<int> availableAddresses = new List<int>();
         public string Name
         {
@@ -141,7 +141,7 @@ namespace Fenmelin
         /// </summary>
         public bool Enabled
         {
-            // Uses the list's first entry only, which must already have been added.
+            // Uses the list's first entry only, which starts as false.
             get { return this._isEnabled[0]; }
             set { _isEnabled[0] = value; }
         }
@@ -350,9 +350,9 @@ namespace Fenmelin
         /// <param name="newSet"></param>
         public void changeCalibrationConstants(int newSet)
         {
-            // With 8 sets the limit is newSet < 7. This keeps newSet + 1, the UV(A+B) set, within
-            // the keys.
-            if (newSet < CalibrationDictionary.Count - 1)
+            // The sets are keyed 1 to 8, so with 8 sets the limit is newSet < 8. This keeps
+            // newSet + 1, the UV(A+B) set, within the keys.
+            if (newSet < CalibrationDictionary.Count)
             {
                 this._calibrationConstantsSetToUse = newSet;
             }
@@ -436,7 +436,7 @@ namespace Fenmelin
             }
         } // end set CalibrationConstants with Key and one sensor
         /// <summary>
-        /// sets the calibration constants of set 0 by passing in the 5 constants.
+        /// sets the calibration constants of set 1 by passing in the 5 constants.
         /// </summary>
         /// <param name="a"></param>
         /// <param name="b"></param>
@@ -445,7 +445,7 @@ namespace Fenmelin
         /// <param name="e"></param>
         public void setCalibrationConstants(double a, double b, double c, double d, double e)
         {
-            setCalibrationConstants(0, a, b, c, d, e);
+            setCalibrationConstants(1, a, b, c, d, e);
         }
 
         public void setCalibrationConstants(int sensor, double[] constants)
@@ -500,7 +500,7 @@ namespace Fenmelin
         /// <returns></returns>
         public string getCalibrationConstants()
         {
-            return getCalibrationConstants(0);
+            return getCalibrationConstants(1);
         }
         /// <summary>
         /// This method gets the calibration constants with a specified sensor passed in.
@@ -560,9 +560,9 @@ namespace Fenmelin
             {
                 if (Math.Abs(value) > 1)
                 {
-                    // Finds the smallest power with 10^power ≥ |value|, which keeps |value| /
-                    // 10^power at or below 1.
-                    while (Math.Pow(10, power) < Math.Abs(value))
+                    // Finds the smallest power with 10^power > |value|, which keeps |value| /
+                    // 10^power below 1.
+                    while (Math.Pow(10, power) <= Math.Abs(value))
                     {
                         power++;
                     }
