@@ -23,9 +23,8 @@ namespace Fenmelin.SolreNix_System
 
       vcode &= 0x0FFFFFF0;
       vcode >>= 4;
-      // The product is cast to uint before dividing, so the result is a whole number of volts,
-      // almost always 0 when Vref is 2.5.
-      return (uint)(_vref * vcode) / 0x01000000u * neg;
+      // The product is divided as a float, so the result keeps the fractional part of the voltage.
+      return _vref * vcode / 0x01000000u * neg;
     }
 
     public void SetVref(float vIn)
