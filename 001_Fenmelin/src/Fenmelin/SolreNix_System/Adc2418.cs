@@ -35,8 +35,8 @@ namespace Fenmelin.SolreNix_System
 
     public uint GetCode(float vIn)
       {
-        // Scales with 2^23 and has no offset, so it is not the inverse of GetVoltage.
-        return (uint)((vIn * 8388608f) / _vref);
+        // Offsets by Vref, scales with 2^23 and aligns to the bit position used by GetVoltage.
+        return (uint)(((vIn + _vref) * 8388608f) / _vref) << 6;
       }
   }
 }
