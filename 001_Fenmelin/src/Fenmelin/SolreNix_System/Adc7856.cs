@@ -10,7 +10,7 @@ namespace Fenmelin.SolreNix_System
     public float GetVoltage(ushort vCode)
     {
       // Full scale is 65536 codes here, but GetCode uses 16384, so the two are not inverses.
-      return (((_vref * vCode) / 65536));
+      return (((_vref * (short)vCode) / 65536));
     }
 
     public void SetVref(float vIn)
