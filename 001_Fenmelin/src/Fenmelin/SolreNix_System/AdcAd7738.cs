@@ -29,8 +29,8 @@ namespace Fenmelin.SolreNix_System
       }
       else
       {
-        // bottompm is either 0 or 2, so the branch that tests for 1 never runs.
-        if (bottompm == 1)
+        // bottompm is either 0 or 2.
+        if (bottompm == 2)
         {
           vResult = ((uint)(_vref*2*(0x01000000 - vCode))/_enob);
           vResult += _vref;
