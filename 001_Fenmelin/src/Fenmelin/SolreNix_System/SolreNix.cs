@@ -428,7 +428,7 @@ namespace Fenmelin.SolreNix_System
     ///<param name="scale"> </param>
     public void ClearCalibrationScale(String scale)
     {
-      // Matching is by line prefix, so "1,1" also removes lines for "1,10" and above.
+      // Matching is by the "channel,site," line prefix, so "1,1" leaves lines for "1,10" and above.
       try
       {
         StreamReader sr = new StreamReader(CalibrationFile);
@@ -438,7 +438,7 @@ namespace Fenmelin.SolreNix_System
         List<string> lines = new List<string>();
         while ((s = sr.ReadLine()) != null)
         {
-          if (!s.StartsWith(scale))
+          if (!s.StartsWith(scale.TrimEnd(',') + ","))
           {
             // Kept lines are trimmed, so surrounding whitespace is lost when the file is
             // rewritten.
@@ -536,10 +536,13 @@ namespace Fenmelin.SolreNix_System
         // never answers keeps this loop running.
         while (!readingSucceeded)
         {
+          rawData.Clear();
+          scaledData.Clear();
+          site.Clear();
           foreach (OutputChannel.MeasurementSite key in sites)
           {
-            // Reset per site, so a failure on a later site restarts from the first site and
-            // appends its points again.
+            // Reset per site, so a failure on a later site restarts from the first site with
+            // empty lists.
             readingSucceeded = true;
 
             ushort startNvmAddress;
@@ -553,6 +556,16 @@ namespace Fenmelin.SolreNix_System
             if (!success)
             {
               readingSucceeded = false;
+              foreach (OutputChannel.MeasurementSite done in sites)
+              {
+                if (done == key)
+                {
+                  break;
+                }
+
+                ActiveChannel.resetCalibrationAddressPointer(done);
+              }
+
               break;
             }
 
