@@ -122,8 +122,7 @@ namespace Fenmelin
         }
 
         /// <summary>
-        /// Falls back to 1. A failed TryParse resets area to 0, but in that case the 0 is never
-        /// returned.
+        /// Falls back to 1 when the setting is missing or not a number.
         /// </summary>
         public static double GetDefaultModuleArea()
         {
@@ -131,9 +130,10 @@ namespace Fenmelin
             try
             {
                 var setting = GetConfigurationString("DEFAULT_MODULE_AREA");
-                if (!String.IsNullOrEmpty(setting) && Double.TryParse(setting, out area))
+                double parsedArea;
+                if (!String.IsNullOrEmpty(setting) && Double.TryParse(setting, out parsedArea))
                 {
-                    return area;
+                    return parsedArea;
                 }
             }
             catch (Exception e)
@@ -363,6 +363,12 @@ namespace Fenmelin
                             if (channelLayoutNode != null)
                             {
                                 var iChanCount = -1;
+                                var layoutChanCount = -1;
+                                foreach (XmlNode ch in channelLayoutNode.SelectNodes("./row/channel"))
+                                {
+                                    var n = ch.Attributes["number"] != null ? ParseInt(ch.Attributes["number"].Value) : null;
+                                    if (n.HasValue && n.Value > layoutChanCount) layoutChanCount = n.Value;
+                                }
                                 foreach (XmlNode row in channelLayoutNode.SelectNodes("./row"))
                                 {
                                     var channelRow = new List<int>();
@@ -400,11 +406,9 @@ namespace Fenmelin
                                                 chamberDutLocation = ParseInt(item);
                                                 if (chamberDutLocation.HasValue)
                                                 {
-                                                    // Numeric thermocouple locations outside 1..max are
-                                                    // dropped. Max is still the default of 6 here,
-                                                    // because the layout's highest channel is assigned
-                                                    // only after all rows are read.
-                                                    if (chamberDutLocation > 0 && chamberDutLocation <= max)
+                                                    // Numeric thermocouple locations outside 1..the
+                                                    // layout's highest channel number are dropped.
+                                                    if (chamberDutLocation > 0 && chamberDutLocation <= layoutChanCount)
                                                     {
                                                         tcLocs.Add(chamberDutLocation.Value);
                                                     }
