@@ -244,6 +244,11 @@ namespace Fenmelin
 
             var configTables = GetSetupTables(ds);
 
+            if (TaskRunMode != Mode.TIMED && TaskRunMode != Mode.TIMED_OR_CODITIONAL)
+            {
+                throw new FenmelinException("End mode not yet implemented: " + TaskRunMode.ToString());
+            }
+
             sql = "insert into TASK(RECIPE_ID, ORDER_ID, TASK_TIMESTAMP, TASK_DESCRIPTION) values(@0,@1,@2,@3)";
             taskId = ds.InsertRecord(sql, recipeId, position, DateTime.Now, Description);
 
@@ -270,8 +275,10 @@ namespace Fenmelin
             }
             else if (TaskStartMode == Mode.CONDITIONAL)
             {
-                InsertTaskConfiguration(ds, configTables, "START", "TEMPERATURE", string.Format("{0:0.0}",StartThreshold), "=", taskId);
-                InsertTaskConfiguration(ds, configTables, "START", "TOLERANCE", string.Format("{0:0.0}",StartThresholdTolerance), "=", taskId);
+                if (StartThreshold.HasValue)
+                    InsertTaskConfiguration(ds, configTables, "START", "TEMPERATURE", string.Format("{0:0.0}",StartThreshold), "=", taskId);
+                if (StartThresholdTolerance.HasValue)
+                    InsertTaskConfiguration(ds, configTables, "START", "TOLERANCE", string.Format("{0:0.0}",StartThresholdTolerance), "=", taskId);
             }
 
             switch (TaskRunMode)
@@ -286,8 +293,7 @@ namespace Fenmelin
                     InsertTaskConfiguration(ds, configTables, "END", "UV_ACCUMULATION", EndThreshold.GetValueOrDefault().ToString(), "=", taskId);
                     break;
                 default:
-                    // Any other run mode aborts the save after the TASK row and start
-                    // configuration are already written.
+                    // Any other run mode is rejected before the TASK row is written.
                     throw new FenmelinException("End mode not yet implemented: " + TaskRunMode.ToString());
             }
 
