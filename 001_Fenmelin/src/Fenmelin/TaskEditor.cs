@@ -58,8 +58,8 @@ namespace Fenmelin
       // This must run after setupVisibleOptions and setupChannelTabs. It also trims the start and
       // end combo lists, so selecting by index has to happen before those items are removed.
       populateTimingTab();
-      // Selecting a profile fires the index-changed handler, which resets the Light/Dark radios
-      // that populateTimingTab just loaded from the task.
+      // Selecting a profile fires the index-changed handler, which on a chamber with lamp control
+      // resets the Light/Dark radios that populateTimingTab just loaded from the task.
       populateLightingControl(task.LightProfile);
       populateTemperatureProfile(task.TempProfile);
       populateIvControls(task);
@@ -480,6 +480,10 @@ namespace Fenmelin
 
     private void lightingProfileNameComboBox_SelectedIndexChanged(object sender, EventArgs e)
     {
+      if (!chamber.HasLampControl)
+      {
+        return;
+      }
       // Only the exact name "Lights Off" selects Dark here, while saving uses a looser "off"
       // substring test. SelectedItem is assumed to be non-null when this event fires.
       if (this.lightingProfileNameComboBox.SelectedItem.ToString() == "Lights Off")
