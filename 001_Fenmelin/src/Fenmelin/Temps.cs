@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Fenmelin.SolreNix_System;
 
 namespace Fenmelin
@@ -259,8 +260,8 @@ namespace Fenmelin
         /// <summary>
         /// Converts a reading to degrees from the two table entries that strictly bracket vin. An
         /// exact match on a key is also bracketed by its neighbours. For example, a K table with
-        /// keys 0.000397 -&gt; 10 and 0.000437 -&gt; 11 and vin 0.00041 gives 10 + (0.000437 -
-        /// 0.00041) / 0.00004 = 10.675.
+        /// keys 0.000397 -&gt; 10 and 0.000437 -&gt; 11 and vin 0.00041 gives 10 + (0.00041 -
+        /// 0.000397) / 0.00004 = 10.325.
         /// </summary>
         public double getValue(double vin)
         {
@@ -277,7 +278,7 @@ namespace Fenmelin
                 if (Th.Count() > 0 && Tl.Count() > 0)
                 {
                     double Tgh = Th.First().Value;
-                    double Tgl = (Tl.First().Key - vin) / (Tl.First().Key - Th.First().Key);
+                    double Tgl = (vin - Th.First().Key) / (Tl.First().Key - Th.First().Key);
                     return Tgh + Tgl;
                 }
                 else
@@ -317,7 +318,7 @@ namespace Fenmelin
                         {
                             try
                             {
-                                double temp = Convert.ToDouble(breakValues[j])/scale;
+                                double temp = Convert.ToDouble(breakValues[j], CultureInfo.InvariantCulture)/scale;
                                 double actTemp = (j-1) * -1;
                                 // The last reading of one row repeats the first of the next. The
                                 // first key added is kept and later duplicates are dropped.
@@ -341,7 +342,7 @@ namespace Fenmelin
                                 delta = -1;
                             try
                             {
-                                double temp = Convert.ToDouble(breakValues[j])/scale;
+                                double temp = Convert.ToDouble(breakValues[j], CultureInfo.InvariantCulture)/scale;
                                 double actTemp = Convert.ToDouble(breakValues[0]) + (j - 1) * delta;
                                 if (!temperatureConstants.ContainsKey(temp))
                                 {
