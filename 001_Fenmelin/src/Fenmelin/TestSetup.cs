@@ -40,14 +40,6 @@ namespace Fenmelin
         private AnalysisMode SetupAnalysisMode;
         public bool LampsOn = false;
         /// <summary>
-        /// Runs when the garbage collector finalizes the object, so the settings are written to the
-        /// registry and SetupChanged is raised on the finalizer thread at an unpredictable time.
-        /// </summary>
-        ~TestSetup()
-        {
-           storeSetupInfo();
-        }
-        /// <summary>
         /// These defaults apply to a new instance until a copy, an XML read or property setters
         /// replace them.
         /// </summary>
@@ -102,6 +94,7 @@ namespace Fenmelin
             SetupLoopTotal = setupToCopy.SetupLoopTotal;
             SetupLoopDelaySeconds = setupToCopy.SetupLoopDelaySeconds;
             SetupCurrentLimitSinking = setupToCopy.SetupCurrentLimitSinking;
+            SetupCurrentLimitSourcing = setupToCopy.SetupCurrentLimitSourcing;
             SetupMPPTSweepPercent = setupToCopy.SetupMPPTSweepPercent;
             // TrackingValue is carried over here but is not written to the registry or to XML, so
             // it lives only in memory.
@@ -665,8 +658,7 @@ namespace Fenmelin
                 writer.WriteEndElement();
 
                 writer.WriteStartElement("Mode");
-                // The analysis mode is written under "Mode", while the reader switches on
-                // "AnalysisMode", so this element is not read back.
+                // The analysis mode is written under "Mode", which the reader takes as "AnalysisMode".
                 writer.WriteString(SetupAnalysisMode.ToString());
                 writer.WriteEndElement();
                
@@ -858,6 +850,7 @@ namespace Fenmelin
                         if (tr.NodeType == XmlNodeType.Text)
                             SetupTemperatureSensorIndex = Convert.ToInt32(tr.Value);
                         break;
+                    case "Mode":
                     case "AnalysisMode":
                         tr.Read();
                         if (tr.NodeType == XmlNodeType.Text)
