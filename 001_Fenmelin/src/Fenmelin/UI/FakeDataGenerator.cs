@@ -114,9 +114,8 @@ namespace Fenmelin.UI
                         }
                         else
                         {
-                            // The series starts at the current time, and ScrollXAxis only shows
-                            // one minute either side of now, so later points can fall off the
-                            // visible axis.
+                            // The series starts at the current time, and ScrollXAxis shows one
+                            // minute either side of now, widened to reach the newest point.
                             dates[0] = DateTime.Now;
                         }
 
@@ -336,7 +335,8 @@ namespace Fenmelin.UI
         }
 
         /// <summary>
-        /// Takes a given graph and sets the x axis to span one minute either side of now.
+        /// Takes a given graph and sets the x axis to span one minute either side of now,
+        /// widened to reach the newest point.
         /// </summary>
         /// <param name="graph">The graph that's axis needs pushed.</param>
         private static void ScrollXAxis(ZedGraphControl graph)
@@ -359,6 +359,12 @@ namespace Fenmelin.UI
                                               DateTime.Now.Minute + 1,
                                               DateTime.Now.Second,
                                               DateTime.Now.Millisecond));
+
+            if (graph.GraphPane.CurveList.Count > 0 && graph.GraphPane.CurveList[0].Points.Count > 0)
+            {
+                IPointList points = graph.GraphPane.CurveList[0].Points;
+                graph.GraphPane.XAxis.Scale.Max = Math.Max(graph.GraphPane.XAxis.Scale.Max, points[points.Count - 1].X);
+            }
         }
     }
 }
