@@ -345,7 +345,10 @@ namespace Fenmelin.UI
             // The default text pre-fills the prompt as an example command.
             string value = "77 00"; 
             
-            InputBox("Debug ADC", "Enter Byte Commands [Space separated between byte increments]", ref value);
+            if (InputBox("Debug ADC", "Enter Byte Commands [Space separated between byte increments]", ref value) != DialogResult.OK)
+            {
+                return;
+            }
             // Splitting on null separators splits on any whitespace, and empty entries are
             // dropped, so repeated spaces are harmless.
             string[] substrings = value.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
@@ -355,7 +358,23 @@ namespace Fenmelin.UI
             // Each pair of characters becomes one byte, so "7700" gives 0x77, 0x00. Pairing runs
             // over the joined string, not per token, so each token should hold exactly two hex
             // digits.
-            byte[] command = StringToByteArray(debugStr); 
+            byte[] command;
+            try
+            {
+                command = StringToByteArray(debugStr);
+            }
+            catch (FormatException)
+            {
+                MessageBox.Show("Please enter two hex digits per byte", "Invalid command",
+                    MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return;
+            }
+            catch (ArgumentException)
+            {
+                MessageBox.Show("Please enter two hex digits per byte", "Invalid command",
+                    MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return;
+            }
             // The length sent is the token count. With "77 00" that is 2, which matches the byte
             // count only when every token has two digits.
             int len = substrings.Length;
