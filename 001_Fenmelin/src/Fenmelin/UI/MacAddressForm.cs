@@ -42,8 +42,13 @@ namespace Fenmelin.UI
             if (SetMacAddressCheckBox.Checked)
             {
                 var mac = new byte[6];
-                // Throws unless the text is a whole number from 0 to 65535.
-                var s = Convert.ToUInt16(MacAddressSeedBox.Text);
+                // Accepts only a whole number from 0 to 65535.
+                ushort s;
+                if (!ushort.TryParse(MacAddressSeedBox.Text, out s))
+                {
+                    MessageBox.Show("Seed must be a whole number from 0 to 65535.");
+                    return;
+                }
                 mac[0] = 0x00;
                 mac[1] = 0x50;
                 mac[2] = 0xc2;
