@@ -196,9 +196,10 @@ namespace Fenmelin.UI
 				else
 				{
 					// This argument order is deliberate. The first out receives the temperature
-					// and the second the Isc, so the names at this call site are crossed, and line
-					// 239 relies on that crossing.
+					// and the second the Isc, so the names at this call site are crossed, and the
+					// irradiance formula below relies on that crossing.
 					GetRefData(chvalue, ivResultId, out isc_target, out temp);
+					if (temp == 0) { listViewSelectedCurve.Items.Clear(); return; }
 				}
 
                 var specMisList = GetSpectralMismatches();
@@ -217,6 +218,7 @@ namespace Fenmelin.UI
                 // Get Reference Device Isc from table
 
                 double refIsc = GetReferenceIsc(modRefID.ModuleTypeId, ivResultIdTimestamp);
+                if (chvalue != 0 && refIsc == 0) { listViewSelectedCurve.Items.Clear(); return; }
 
 
                 //FIRMWARE FITTING Subroutine for Correcting Isc
@@ -470,7 +472,7 @@ namespace Fenmelin.UI
         /// <summary>
         /// This returns the calibrated Isc of the newest reference record of this module type at or
         /// before the DUT timestamp. It returns 0 and shows a message when none exists, and the
-        /// caller divides by this value.
+        /// caller then stops.
         /// </summary>
         private double GetReferenceIsc(int modid, DateTime DUTdata)
         {
