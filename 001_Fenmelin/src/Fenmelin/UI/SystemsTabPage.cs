@@ -541,7 +541,8 @@ namespace Fenmelin.UI
                 // UpdateIvData path stores the entry again with the same values.
                 foreach (var channel in _graphCache.Keys)
                 {
-                    IvGraphUpdateData graphData = _graphCache[channel];
+                    IvGraphUpdateData graphData;
+                    if (!_graphCache.TryGetValue(channel, out graphData)) continue;
                     UpdateIvData(graphData.Dl, channel, graphData.IvTestExecutionIds, graphData.IvResultId,
                         graphData.Command);
                 }
