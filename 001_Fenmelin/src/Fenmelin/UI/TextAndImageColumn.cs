@@ -53,11 +53,11 @@ namespace Fenmelin.UI
             get { return _imageValue; }
             set
             {
-                // A null value throws here because Size is read from it.
+                // A null value clears the image and its size.
                 if (Image != value)
                 {
                     _imageValue = value;
-                    _imageSize = value.Size;
+                    _imageSize = value != null ? value.Size : System.Drawing.Size.Empty;
 
                     // Pads the side the image sits on by the image's width or height; for example,
                     // a 16x16 image on the Left gives 16 pixels of left padding.
@@ -138,7 +138,7 @@ namespace Fenmelin.UI
                 if (imageValue != value)
                 {
                     imageValue = value;
-                    imageSize = value.Size;
+                    imageSize = value != null ? value.Size : System.Drawing.Size.Empty;
                     // Padding is set at the moment the image changes, so changing ImageLocation
                     // afterwards does not move the text.
                     Padding inheritedPadding = InheritedStyle.Padding;
@@ -171,9 +171,17 @@ namespace Fenmelin.UI
                 // cells are not clipped.
                 var graphicsContainer = graphics.BeginContainer();
                 graphics.SetClip(cellBounds);
-                // Drawn unscaled at the cell's top-left corner regardless of ImageLocation; the
-                // padding only moves the text.
-                graphics.DrawImageUnscaled(Image, cellBounds.Location);
+                // Drawn unscaled on the side named by ImageLocation; the padding keeps the text
+                // clear of it.
+                var drawSize = Image.Size;
+                var drawLocation = imageValue != null || OwningTextAndImageColumn == null
+                    ? imageLocation : OwningTextAndImageColumn.ImageLocation;
+                var drawPoint = cellBounds.Location;
+                if (drawLocation == Imagelocation.Right)
+                    drawPoint.X = cellBounds.Right - drawSize.Width;
+                else if (drawLocation == Imagelocation.Bottom)
+                    drawPoint.Y = cellBounds.Bottom - drawSize.Height;
+                graphics.DrawImageUnscaled(Image, drawPoint);
                 graphics.EndContainer(graphicsContainer);
             }
         }
