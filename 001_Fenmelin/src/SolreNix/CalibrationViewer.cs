@@ -202,6 +202,7 @@ namespace SolreNix
                     catch (Exception ex)
                     {
                         FenmelinException ae = new FenmelinException(ex);
+                        MessageBox.Show(ex.Message);
                         if (logFile != null)
                         {
                             logFile.Close();
@@ -328,6 +329,7 @@ namespace SolreNix
                         catch (Exception ex)
                         {
                             FenmelinException ae = new FenmelinException(ex);
+                            MessageBox.Show(ex.Message);
                             if (logFile != null)
                             {
                                 logFile.Close();
@@ -338,6 +340,7 @@ namespace SolreNix
                 catch (Exception ex)
                 {
                     FenmelinException ae = new FenmelinException(ex);
+                    MessageBox.Show(ex.Message);
                 }
 
                 // Sorting runs even after a read failure, on whatever rows were loaded.
@@ -434,7 +437,15 @@ namespace SolreNix
 
             // Reloading the instrument's stored calibration after writing; the grid itself is not
             // refreshed from it.
-            ivsystem.ReadNvmCalibration();
+            try
+            {
+                ivsystem.ReadNvmCalibration();
+            }
+            catch (Exception ex)
+            {
+                FenmelinException ae = new FenmelinException(ex);
+                MessageBox.Show(ex.Message);
+            }
 
             progressBarWrite.Value = 0;
             progressBarWrite.Refresh();
@@ -470,6 +481,7 @@ namespace SolreNix
             catch (Exception ex)
             {
                 FenmelinException ae = new FenmelinException(ex);
+                MessageBox.Show(ex.Message);
             }
 
             setUI(true);
