@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
+using System.Globalization;
 using Fenmelin;
 using static Fenmelin.OutputChannel;
 
@@ -165,11 +166,11 @@ namespace SolreNix
                                 // drops the row.
                                 if (sp[2].ToUpper().Trim() == "CAL")
                                 {
-                                    calibrationVoltages[ms].Add(Convert.ToDouble(sp[1]));
+                                    calibrationVoltages[ms].Add(Convert.ToDouble(sp[1], CultureInfo.InvariantCulture));
                                 }
                                 if (sp[2].ToUpper().Trim() == "VERIFY")
                                 {
-                                    verificationVoltages[ms].Add(Convert.ToDouble(sp[1]));
+                                    verificationVoltages[ms].Add(Convert.ToDouble(sp[1], CultureInfo.InvariantCulture));
                                 }
                             }
                         }
@@ -215,7 +216,7 @@ namespace SolreNix
                 {
                     foreach (double v in dgList[di])
                     {
-                        Cal_log.WriteLine(String.Format("{0},{1},{2}", Convert.ToInt32(di), v, dataType));
+                        Cal_log.WriteLine(String.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", Convert.ToInt32(di), v, dataType));
                     }
                 }
                 Cal_log.Close();
@@ -247,14 +248,14 @@ namespace SolreNix
                         {
                             foreach (double v in calibrationVoltages[di])
                             {
-                                sw.WriteLine(String.Format("{0},{1},CAL",di.ToString(), v));
+                                sw.WriteLine(String.Format(CultureInfo.InvariantCulture, "{0},{1},CAL",di.ToString(), v));
                             }
                         }
                         foreach (MeasurementSite di in verificationVoltages.Keys)
                         {
                             foreach (double v in verificationVoltages[di])
                             {
-                                sw.WriteLine(String.Format("{0},{1},VERIFY",di.ToString(), v));
+                                sw.WriteLine(String.Format(CultureInfo.InvariantCulture, "{0},{1},VERIFY",di.ToString(), v));
                             }
                         }
                         sw.Flush();
