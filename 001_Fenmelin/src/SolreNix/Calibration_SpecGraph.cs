@@ -211,6 +211,9 @@ IV Setup :  Channels {7} {8}  Ramp {9}V to {10}V  {11}  {12}
             residualTestPassed = false;
             linearLowTestPassed = false;
             linearHighTestPassed = false;
+            LinearFit.Clear();
+            ResidualScaled.Clear();
+            SpecLimits.Clear();
 
             // Obtain the best fit line parameters between the range limits
             getSlopeAndIntercept(Xvalues, Yvalues, rangeLL, rangeUL, out slope, out intercept, out currentRvalue);
@@ -240,7 +243,7 @@ IV Setup :  Channels {7} {8}  Ramp {9}V to {10}V  {11}  {12}
                 measuredCurrentRes = Math.Abs(Yvalues[i] - (Xvalues[i] * slope + intercept));
 
                 // Log to the corresponding graphing dictionaries
-                LinearFit.Add(x, Xvalues[i] * slope + intercept);
+                LinearFit[x] = Xvalues[i] * slope + intercept;
                 // Only points whose Y lies within the range limits are judged and plotted as
                 // residuals; points outside still get a spec limit and a fit value but cannot fail
                 // the residual test.
@@ -250,11 +253,11 @@ IV Setup :  Channels {7} {8}  Ramp {9}V to {10}V  {11}  {12}
                     {
                         residualTestPassed = false;
                     }
-                    // Dictionary keys are X values, so a repeated X reading throws on Add; this
-                    // applies to LinearFit, ResidualScaled and SpecLimits alike.
-                    ResidualScaled.Add(x, measuredCurrentRes);
+                    // Dictionary keys are X values, so a repeated X reading keeps only its last
+                    // point; this applies to LinearFit, ResidualScaled and SpecLimits alike.
+                    ResidualScaled[x] = measuredCurrentRes;
                 }
-                SpecLimits.Add(x, lowerSpecLimit);
+                SpecLimits[x] = lowerSpecLimit;
 
                 // Test the range limits to make sure we got some points at the range limits
                 if (Yvalues[i] >= rangeUL) linearHighTestPassed = true;
@@ -316,10 +319,9 @@ IV Setup :  Channels {7} {8}  Ramp {9}V to {10}V  {11}  {12}
                 // square root guards against small negative products caused by rounding.
                 coorelationCoefficient = Math.Abs(nxysum) / Math.Sqrt(Math.Abs((TotalRows * x2sum - xsum * xsum) * (TotalRows * y2sum - ysum * ysum)));
 
-                // Add throws if SLOPE or INTERCEPT is already present, which happens on a second
-                // fit with the same Settings; the catch then sets slope and intercept to zero.
-                Settings.Add("SLOPE", slope.ToString());
-                Settings.Add("INTERCEPT", intercept.ToString());
+                // The latest fit overwrites SLOPE and INTERCEPT of an earlier fit with the same Settings.
+                Settings["SLOPE"] = slope.ToString();
+                Settings["INTERCEPT"] = intercept.ToString();
             }
             catch (Exception ex)
             {
