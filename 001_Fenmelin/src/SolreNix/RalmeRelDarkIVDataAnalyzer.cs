@@ -69,6 +69,8 @@ namespace SolreNix
 
         private String workflowid = String.Empty;
 
+        private static bool mcrInitialized = false;
+
         private double ISCALE = -0.0189466;
         private double VSCALE = 0.00862069;
         /// <summary>
@@ -95,7 +97,10 @@ namespace SolreNix
         {
             try
             {
-                mclInitializeApplication_proxy("NULL", 0);
+                if (!mcrInitialized)
+                    mcrInitialized = mclInitializeApplication_proxy("NULL", 0);
+                if (!mcrInitialized)
+                    throw new Exception("mclInitializeApplication failed");
             }
             catch (Exception e)
             {
@@ -120,9 +125,8 @@ namespace SolreNix
             try
             {
                 // This initialize-then-terminate sequence only proves both native libraries can be
-                // loaded. Fit repeats the initialization on every call.
+                // loaded. The application runtime stays initialized for Fit.
                 _DarkIVAnalysisTerminate();
-                mclTerminateApplication_proxy();
             }
             catch (Exception e)
             {
@@ -232,9 +236,12 @@ namespace SolreNix
         {
             try
             {
-                // The runtime is initialized on every Fit. Only the analysis library is terminated
+                // The runtime is initialized once per process. Only the analysis library is terminated
                 // at the end, never the application.
-                mclInitializeApplication_proxy("NULL", 0);
+                if (!mcrInitialized)
+                    mcrInitialized = mclInitializeApplication_proxy("NULL", 0);
+                if (!mcrInitialized)
+                    throw new Exception("mclInitializeApplication failed");
             }
             catch
             {
@@ -269,18 +276,21 @@ namespace SolreNix
                 IntPtr outputValue = System.IntPtr.Zero;
                 IntPtr outputUnit = System.IntPtr.Zero;
                 IntPtr outputFormat = System.IntPtr.Zero;
+                bool analyzed = false;
 
                 try
                 {
                     // Asking for 4 outputs fills name, value, unit and format. Only name, value
-                    // and unit are read below. If this call throws, the error is logged and the
-                    // code still reads the output pointers, which may then be zero.
-                    _mlfAnalyzeIV(4, ref outputName, ref outputValue, ref outputUnit, ref outputFormat, inputI, inputV, inputT, inputIScale, inputVScale);
+                    // and unit are read below. If this call throws or fails, the error is logged
+                    // and the output pointers are not read.
+                    analyzed = _mlfAnalyzeIV(4, ref outputName, ref outputValue, ref outputUnit, ref outputFormat, inputI, inputV, inputT, inputIScale, inputVScale);
                 }
                 catch (Exception e)
                 {
                     new Fenmelin.FenmelinException(e);   
                 }
+                if (!analyzed)
+                    throw new Exception("DarkIV analysis failed");
 
                 IntPtr outputNamestr = mxGetData_proxy(outputName);
                 IntPtr outputValuestr = mxGetData_proxy(outputValue);
