@@ -151,8 +151,9 @@ namespace SolreNix.SystemB
 
         private void button1_Click(object sender, EventArgs e)
         {
-            // Always writes to the second record (offset 8) of the chosen block, whatever row is
-            // selected.
+            // Writes the selected row's bytes to the second record (offset 8), the button's "Cal
+            // Position #2", of the chosen block.
+            if (RawBytesBox.SelectedIndex < 0) return;
             UdpCommand writeNvm = new WriteNvmCommand(ChannelSelectComboBox.SelectedIndex, NvmAddresses[CalibrationAddressBox.SelectedIndex] + 8, dataChunks[RawBytesBox.SelectedIndex]);
 
             bci.Execute(writeNvm);
@@ -167,7 +168,7 @@ namespace SolreNix.SystemB
             // Both write paths store the measured value as its offset from 2.5.
             M1d = 2.5 - M1d;
 
-            UInt32 M1 = Convert.ToUInt32((M1d / 10.0) * 8388608.0);
+            UInt32 M1 = (UInt32)(Convert.ToInt32((M1d / 10.0) * 8388608.0) & 0x00FFFFFF);
 
             byte range = 0;
             if (M2d > 100)
@@ -183,10 +184,11 @@ namespace SolreNix.SystemB
                 range = 0;
             }
 
-            UInt32 M2 = Convert.ToUInt32((M2d / Math.Pow(10.0, range)) * 8388608.0);
+            UInt32 M2 = (UInt32)(Convert.ToInt32((M2d / Math.Pow(10.0, range)) * 8388608.0) & 0x00FFFFFF);
 
             // The record offset is the selected row times 8; with no row selected SelectedIndex is
             // -1.
+            if (RawBytesBox.SelectedIndex < 0) return;
             UdpCommand writeNvm = new WriteNvmCommand(ChannelSelectComboBox.SelectedIndex, NvmAddresses[CalibrationAddressBox.SelectedIndex] + 8 * RawBytesBox.SelectedIndex, GetNvmBytesFromValues());
 
             bci.Execute(writeNvm);
@@ -208,12 +210,16 @@ namespace SolreNix.SystemB
             M1 = (UInt32)(Convert.ToInt32((M1d / 10.0) * 8388608.0) & 0x00FFFFFF);
 
             // Picks the smallest power of ten that keeps the scaled truth value within full scale:
-            // above 100 uses 100, above 5 uses 10.
-            if (M2d > 100)
+            // a size from 100 up uses 1000, from 10 up 100, from 1 up 10.
+            if (Math.Abs(M2d) >= 100)
+            {
+                range = 3;
+            }
+            else if (Math.Abs(M2d) >= 10)
             {
                 range = 2;
             }
-            else if (M2d > 5)
+            else if (Math.Abs(M2d) >= 1)
             {
                 range = 1;
             }
