@@ -98,6 +98,7 @@ namespace SolreNix.SystemB.Communication
             if (mySender == null)
             {
                 mySender = new UdpClient(new IPEndPoint(myIpAddress, localPort));
+                mySender.EnableBroadcast = true;
             }
 
             // targetIP is never null after construction, so SetSystemAddress can change its
@@ -216,6 +217,7 @@ namespace SolreNix.SystemB.Communication
 
         public static void ReceiveCallback(IAsyncResult ar)
         {
+            bool armed = false;
             try
             {
                 UdpClient u = ((UdpState)(ar.AsyncState)).u;
@@ -236,6 +238,7 @@ namespace SolreNix.SystemB.Communication
                 // The next receive is armed before subscribers run, so a slow handler does not
                 // delay the socket.
                 caller.BeginUdpReceive();
+                armed = true;
 
                 //raise an event!
                 caller.OnDatagramReceived(new DatagramReceivedEventArgs());
@@ -243,6 +246,18 @@ namespace SolreNix.SystemB.Communication
             catch (Exception e)
             {
                 new Fenmelin.FenmelinException(e);
+                UdpComm owner = ((UdpState)(ar.AsyncState)).caller;
+                if (!armed && owner != null && owner.Connected)
+                {
+                    try
+                    {
+                        owner.BeginUdpReceive();
+                    }
+                    catch (Exception ex)
+                    {
+                        new Fenmelin.FenmelinException(ex);
+                    }
+                }
             }
         }
 
