@@ -54,7 +54,7 @@ namespace SolreNix.SystemB
             }
             else
             {
-                byte[] tempArray = commandResponse.ReponseData[0].GetData();
+                byte[] tempArray = commandResponse.ReponseData[0].GetData().Take(4).ToArray();
                 // The wire float is big-endian; reversing puts it in the little-endian order
                 // BitConverter reads on x86.
                 Array.Reverse(tempArray);
