@@ -10,8 +10,8 @@ namespace SolreNix.SystemB
     public class SetPowerSuppliesCommand : UdpCommand
     {
         private const byte NegativeSupplyBit = 0x01;
-        private const byte FixedSupplyBit = 0x02;
-        private const byte AdjustableSupplyBit = 0x04;
+        private const byte FixedSupplyBit = 0x04;
+        private const byte AdjustableSupplyBit = 0x02;
 
         public SetPowerSuppliesCommand(bool adjustableSupplyOn, bool fixedSupplyOn, bool negativeSupplyOn, float railVoltage)
             : base(0xff, SystemCommand.HV_PS_ON)
