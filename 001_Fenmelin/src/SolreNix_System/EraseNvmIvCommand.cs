@@ -7,6 +7,7 @@ namespace SolreNix_System
         public EraseNvmIvCommand(byte channel, UInt16 start, UInt16 end)
         {
             this.data[0] = (byte)CommandCode.COMMAND_OC_NVMCAL_WRITEZEROS;
+            this.data[1] = channel;
             this.data[2] = (byte)(start >> 8);
             this.data[3] = (byte)(start & 0xff);
             this.data[4] = (byte)(end >> 8);
