@@ -243,9 +243,13 @@ namespace Fenmelin
 
                 foreach (var command in commands)
                 {
-                    // Responses are not checked here, so a command that fails does not stop the
-                    // remaining writes.
-                    _client.Execute(command);
+                    CommandResponse response = _client.Execute(command);
+                    if (CommandResponseStatus.Normal != response.Status)
+                    {
+                        HideProgress();
+                        MessageBox.Show("Calibration write did not complete; the system calibration may be only partly written.");
+                        return;
+                    }
                     // i starts at 1, so the last command reports exactly 100. With 4 commands the
                     // bar shows 25, 50, 75 and 100.
                     ShowProgress((int)(i++ * 100f / count));
