@@ -232,7 +232,8 @@ namespace SolreNix.SystemB
 
             while (!complete && response.Status == CommandResponseStatus.Unitialized)
             {
-                if (_receieveDataGrams.ContainsKey(rtc))
+                ConcurrentDictionary<uint, SolreNix.SystemB.Communication.Data.CommandDatagram> datagrams;
+                if (_receieveDataGrams.TryGetValue(rtc, out datagrams))
                 {
                     desiredResponseLength = 0;
                     accumulatedResponseLength = 0;
@@ -240,7 +241,7 @@ namespace SolreNix.SystemB
                     response.ReponseData.Clear();
 
                     foreach (
-                        SolreNix.SystemB.Communication.Data.CommandDatagram dg in _receieveDataGrams[rtc].Values)
+                        SolreNix.SystemB.Communication.Data.CommandDatagram dg in datagrams.Values)
                     {
                         dataReceived = true;
                         desiredResponseLength = dg.DataLength;
@@ -331,7 +332,8 @@ namespace SolreNix.SystemB
             messageReceived = false;
             anyDataGramFound = false;
 
-            if (_receieveDataGrams.ContainsKey(rtc))
+            ConcurrentDictionary<uint, SolreNix.SystemB.Communication.Data.CommandDatagram> datagrams;
+            if (_receieveDataGrams.TryGetValue(rtc, out datagrams))
             {
                 int desiredResponseLength = 0;
                 int accumulatedResponseLength = 0;
@@ -339,7 +341,7 @@ namespace SolreNix.SystemB
                 response.ReponseData.Clear();
 
                 foreach (
-                    SolreNix.SystemB.Communication.Data.CommandDatagram dg in _receieveDataGrams[rtc].Values)
+                    SolreNix.SystemB.Communication.Data.CommandDatagram dg in datagrams.Values)
                 {
                     anyDataGramFound = true;
                     desiredResponseLength = dg.DataLength;
