@@ -96,11 +96,16 @@ namespace Fenmelin.RDE_Client
                     ft.SetSystemMode(RDE.RDEMode.Engineering);
                 }
 
-                ft.SetDataLoggingEnable(enable);
-
-                if (mode == RDE.RDEMode.Automatic)
+                try
                 {
-                    ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    ft.SetDataLoggingEnable(enable);
+                }
+                finally
+                {
+                    if (mode == RDE.RDEMode.Automatic)
+                    {
+                        ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    }
                 }
             });
             buttonRefresh_Click(sender, e);
@@ -119,11 +124,16 @@ namespace Fenmelin.RDE_Client
                     ft.SetSystemMode(RDE.RDEMode.Engineering);
                 }
 
-                ft.EraseDataLog();
-
-                if (mode == RDE.RDEMode.Automatic)
+                try
                 {
-                    ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    ft.EraseDataLog();
+                }
+                finally
+                {
+                    if (mode == RDE.RDEMode.Automatic)
+                    {
+                        ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    }
                 }
             });
             buttonRefresh_Click(sender, e);
