@@ -108,15 +108,18 @@ public partial class InternalReadingsControl : Rde300Control
                 if(mode == RDE.RDEMode.Automatic){
                     ft.SetSystemMode(RDE.RDEMode.Engineering);
                 }
-                var connectionState = readConnectionState();
+                try{
+                    var connectionState = readConnectionState();
                 
-                // Writes the opposite of the current state: 1 (open) when shorted, 0 (short) when
-                // open.
-                ft.WriteRegister(Channel,Rde300Registers.RegisterAddress.PvConnect,(connectionState)?(ushort)1:(ushort)0);
-                Thread.Sleep(100);
-                readConnectionState();
-                if(mode == RDE.RDEMode.Automatic){
-                    ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    // Writes the opposite of the current state: 1 (open) when shorted, 0 (short) when
+                    // open.
+                    ft.WriteRegister(Channel,Rde300Registers.RegisterAddress.PvConnect,(connectionState)?(ushort)1:(ushort)0);
+                    Thread.Sleep(100);
+                    readConnectionState();
+                }finally{
+                    if(mode == RDE.RDEMode.Automatic){
+                        ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    }
                 }
             });
         }
@@ -128,14 +131,17 @@ public partial class InternalReadingsControl : Rde300Control
                 if(mode == RDE.RDEMode.Automatic){
                     ft.SetSystemMode(RDE.RDEMode.Engineering);
                 }
-                var connectionState = readConnectionState();
-                // Same toggle as the fast path but with 3 (open) and 2 (short); the longer wait
-                // below gives the slow switch time to settle before the state is read back.
-                ft.WriteRegister(Channel,Rde300Registers.RegisterAddress.PvConnect,(connectionState)?(ushort)3:(ushort)2);
-                Thread.Sleep(1000);
-                readConnectionState();
-                if(mode == RDE.RDEMode.Automatic){
-                    ft.SetSystemMode(RDE.RDEMode.Automatic);
+                try{
+                    var connectionState = readConnectionState();
+                    // Same toggle as the fast path but with 3 (open) and 2 (short); the longer wait
+                    // below gives the slow switch time to settle before the state is read back.
+                    ft.WriteRegister(Channel,Rde300Registers.RegisterAddress.PvConnect,(connectionState)?(ushort)3:(ushort)2);
+                    Thread.Sleep(1000);
+                    readConnectionState();
+                }finally{
+                    if(mode == RDE.RDEMode.Automatic){
+                        ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    }
                 }
             });
         }
