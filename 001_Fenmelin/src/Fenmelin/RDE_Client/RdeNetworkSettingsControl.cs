@@ -87,32 +87,43 @@ namespace Fenmelin.RDE_Client
                     ft.SetSystemMode(RDE.RDEMode.Engineering);
                 }
 
-                if (mac != null)
+                try
                 {
-                    // The MAC address is device specific and write protected.
-                    bool wasLocked = ft.IsCalibrationLocked();
-                    ft.SetWriteLock(false);
-                    ft.WriteRegister(0, RegisterAddress.MacAddress, mac);
-                    ft.SetWriteLock(wasLocked);
+                    if (mac != null)
+                    {
+                        // The MAC address is device specific and write protected.
+                        bool wasLocked = ft.IsCalibrationLocked();
+                        try
+                        {
+                            ft.SetWriteLock(false);
+                            ft.WriteRegister(0, RegisterAddress.MacAddress, mac);
+                        }
+                        finally
+                        {
+                            ft.SetWriteLock(wasLocked);
+                        }
+                    }
+                    if (subnet != null)
+                    {
+                        ft.WriteRegister(0, RegisterAddress.SubnetMask, subnet);
+                    }
+                    if (gateway != null)
+                    {
+                        ft.WriteRegister(0, RegisterAddress.Gateway, gateway);
+                    }
+                    // The IP address goes last, so the other writes are sent before any change of
+                    // address can take effect.
+                    if (ip != null)
+                    {
+                        ft.WriteRegister(0, RegisterAddress.IpAddress, ip);
+                    }
                 }
-                if (subnet != null)
+                finally
                 {
-                    ft.WriteRegister(0, RegisterAddress.SubnetMask, subnet);
-                }
-                if (gateway != null)
-                {
-                    ft.WriteRegister(0, RegisterAddress.Gateway, gateway);
-                }
-                // The IP address goes last, so the other writes are sent before any change of
-                // address can take effect.
-                if (ip != null)
-                {
-                    ft.WriteRegister(0, RegisterAddress.IpAddress, ip);
-                }
-
-                if (mode == RDE.RDEMode.Automatic)
-                {
-                    ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    if (mode == RDE.RDEMode.Automatic)
+                    {
+                        ft.SetSystemMode(RDE.RDEMode.Automatic);
+                    }
                 }
             });
 
