@@ -155,16 +155,19 @@ namespace Fenmelin.RDE_Client
                 if (mode == RDE.RDEMode.Automatic)
                     ft.SetSystemMode(RDE.RDEMode.Engineering);
 
-                rdeHeaterSettingsControlTank.UpdateValues();
-                rdeHeaterSettingsControlRefCell.UpdateValues();
-                if (_appConfig.EngineeringAccess && _thermistorValid)
-                    rdeHeaterThermistorControl1.UpdateValues();
-
-                // Automatic mode is only restored if every write above succeeded, because an
-                // exception thrown inside the action skips this step and leaves the device in
-                // Engineering.
-                if (mode == RDE.RDEMode.Automatic)
-                    ft.SetSystemMode(RDE.RDEMode.Automatic);
+                try
+                {
+                    rdeHeaterSettingsControlTank.UpdateValues();
+                    rdeHeaterSettingsControlRefCell.UpdateValues();
+                    if (_appConfig.EngineeringAccess && _thermistorValid)
+                        rdeHeaterThermistorControl1.UpdateValues();
+                }
+                finally
+                {
+                    // Automatic mode is restored even when a write above throws.
+                    if (mode == RDE.RDEMode.Automatic)
+                        ft.SetSystemMode(RDE.RDEMode.Automatic);
+                }
             });
 
 
