@@ -64,7 +64,7 @@ namespace Fenmelin.Modbus
         }
 
         /// <summary>
-        /// Big-endian for Single, Int16 and UInt16, while UInt32 keeps machine order. Byte arrays
+        /// Big-endian for Single, Int16, UInt16 and UInt32. Byte arrays
         /// and strings get one trailing zero byte, a Boolean becomes two bytes 00 0v, and an
         /// unknown type becomes an empty array.
         /// </summary>
@@ -87,7 +87,7 @@ namespace Fenmelin.Modbus
                     }
                 case "System.Int16": { Byte[] ptr = BitConverter.GetBytes((Int16)value); Array.Reverse(ptr); return ptr; }
                 case "System.UInt16": { Byte[] ptr = BitConverter.GetBytes((UInt16)value); Array.Reverse(ptr); return ptr; }
-                case "System.UInt32": return BitConverter.GetBytes((UInt32)value);
+                case "System.UInt32": { Byte[] ptr = BitConverter.GetBytes((UInt32)value); Array.Reverse(ptr); return ptr; }
                 case "System.String": { byte[] tmp1 = Encoding.Default.GetBytes((String)value); byte[] returnVal = new byte[tmp1.Length + 1]; Array.Copy(tmp1, returnVal, tmp1.Length); return returnVal; }
                 case "System.Boolean": { byte[] returnVal = new byte[2] { 0x00, ((bool)value == false ? (byte)0x00 : (byte)0x01) }; return returnVal; }
             }
