@@ -426,8 +426,9 @@ namespace Fenmelin.ImportExportXML {
                     val = System.Text.Encoding.ASCII.GetBytes(strVal);
                     break;
                 case "System.Byte[]":
-                    // This stores a char[], not a byte[].
-                    val = strVal.ToCharArray();
+                    // Export writes the bytes as hex pairs, for example "0A-FF".
+                    try { val = strVal.Split('-').Select(s => Convert.ToByte(s, 16)).ToArray(); }
+                    catch (Exception) { val = null; }
                     break;
                 case "System.Int16":
                     short shortVal;
