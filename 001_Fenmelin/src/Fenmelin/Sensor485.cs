@@ -151,7 +151,7 @@ namespace Fenmelin
             {
                 if (Math.Abs(value) > 1)
                 {
-                    while (Math.Pow(10, power) < Math.Abs(value))
+                    while (Math.Pow(10, power) <= Math.Abs(value))
                     {
                         power++;
                     }
