@@ -331,6 +331,22 @@ namespace Fenmelin.Tests
                 Assert.Equal("FAILED", Find<Label>(check, "labelStatus").Text);
         }
 
+        /// <summary>The IV tester stand-in's heat sink thermistors read about 31.5 and 30.9 degrees.</summary>
+        [Fact]
+        public void SecondHeatSinkScaleReadsTheSecondThermistor()
+        {
+            DataLayer dl = Connect();
+            int typeId = NewBoard(dl, "42601");
+            dl.InsertRecord("insert into OUTPUT_CHANNEL_SCALE(OUTPUT_CHANNEL_SCALE_NAME, OUTPUT_CHANNEL_SCALE_TYPE_ID, OUTPUT_CHANNEL_TYPE_ID, OUTPUT_CHANNEL_SCALE_RANGE) values('HEAT_SINK_TEMP_2', 3, @0, 200)", typeId);
+            Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Heat sink' TEST_PLAN_TYPE_NAME='Calibration'>" +
+                "<SCALE_TEST_POINT SCALE_TEST_POINT_NAME='Heat sink 2' OUTPUT_CHANNEL_SCALE_NAME='HEAT_SINK_TEMP_2' SCALE_TEST_POINT_TYPE_NAME='Accuracy' LOWER_LIMIT='30.5' UPPER_LIMIT='31.2' USE_CALIBRATED_LIMITS='True'/></TEST_PLAN>");
+            using (TestAndCalibration form = Open(dl, "42601"))
+            {
+                SelectScale(form, "HEAT_SINK_TEMP_2");
+                Assert.Equal(TestStatus.HAS_PASSED, ReadTestPoint(dl, form, "42601"));
+            }
+        }
+
         [Fact]
         public void TemperaturePointsAreReadAndTheirCalibrationWritten()
         {
