@@ -164,6 +164,32 @@ namespace Fenmelin.Tests
             Assert.Equal(TestStatus.NoData, TestPlan.GetSimpleTestStatuses(dl, "31002")[planId].TestStatus);
         }
 
+        [Fact]
+        public void ResetAfterScanningAnotherSerialLeavesThePreviousBoardsResults()
+        {
+            DataLayer dl = Connect();
+            int typeId = NewBoard(dl, "32601");
+            Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Visual inspection' TEST_PLAN_TYPE_NAME='Pass/Fail'/>");
+            using (var start = StartAndLogIn())
+            {
+                Find<TextBox>(start, "textBoxSerialNumber").Text = "32601";
+                Click(start, "Load Test Plans");
+                Find<TextBox>(start, "textBoxSerialNumber").Text = "32602";
+                var timer = new Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                    if (box == null) return;
+                    timer.Dispose();
+                    Click(box, "Yes");
+                };
+                timer.Start();
+                Click(start, "buttonReset");
+            }
+            var resets = new DataStore(dl, "select OUTPUT_CHANNEL_TEST_RESET_ID from OUTPUT_CHANNEL_TEST_RESET where OUTPUT_CHANNEL_ID = @0");
+            Assert.Equal(0, resets.Retrieve(Part.GetOutputChannelId(dl, "32601")));
+        }
+
         /// <summary>The serial's calibration plan on the IV tester stand-in's 20 V range, connected to the tester through Find IV Systems.</summary>
         static TestAndCalibration OpenCalibration(DataLayer dl, string serial)
         {
