@@ -84,6 +84,13 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void ThermocoupleVoltageBetweenTableRowsCountsUpFromTheLowerDegree()
+        {
+            // K table: 0.397 mV is 10 degrees, 0.437 mV is 11.
+            Assert.Equal(10.325, ReadTemperatureCommand.GetTemperature(0.00041f), 3);
+        }
+
+        [Fact]
         public void ListenerReceivesHeartbeatsAndTrackingData()
         {
             var beats = new List<Heartbeat>();
