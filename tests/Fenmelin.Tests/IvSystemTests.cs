@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using Fenmelin.SolreNix_System;
 using Fenmelin.UDP_Messaging.UDP_Commands;
 using SolreNix.SystemB;
 using SolreNix.SystemB.Communication.Data;
@@ -88,6 +89,16 @@ namespace Fenmelin.Tests
         {
             // K table: 0.397 mV is 10 degrees, 0.437 mV is 11.
             Assert.Equal(10.325, ReadTemperatureCommand.GetTemperature(0.00041f), 3);
+        }
+
+        [Fact]
+        public void HighVoltageOnBelow100VoltsEnablesTheAdjustableAndNegativeSupplies()
+        {
+            // As SolreNix.TurnHighVoltageOn sends a 50 V ramp: bit 1 adjustable, bit 0 negative.
+            ushort code;
+            byte enables;
+            new PowerSupply().ConfigureSupplies(-20, 50, true, IvSystemModelEnum.Iv101, out code, out enables);
+            Assert.Equal((byte)0x03, SetPowerSuppliesCommand.LegacySetPowerSuppliesCommand(code, enables).GetCommandArguments()[0]);
         }
 
         [Fact]
