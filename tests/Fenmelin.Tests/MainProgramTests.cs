@@ -203,6 +203,22 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void ConditionalStartTaskWithoutAStartTemperatureLoadsBack()
+        {
+            BaseDb dl = Db();
+            string name = Unique("Conditional");
+            var recipe = new Recipe(name);
+            recipe.AddTask(new Task { Description = "Wait", TaskStartMode = Mode.CONDITIONAL, TaskRunMode = Mode.TIMED, LightProfile = new LightingProfile("Lights Off") });
+            recipe.Save(dl);
+
+            var saved = new Recipe(name);
+            saved.LoadRecipe(dl);
+            Task loaded = saved.GetTasks().Single();
+            Assert.Equal(Mode.CONDITIONAL, loaded.TaskStartMode);
+            Assert.Null(loaded.StartThreshold);
+        }
+
+        [Fact]
         public void PlayStartsTheRecipeInThePlcAndStopCancelsIt()
         {
             Chamber chamber = Chamber1049("PlayChamber", null);
