@@ -88,6 +88,39 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void LightAndDarkTasksOfAStandaloneIvChamberReopenAsSaved()
+        {
+            var chamber = new Chamber(ChamberArchetypeEnum.Null, SolreNix_System.IvSystemModelEnum.Iv101, null, "", Unique("Standalone"), "127.0.0.1", 0, "")
+            {
+                ChannelLayout = new List<List<int>> { new List<int> { 1, 2, 3 } },
+                ApplicationCofiguration = new ApplicationConfiguration()
+            };
+            chamber.SetDataStore(Db());
+            string name = Unique("Lighting");
+            WithForm(new RecipeEditor(chamber, 1.0), editor =>
+            {
+                Find<TextBox>(editor, "textBoxName").Text = name;
+                Click(editor, "Add Task");
+                Find<RadioButton>(All<TaskEditor>(editor).Single(), "radioButtonDark").Checked = true;
+                Click(editor, "Add Task");
+                Assert.True(Find<RadioButton>(All<TaskEditor>(editor).Single(), "radioButtonLight").Checked);
+                Assert.Equal("Recipe " + name + " saved.", Dismiss(() => Click(editor, "Save")));
+            });
+            // Saving on a chamber without lamp control stores the first lighting profile offered,
+            // here the stand-in's only one, Lights Off, whatever the task's Light/Dark choice.
+            WithForm(new RecipeEditor(chamber, 1.0), editor =>
+            {
+                Find<ComboBox>(editor, "comboBoxRecipes").SelectedItem = name;
+                Click(editor, "Open");
+                var tasks = Find<ListView>(editor, "listViewTasks");
+                tasks.Items[0].Selected = true;
+                Assert.True(Find<RadioButton>(All<TaskEditor>(editor).Single(), "radioButtonDark").Checked);
+                tasks.Items[1].Selected = true;
+                Assert.True(Find<RadioButton>(All<TaskEditor>(editor).Single(), "radioButtonLight").Checked);
+            });
+        }
+
+        [Fact]
         public void ArchivedRecipeIsNoLongerOffered()
         {
             Chamber chamber = Chamber1049("ArchiveChamber", Db());
