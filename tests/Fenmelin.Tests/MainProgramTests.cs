@@ -252,6 +252,34 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void FullScaleCurrentLimitIsDownloadedAsFullScale()
+        {
+            Chamber chamber = Chamber1049("ComplianceChamber", Db());
+            string name = Unique("Compliance");
+            var task = new Task
+            {
+                Description = "Sweep",
+                TaskRunMode = Mode.TIMED,
+                LightProfile = new LightingProfile("Lights Off"),
+                TempProfile = new TemperatureProfile("Hold") { Setpoint = 50, SetpointTolerance = 3 }
+            };
+            task.AddProfile(new IVProfile { Channel = 1, IvMode = "VOLTAGERAMP", StartVoltage = 0, EndVoltage = 50, NumberOfPoints = 50, CurrentLimitSinking = 20, CurrentLimitSourcing = 20 });
+            var recipe = new Recipe(name);
+            recipe.AddTask(task);
+            recipe.Save(chamber.Dl);
+
+            new PlcRegisterDirectory(new AllenBradley(new OpcControl(), "ComplianceChamber")).getStringRegister("NAME_RECIPE_TO_LOAD").write(name);
+            AbMl1400Chamber plc = chamber.GetAbPlc();
+            Assert.Null(Dismiss(() => plc.loadRecipe(new ProgressWindow())));
+
+            // Channel 1's block of task 1, byte by byte (each word low byte first); the sinking and
+            // sourcing limits are 16-bit big-endian in bytes 21-22 and 23-24, 0xFFFF at 20 A.
+            byte[] block = plc.readTaskIvData(1, 15).SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray();
+            Assert.Equal(0xFFFF, block[21] << 8 | block[22]);
+            Assert.Equal(0xFFFF, block[23] << 8 | block[24]);
+        }
+
+        [Fact]
         public void PlayStartsTheRecipeInThePlcAndStopCancelsIt()
         {
             Chamber chamber = Chamber1049("PlayChamber", null);
