@@ -58,6 +58,31 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void ReadingAfterSwitchingTheLedOnIsThePhotodiodesReading()
+        {
+            Process socat;
+            var sensor = new IntensitySensorSerialInterface(Line("\"EXEC:mono " + StandIn + "\"", out socat), 160);
+            try
+            {
+                sensor.setCharacterWriteSleepTime(0);
+                sensor.Open();
+                sensor.setAddress(160);
+                sensor.setLed(true);
+
+                var uv = new Sensor485("UV");
+                uv.setVoltages(sensor.readSensors(16, false));
+                // The stand-in's photodiodes read 0.95 V (UVB) and 1.40 V (UV(A+B)).
+                Assert.InRange(uv.PhotodioideVoltageUVB, 0.94, 0.96);
+                Assert.InRange(uv.PhotodioideVoltageUVAB, 1.39, 1.41);
+            }
+            finally
+            {
+                sensor.Close();
+                socat.Kill();
+            }
+        }
+
+        [Fact]
         public void PortWithNoSensorReadsNoAddress()
         {
             Process socat;
