@@ -175,15 +175,7 @@ namespace Fenmelin.Tests
                 Find<TextBox>(start, "textBoxSerialNumber").Text = "32601";
                 Click(start, "Load Test Plans");
                 Find<TextBox>(start, "textBoxSerialNumber").Text = "32602";
-                var timer = new Timer { Interval = 50 };
-                timer.Tick += (s, e) =>
-                {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                    if (box == null) return;
-                    timer.Dispose();
-                    Click(box, "Yes");
-                };
-                timer.Start();
+                AnswerMessageBox("Yes");
                 Click(start, "buttonReset");
             }
             var resets = new DataStore(dl, "select OUTPUT_CHANNEL_TEST_RESET_ID from OUTPUT_CHANNEL_TEST_RESET where OUTPUT_CHANNEL_ID = @0");

@@ -36,15 +36,7 @@ namespace Fenmelin.Tests
         /// <summary>OK, and "Save changes?" answered Yes.</summary>
         static void SaveWithOk(DmmConfigurationEditor editor)
         {
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box == null) return;
-                timer.Dispose();
-                Click(box, "Yes");
-            };
-            timer.Start();
+            AnswerMessageBox("Yes");
             Click(editor, "OK");
             Assert.Equal(DialogResult.Yes, editor.DialogResult);
         }

@@ -41,5 +41,19 @@ namespace Fenmelin.Tests
             };
             timer.Start();
         }
+
+        /// <summary>Presses the button of the next message box that opens, as the user would.</summary>
+        public static void AnswerMessageBox(string button)
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box == null) return;
+                timer.Dispose();
+                Click(box, button);
+            };
+            timer.Start();
+        }
     }
 }
