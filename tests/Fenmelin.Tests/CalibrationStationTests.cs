@@ -164,6 +164,24 @@ namespace Fenmelin.Tests
             Assert.Equal(TestStatus.NoData, TestPlan.GetSimpleTestStatuses(dl, "31002")[planId].TestStatus);
         }
 
+        [Fact]
+        public void ResetAfterScanningAnotherSerialLeavesThePreviousBoardsResults()
+        {
+            DataLayer dl = Connect();
+            int typeId = NewBoard(dl, "32601");
+            Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Visual inspection' TEST_PLAN_TYPE_NAME='Pass/Fail'/>");
+            using (var start = StartAndLogIn())
+            {
+                Find<TextBox>(start, "textBoxSerialNumber").Text = "32601";
+                Click(start, "Load Test Plans");
+                Find<TextBox>(start, "textBoxSerialNumber").Text = "32602";
+                AnswerMessageBox("Yes");
+                Click(start, "buttonReset");
+            }
+            var resets = new DataStore(dl, "select OUTPUT_CHANNEL_TEST_RESET_ID from OUTPUT_CHANNEL_TEST_RESET where OUTPUT_CHANNEL_ID = @0");
+            Assert.Equal(0, resets.Retrieve(Part.GetOutputChannelId(dl, "32601")));
+        }
+
         /// <summary>The serial's calibration plan on the IV tester stand-in's 20 V range, connected to the tester through Find IV Systems.</summary>
         static TestAndCalibration OpenCalibration(DataLayer dl, string serial)
         {
@@ -329,6 +347,22 @@ namespace Fenmelin.Tests
             Assert.Equal(TestStatus.Fail, TestRamp.GetRampTestStatuses(dl, "41002").Values.Single().TestStatus);
             using (var check = new PartTypeStatusCheck(dl, "41002"))
                 Assert.Equal("FAILED", Find<Label>(check, "labelStatus").Text);
+        }
+
+        /// <summary>The IV tester stand-in's heat sink thermistors read about 31.5 and 30.9 degrees.</summary>
+        [Fact]
+        public void SecondHeatSinkScaleReadsTheSecondThermistor()
+        {
+            DataLayer dl = Connect();
+            int typeId = NewBoard(dl, "42601");
+            dl.InsertRecord("insert into OUTPUT_CHANNEL_SCALE(OUTPUT_CHANNEL_SCALE_NAME, OUTPUT_CHANNEL_SCALE_TYPE_ID, OUTPUT_CHANNEL_TYPE_ID, OUTPUT_CHANNEL_SCALE_RANGE) values('HEAT_SINK_TEMP_2', 3, @0, 200)", typeId);
+            Import(dl, typeId, "<TEST_PLAN TEST_PLAN_NAME='Heat sink' TEST_PLAN_TYPE_NAME='Calibration'>" +
+                "<SCALE_TEST_POINT SCALE_TEST_POINT_NAME='Heat sink 2' OUTPUT_CHANNEL_SCALE_NAME='HEAT_SINK_TEMP_2' SCALE_TEST_POINT_TYPE_NAME='Accuracy' LOWER_LIMIT='30.5' UPPER_LIMIT='31.2' USE_CALIBRATED_LIMITS='True'/></TEST_PLAN>");
+            using (TestAndCalibration form = Open(dl, "42601"))
+            {
+                SelectScale(form, "HEAT_SINK_TEMP_2");
+                Assert.Equal(TestStatus.HAS_PASSED, ReadTestPoint(dl, form, "42601"));
+            }
         }
 
         [Fact]

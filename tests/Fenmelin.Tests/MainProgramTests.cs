@@ -88,6 +88,39 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void LightAndDarkTasksOfAStandaloneIvChamberReopenAsSaved()
+        {
+            var chamber = new Chamber(ChamberArchetypeEnum.Null, SolreNix_System.IvSystemModelEnum.Iv101, null, "", Unique("Standalone"), "127.0.0.1", 0, "")
+            {
+                ChannelLayout = new List<List<int>> { new List<int> { 1, 2, 3 } },
+                ApplicationCofiguration = new ApplicationConfiguration()
+            };
+            chamber.SetDataStore(Db());
+            string name = Unique("Lighting");
+            WithForm(new RecipeEditor(chamber, 1.0), editor =>
+            {
+                Find<TextBox>(editor, "textBoxName").Text = name;
+                Click(editor, "Add Task");
+                Find<RadioButton>(All<TaskEditor>(editor).Single(), "radioButtonDark").Checked = true;
+                Click(editor, "Add Task");
+                Assert.True(Find<RadioButton>(All<TaskEditor>(editor).Single(), "radioButtonLight").Checked);
+                Assert.Equal("Recipe " + name + " saved.", Dismiss(() => Click(editor, "Save")));
+            });
+            // Saving on a chamber without lamp control stores the first lighting profile offered,
+            // here the stand-in's only one, Lights Off, whatever the task's Light/Dark choice.
+            WithForm(new RecipeEditor(chamber, 1.0), editor =>
+            {
+                Find<ComboBox>(editor, "comboBoxRecipes").SelectedItem = name;
+                Click(editor, "Open");
+                var tasks = Find<ListView>(editor, "listViewTasks");
+                tasks.Items[0].Selected = true;
+                Assert.True(Find<RadioButton>(All<TaskEditor>(editor).Single(), "radioButtonDark").Checked);
+                tasks.Items[1].Selected = true;
+                Assert.True(Find<RadioButton>(All<TaskEditor>(editor).Single(), "radioButtonLight").Checked);
+            });
+        }
+
+        [Fact]
         public void ArchivedRecipeIsNoLongerOffered()
         {
             Chamber chamber = Chamber1049("ArchiveChamber", Db());
@@ -200,6 +233,50 @@ namespace Fenmelin.Tests
             Assert.Equal(new short[] { 1, 50 }, plc.readTaskEndTemps(2));
             Assert.Equal(new short[] { 1, 200 }, plc.readTaskProfiles(2));
             Assert.True(registers.getBitRegister("PC_LOAD_COMPLETE").read());
+        }
+
+        [Fact]
+        public void ConditionalStartTaskWithoutAStartTemperatureLoadsBack()
+        {
+            BaseDb dl = Db();
+            string name = Unique("Conditional");
+            var recipe = new Recipe(name);
+            recipe.AddTask(new Task { Description = "Wait", TaskStartMode = Mode.CONDITIONAL, TaskRunMode = Mode.TIMED, LightProfile = new LightingProfile("Lights Off") });
+            recipe.Save(dl);
+
+            var saved = new Recipe(name);
+            saved.LoadRecipe(dl);
+            Task loaded = saved.GetTasks().Single();
+            Assert.Equal(Mode.CONDITIONAL, loaded.TaskStartMode);
+            Assert.Null(loaded.StartThreshold);
+        }
+
+        [Fact]
+        public void FullScaleCurrentLimitIsDownloadedAsFullScale()
+        {
+            Chamber chamber = Chamber1049("ComplianceChamber", Db());
+            string name = Unique("Compliance");
+            var task = new Task
+            {
+                Description = "Sweep",
+                TaskRunMode = Mode.TIMED,
+                LightProfile = new LightingProfile("Lights Off"),
+                TempProfile = new TemperatureProfile("Hold") { Setpoint = 50, SetpointTolerance = 3 }
+            };
+            task.AddProfile(new IVProfile { Channel = 1, IvMode = "VOLTAGERAMP", StartVoltage = 0, EndVoltage = 50, NumberOfPoints = 50, CurrentLimitSinking = 20, CurrentLimitSourcing = 20 });
+            var recipe = new Recipe(name);
+            recipe.AddTask(task);
+            recipe.Save(chamber.Dl);
+
+            new PlcRegisterDirectory(new AllenBradley(new OpcControl(), "ComplianceChamber")).getStringRegister("NAME_RECIPE_TO_LOAD").write(name);
+            AbMl1400Chamber plc = chamber.GetAbPlc();
+            Assert.Null(Dismiss(() => plc.loadRecipe(new ProgressWindow())));
+
+            // Channel 1's block of task 1, byte by byte (each word low byte first); the sinking and
+            // sourcing limits are 16-bit big-endian in bytes 21-22 and 23-24, 0xFFFF at 20 A.
+            byte[] block = plc.readTaskIvData(1, 15).SelectMany(w => new[] { (byte)w, (byte)(w >> 8) }).ToArray();
+            Assert.Equal(0xFFFF, block[21] << 8 | block[22]);
+            Assert.Equal(0xFFFF, block[23] << 8 | block[24]);
         }
 
         [Fact]
