@@ -584,43 +584,43 @@ namespace Fenmelin.UI
 
 				// Open the file for reading
 				System.IO.StreamReader sr = new System.IO.StreamReader(templatePath);
-				string newhotness = sr.ReadToEnd();
+				string reportText = sr.ReadToEnd();
 				sr.Close();
 
 				// Placeholders are replaced by plain text substitution. A marker that is missing
 				// from the template is simply left out of the output without any error.
-				newhotness = newhotness.Replace("_stcisc_", string.Format("{0:##0.000}", isc_stc));
-				newhotness = newhotness.Replace("_stcvoc_", string.Format("{0:##0.000}", voc_stc));
-				newhotness = newhotness.Replace("_stcpmax_", string.Format("{0:##0.000}", pmax_stc));
+				reportText = reportText.Replace("_stcisc_", string.Format("{0:##0.000}", isc_stc));
+				reportText = reportText.Replace("_stcvoc_", string.Format("{0:##0.000}", voc_stc));
+				reportText = reportText.Replace("_stcpmax_", string.Format("{0:##0.000}", pmax_stc));
 
-				newhotness = newhotness.Replace("_measuredisc_", string.Format("{0:##0.000}", isc_measured));
-				newhotness = newhotness.Replace("_measuredvoc_", string.Format("{0:##0.000}", voc_measured));
-				newhotness = newhotness.Replace("_measuredpmax_", string.Format("{0:##0.000}", pmax_measured));
+				reportText = reportText.Replace("_measuredisc_", string.Format("{0:##0.000}", isc_measured));
+				reportText = reportText.Replace("_measuredvoc_", string.Format("{0:##0.000}", voc_measured));
+				reportText = reportText.Replace("_measuredpmax_", string.Format("{0:##0.000}", pmax_measured));
 
 
 				// Irradiance is printed with no decimals and temperature with two decimals. The
 				// electrical values are printed with three decimals.
-				newhotness = newhotness.Replace("_irradiance_", string.Format("{0:0}", irradiance));
-				newhotness = newhotness.Replace("_temp_", string.Format("{0:0.00}", temp));
+				reportText = reportText.Replace("_irradiance_", string.Format("{0:0}", irradiance));
+				reportText = reportText.Replace("_temp_", string.Format("{0:0.00}", temp));
 
 
 				// reportform is null until Report Information has been opened. In that case this
 				// line throws and the catch shows the error, so no file is written.
-				newhotness = newhotness.Replace("_ModuleSN_", reportform.textBoxModuleSN.Text);
-				newhotness = newhotness.Replace("_RequestorPO_", reportform.textBoxRequestorPO.Text);
-				newhotness = newhotness.Replace("_RequestorEmail_", reportform.textBoxRequestorEmail.Text);
-				newhotness = newhotness.Replace("_RequestorCompany_", reportform.textBoxRequestorCompany.Text);
-				newhotness = newhotness.Replace("_RequestorName_", reportform.textBoxRequestorName.Text);
-				newhotness = newhotness.Replace("_PreparedbyEmail_", reportform.textBoxPreparedByEmail.Text);
-				newhotness = newhotness.Replace("_PreparedbyName_", reportform.textBoxPreparedByName.Text);
-				newhotness = newhotness.Replace("_ReportDate_", DateTime.Now.ToShortDateString());
-				newhotness = newhotness.Replace("_CalDate_", date.ToShortDateString());
-				newhotness = newhotness.Replace("_CalReport_", reportform.textBoxCalReportNumber.Text);
+				reportText = reportText.Replace("_ModuleSN_", reportform.textBoxModuleSN.Text);
+				reportText = reportText.Replace("_RequestorPO_", reportform.textBoxRequestorPO.Text);
+				reportText = reportText.Replace("_RequestorEmail_", reportform.textBoxRequestorEmail.Text);
+				reportText = reportText.Replace("_RequestorCompany_", reportform.textBoxRequestorCompany.Text);
+				reportText = reportText.Replace("_RequestorName_", reportform.textBoxRequestorName.Text);
+				reportText = reportText.Replace("_PreparedbyEmail_", reportform.textBoxPreparedByEmail.Text);
+				reportText = reportText.Replace("_PreparedbyName_", reportform.textBoxPreparedByName.Text);
+				reportText = reportText.Replace("_ReportDate_", DateTime.Now.ToShortDateString());
+				reportText = reportText.Replace("_CalDate_", date.ToShortDateString());
+				reportText = reportText.Replace("_CalReport_", reportform.textBoxCalReportNumber.Text);
 
 					// File Path for Saving to
 				string file_save = "C:\\Fenmelin\\ModCal\\" + dutid + "_ID" + selection + ".rtf";
 
-				System.IO.File.WriteAllText( file_save, newhotness);
+				System.IO.File.WriteAllText( file_save, reportText);
 			}
 			catch (Exception f)
 			{
