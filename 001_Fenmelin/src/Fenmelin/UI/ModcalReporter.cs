@@ -162,9 +162,9 @@ namespace Fenmelin.UI
             {
 
 				
-                double temp = 0;
-                double isc_target = 0;
-                double cellref = 0;
+                double refMeasuredIsc = 0;
+                double refTemperature = 0;
+                double cellIrradiance = 0;
 
 				// This throws when nothing is selected. The catch below reports it, because the
 				// handler is also wired to the form's own double-click.
@@ -191,15 +191,13 @@ namespace Fenmelin.UI
 				// selected the index is -1, so the channel branch runs and queries channel -1.
 				if (chvalue == 0)
 				{
-					cellref = GetRefCellIrradiance(ivResultId);
+					cellIrradiance = GetRefCellIrradiance(ivResultId);
 				}
 				else
 				{
-					// This argument order is deliberate. The first out receives the temperature
-					// and the second the Isc, so the names at this call site are crossed, and the
-					// irradiance formula below relies on that crossing.
-					GetRefData(chvalue, ivResultId, out isc_target, out temp);
-					if (temp == 0) { listViewSelectedCurve.Items.Clear(); return; }
+					// The first out receives the temperature and the second the Isc.
+					GetRefData(chvalue, ivResultId, out refTemperature, out refMeasuredIsc);
+					if (refMeasuredIsc == 0) { listViewSelectedCurve.Items.Clear(); return; }
 				}
 
                 var specMisList = GetSpectralMismatches();
@@ -241,22 +239,20 @@ namespace Fenmelin.UI
 
                 double iv_module_temp = ds.GetDouble("MODULE_TEMPERATURE", 0, 0);
 
-                double irrcc = 0;
+                double irradiance = 0;
 
                 if (chvalue == 0)
                 {
-                    irrcc = cellref ;
+                    irradiance = cellIrradiance ;
                 }
                 else
                 {
 
-                    // Here temp holds the reference Isc and isc_target holds the reference
-                    // temperature, because GetRefData's out order is (temp, isc) and the call
-                    // passes (isc_target, temp). This scales the reference Isc back to 25 °C with
+                    // This scales the reference Isc back to 25 °C with
                     // the reference type's Isc coefficient, divides it by that reference's
                     // calibrated Isc, then scales to W/m². For example, Isc 8.0 A at 35 °C with
                     // coefficient 0.0005 gives 8.0 / 1.005 = 7.960, and 7.960 / 8.0 * 1000 ≈ 995.
-                    irrcc = (temp / (1 + (isc_target - 25) * modRefID.Isc)) / refIsc * 1000;
+                    irradiance = (refMeasuredIsc / (1 + (refTemperature - 25) * modRefID.Isc)) / refIsc * 1000;
                 }
 
 
@@ -267,11 +263,11 @@ namespace Fenmelin.UI
 				// factor of 1.02 turns 8.16 A into 8.00 A. The Isc and Voc coefficients are
 				// multiplied by 100 but the Pmax coefficient is passed unscaled, so these calls
 				// depend on the units each translation method expects.
-				double isc_corrected = IvParameterTranslation.correctedIsc(param.Isc / specValue, targetirr, irrcc, modID.Isc * 100, iv_module_temp, targettemp);
+				double isc_corrected = IvParameterTranslation.correctedIsc(param.Isc / specValue, targetirr, irradiance, modID.Isc * 100, iv_module_temp, targettemp);
 
-                double voc_corrected = IvParameterTranslation.correctedVoc(param.Voc, targetirr, irrcc, modID.Voc * 100, iv_module_temp, targettemp);
+                double voc_corrected = IvParameterTranslation.correctedVoc(param.Voc, targetirr, irradiance, modID.Voc * 100, iv_module_temp, targettemp);
 
-                double pmax_corrected = IvParameterTranslation.correctedPmax(param.Pmpp, targetirr, irrcc, modID.Mpp, iv_module_temp, targettemp);
+                double pmax_corrected = IvParameterTranslation.correctedPmax(param.Pmpp, targetirr, irradiance, modID.Mpp, iv_module_temp, targettemp);
 
 
                 // The row order here is a contract. Save as reference and GenerateReport read rows
@@ -303,7 +299,7 @@ namespace Fenmelin.UI
 
                 this.listViewSelectedCurve.Items[5].SubItems.Add(param.Impp.ToString());
 
-                this.listViewSelectedCurve.Items[6].SubItems.Add(irrcc.ToString());
+                this.listViewSelectedCurve.Items[6].SubItems.Add(irradiance.ToString());
                 this.listViewSelectedCurve.Items[6].SubItems.Add(targetirr.ToString());
 					
 
