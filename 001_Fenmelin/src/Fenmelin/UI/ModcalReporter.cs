@@ -641,8 +641,8 @@ namespace Fenmelin.UI
 
 		private void spectralMismatchesToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			Modcal_Reporter.EditSpectralMismatchTypes amsm = new Modcal_Reporter.EditSpectralMismatchTypes(_dl);
-			amsm.ShowDialog();
+			Modcal_Reporter.EditSpectralMismatchTypes editor = new Modcal_Reporter.EditSpectralMismatchTypes(_dl);
+			editor.ShowDialog();
 			UpdateDropDowns();
 		}
 
@@ -653,9 +653,9 @@ namespace Fenmelin.UI
 				// The combo boxes are emptied before the lists are reloaded, so edits made in the
 				// setup dialogs do not leave duplicates. Only types flagged IS_DUT or IS_REF
 				// appear in their respective boxes.
-				List<ComboBox> coms = new List<ComboBox>{comboBoxModType, comboBoxRefModType, comboBoxSpectral};
-				coms.ForEach(s => s.Items.Clear());
-				coms.ForEach(s => s.Text = "");
+				List<ComboBox> comboBoxes = new List<ComboBox>{comboBoxModType, comboBoxRefModType, comboBoxSpectral};
+				comboBoxes.ForEach(s => s.Items.Clear());
+				comboBoxes.ForEach(s => s.Text = "");
 				var moduleTypes = GetModuleData();
 				var module = moduleTypes.Where(s => s.Value.IsDut).ToList();
 				var refs = moduleTypes.Where(s => s.Value.IsRef);
