@@ -141,10 +141,10 @@ namespace Fenmelin.Algorithms.FirmwareFitting
             par.IscFitCoefficients = iscFit.Coefficients;
 
             // Only points below Voc count, using |I|*V, so this is the largest measured power used
-            // as the reference for the power window, not a voltage.
-            var biggestPVoltage = GetLargestP(points, voc);
-            var pFiltPoints = PowerFilter(points, biggestPVoltage, rules.PowerRange);
-            pFiltPoints = VerifyMppFilter(points, pFiltPoints, rules, biggestPVoltage, par, exceptions);
+            // as the reference for the power window.
+            var largestPower = GetLargestP(points, voc);
+            var pFiltPoints = PowerFilter(points, largestPower, rules.PowerRange);
+            pFiltPoints = VerifyMppFilter(points, pFiltPoints, rules, largestPower, par, exceptions);
             var PFit = PolynomialFit.Fit(GetV(pFiltPoints), GetP(pFiltPoints), null, 3, PolynomialFit.WeightingMode.NoWeighting);
             //vmp and Pmpp
             var pmaxComponents = GetPmax(GetV(pFiltPoints), PFit);
@@ -240,10 +240,10 @@ namespace Fenmelin.Algorithms.FirmwareFitting
         /// <param name="allPoints">All of the measurement points</param>
         /// <param name="biggestValue">The known voltage, current or power to find the range of</param>
         /// <param name="range">The percent range around the biggest value to select</param>
-        /// <param name="isVoltage">Make this TRUE if working with voltage</param>
+        /// <param name="filterOnCurrent">Make this TRUE if working with current</param>
         /// <param name="isPower">Make this TRUE IF working with power</param>
         /// <returns>All of the points of a IV series that are within the range.</returns>
-        private static List<MeasurementPoint> ExtremeFilter(List<MeasurementPoint> allPoints, double biggestValue, float range, bool isVoltage, bool isPower)
+        private static List<MeasurementPoint> ExtremeFilter(List<MeasurementPoint> allPoints, double biggestValue, float range, bool filterOnCurrent, bool isPower)
         {
             // For voltage or current the window is |biggestValue|*range around zero. For power it
             // is reassigned below to |biggestValue|*(1-range), and with range .05 and Pmax 200
@@ -254,7 +254,7 @@ namespace Fenmelin.Algorithms.FirmwareFitting
             foreach (var point in allPoints)
             {
                 // The power branch uses the signed V*I, while the reference power came from |I|*V.
-                var value = isPower ? point.Voltage * point.Current : isVoltage ? point.Current : point.Voltage;
+                var value = isPower ? point.Voltage * point.Current : filterOnCurrent ? point.Current : point.Voltage;
                 if (isPower)
                 {
                     //keep only the points above (1 - range) of the biggest power
@@ -282,19 +282,19 @@ namespace Fenmelin.Algorithms.FirmwareFitting
                 // kept point at 2 V with Voc 40 gives 0.05.
                 parameters.FallbackIscRange = points.Max(s => Math.Abs(s.Voltage)) / fullRange;
             }
-            // Despite the names, this check is on voltage: at least one Isc point must lie within
+            // This check is on voltage: at least one Isc point must lie within
             // IscSmallestValueMax*Voc of 0 V.
             var maxVoltage = Math.Abs(fullRange * rules.IscSmallestValueMax);
             var hasSmallEnough = false;
-            var minCurrentTooHigh = double.MaxValue;
+            var smallestAbsVoltage = double.MaxValue;
             foreach (var point in points) 
 	        {
-                var current = Math.Abs(point.Voltage);
-                minCurrentTooHigh = current < minCurrentTooHigh ? current : minCurrentTooHigh;
-                // The loop breaks at the first qualifying point, so minCurrentTooHigh is the true
+                var absVoltage = Math.Abs(point.Voltage);
+                smallestAbsVoltage = absVoltage < smallestAbsVoltage ? absVoltage : smallestAbsVoltage;
+                // The loop breaks at the first qualifying point, so smallestAbsVoltage is the true
                 // minimum only when no point qualifies, which is the only case where it is
                 // reported.
-                if(current < maxVoltage)
+                if(absVoltage < maxVoltage)
                 {
                     hasSmallEnough = true;
                     break;
@@ -303,7 +303,7 @@ namespace Fenmelin.Algorithms.FirmwareFitting
             if(!hasSmallEnough)
             {
                 SetError(parameters, FitResult.SmallestVoltagePointNotSmallEnough);
-                exceptions.Add(new IvFitException(string.Format("Isc Fitting Error: Smallest value found is {0:0.0} V. Need < {1:0.0} V", minCurrentTooHigh, maxVoltage)));
+                exceptions.Add(new IvFitException(string.Format("Isc Fitting Error: Smallest value found is {0:0.0} V. Need < {1:0.0} V", smallestAbsVoltage, maxVoltage)));
             }
             var minSpan = points.Max(s=>s.Voltage) - points.Min(s=>s.Voltage);
             var smallestMinSpan = Math.Abs(rules.IscMinimumSpan * fullRange);
