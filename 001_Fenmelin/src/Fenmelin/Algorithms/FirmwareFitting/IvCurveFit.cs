@@ -207,7 +207,7 @@ namespace Fenmelin.Algorithms.FirmwareFitting
         /// <returns>Points in the range</returns>
         private static List<MeasurementPoint> PowerFilter(List<MeasurementPoint> allPoints, double Pmax, float range)
         {
-            return ExtremeFilter(allPoints, (double)Pmax, range, false, true);
+            return ExtremeFilter(allPoints, Pmax, range, false, true);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Fenmelin.Algorithms.FirmwareFitting
         /// <returns>Points in the range</returns>
         private static List<MeasurementPoint> IscFilter(List<MeasurementPoint> allPoints, double Voc, float range)
         {
-            return ExtremeFilter(allPoints, (double)Voc, range, false, false);
+            return ExtremeFilter(allPoints, Voc, range, false, false);
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace Fenmelin.Algorithms.FirmwareFitting
         /// <returns>Points in the range</returns>
         private static List<MeasurementPoint> VocFilter(List<MeasurementPoint> allPoints, double Isc, float range)
         {
-            return ExtremeFilter(allPoints, (double)Isc, range, true, false);
+            return ExtremeFilter(allPoints, Isc, range, true, false);
         }
 
         /// <summary>
