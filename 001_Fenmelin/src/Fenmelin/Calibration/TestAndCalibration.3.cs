@@ -48,11 +48,11 @@ namespace Fenmelin.Calibration
             bool success = false;
             if (!_simulateHardware)
             {
-                bool writtenCorrectly = true;
+                bool tryAgain = true;
                 int tries = 0;
-                // The loop variable is true while another try is wanted, despite its name; a
+                // The loop variable is true while another try is wanted; a
                 // matching readback or a Cancel at the prompt ends it.
-                while (writtenCorrectly)
+                while (tryAgain)
                 {
                     tries++;
                     Thread.Sleep(200);
@@ -90,7 +90,7 @@ namespace Fenmelin.Calibration
                         // rewrites silently, 200 ms apart.
                         if (tries % 10 == 0)
                         {
-                            writtenCorrectly = (DialogResult.OK == MessageBox.Show(string.Format("Writing and Reading Calibration Failed!\n Try Again?\n{0},{1}\n{2},{3}\n{4},{5}\n{6},{7}",
+                            tryAgain = (DialogResult.OK == MessageBox.Show(string.Format("Writing and Reading Calibration Failed!\n Try Again?\n{0},{1}\n{2},{3}\n{4},{5}\n{6},{7}",
                                 written.HighPoint.MeasuredValue, calibration.HighPoint.MeasuredValue,
                                 written.HighPoint.TruthValue, calibration.HighPoint.TruthValue,
                                 written.LowPoint.MeasuredValue, calibration.LowPoint.MeasuredValue,
@@ -102,7 +102,7 @@ namespace Fenmelin.Calibration
                     }
                     else
                     {
-                        writtenCorrectly = false;
+                        tryAgain = false;
                         success = true;
                     }
                 }
