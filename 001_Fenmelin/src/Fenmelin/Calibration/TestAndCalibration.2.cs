@@ -636,21 +636,20 @@ namespace Fenmelin.Calibration
 				// full-scale term. For example, a reading of -2.0 at 0.1 % plus 0.005 gives 0.007,
 				// so the window runs from -2.007 to -1.993.
 				double referenceReadingABS = (double)Math.Abs((double)value.ReferenceReading);
-				double? lowerLimit = (referenceReadingABS * scale.PercentageReadingCalibrationVerification / 100.0) + scale.PercentageFullScaleCalibrationVerification;
-				// lowerLimit holds the tolerance half-width, not a bound. The real bounds are
-				// upperLimit and lowerLimitM.
-				double? upperLimit = (double)value.ReferenceReading + lowerLimit;
-				double? lowerLimitM = (double)value.ReferenceReading - lowerLimit;
+				double? tolerance = (referenceReadingABS * scale.PercentageReadingCalibrationVerification / 100.0) + scale.PercentageFullScaleCalibrationVerification;
+				// tolerance holds the half-width. The bounds are upperLimit and lowerLimit.
+				double? upperLimit = (double)value.ReferenceReading + tolerance;
+				double? lowerLimit = (double)value.ReferenceReading - tolerance;
 
 				dataGridViewVerificationPoints[VerificationCalibratedReadingColumn.Index, selectedRow.Value].Value = value.CalibratedValue.ToString();
 				dataGridViewVerificationPoints[VerificationMeterReadingColumn.Index, selectedRow.Value].Value = value.ReferenceReading.ToString();
-				dataGridViewVerificationPoints[VerificationLowerLimitColumn.Index, selectedRow.Value].Value = lowerLimitM;
+				dataGridViewVerificationPoints[VerificationLowerLimitColumn.Index, selectedRow.Value].Value = lowerLimit;
 				dataGridViewVerificationPoints[VerificationUpperLimitColumn.Index, selectedRow.Value].Value = upperLimit;
 
 				bool passed = false;
 				// A pass needs both the window around the meter reading and the point's own
 				// expected-value limits. Without a meter reading no verdict is written at all.
-				if (value.CalibratedValue >= lowerLimitM && value.CalibratedValue <= upperLimit)
+				if (value.CalibratedValue >= lowerLimit && value.CalibratedValue <= upperLimit)
 				{
 					if (value.CalibratedValue >= point.GetExpectedValueLowerLimit() && value.CalibratedValue <= point.GetExpectedValueUpperLimit())
 					{
