@@ -418,7 +418,7 @@ namespace Fenmelin.Calibration
 
 		private List<MeasurementPoint> FakeResistor(IvSweepParameterSet sweepParams, double resistance, double vNoise, double iNoise)
 		{
-			int fuzzme = 0;
+			int currentOffset = 0;
 
 			List<MeasurementPoint> points = new List<MeasurementPoint>();
 			// The bound is inclusive, so a span that divides evenly gives NumberOfPoints + 1
@@ -426,10 +426,10 @@ namespace Fenmelin.Calibration
 			// be dropped.
 			for (float voltageForSim = sweepParams.StartVoltage; voltageForSim <= sweepParams.StopVoltage; voltageForSim += sweepParams.StepSize)
 			{
-				double df2 = TestSimpleRNG.SimpleRNG.GetNormal(voltageForSim, vNoise);
-				double dc = TestSimpleRNG.SimpleRNG.GetNormal(voltageForSim / resistance, iNoise);
+				double noisyVoltage = TestSimpleRNG.SimpleRNG.GetNormal(voltageForSim, vNoise);
+				double noisyCurrent = TestSimpleRNG.SimpleRNG.GetNormal(voltageForSim / resistance, iNoise);
 
-				points.Add(new MeasurementPoint((float)df2, (float)dc + fuzzme));
+				points.Add(new MeasurementPoint((float)noisyVoltage, (float)noisyCurrent + currentOffset));
 			}
 			return points;
 		}
