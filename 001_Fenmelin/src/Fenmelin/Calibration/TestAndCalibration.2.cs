@@ -635,7 +635,7 @@ namespace Fenmelin.Calibration
 				// The tolerance is a percentage of the absolute meter reading plus a fixed
 				// full-scale term. For example, a reading of -2.0 at 0.1 % plus 0.005 gives 0.007,
 				// so the window runs from -2.007 to -1.993.
-				double referenceReadingABS = (double)Math.Abs((double)value.ReferenceReading);
+				double referenceReadingABS = Math.Abs((double)value.ReferenceReading);
 				double? tolerance = (referenceReadingABS * scale.PercentageReadingCalibrationVerification / 100.0) + scale.PercentageFullScaleCalibrationVerification;
 				// tolerance holds the half-width. The bounds are upperLimit and lowerLimit.
 				double? upperLimit = (double)value.ReferenceReading + tolerance;
