@@ -56,10 +56,10 @@ namespace Fenmelin.Database
         /// </summary>
         private bool _hasRetrievedColumns = false;
         /// <summary>
-        /// Holds the row index of the last entered cell, not a cell index; it stops the focus event
+        /// Holds the row index of the last entered cell; it stops the focus event
         /// firing again while moving within one row.
         /// </summary>
-        private int _lastEnteredCell = -1;
+        private int _lastEnteredRow = -1;
         private Dictionary<string, object[]> _dropDownParameters = new Dictionary<string, object[]>();
 
         public DataWindow() : base()
@@ -170,11 +170,11 @@ namespace Fenmelin.Database
         private void HandleCellEnter(Object sender, DataGridViewCellEventArgs e)
         {
             _currentRow = e.RowIndex;
-            if (_currentRow > -1 && _lastEnteredCell != _currentRow && OnRowFocusChanged != null)
+            if (_currentRow > -1 && _lastEnteredRow != _currentRow && OnRowFocusChanged != null)
             {
                 OnRowFocusChanged(_currentRow);
             }
-            _lastEnteredCell = _currentRow;       
+            _lastEnteredRow = _currentRow;       
         }
 
         private void HandleRowFocusChanged(int newRow)
