@@ -128,19 +128,19 @@ namespace Fenmelin.Algorithms
             float current_1, current_2;
             float voltage_1 = startVoltage;
             float voltage_2;
-            float powerDelta_1;
-            float powerDelta_2;
+            float currentError_1;
+            float currentError_2;
 
             SetOutputVoltage(voltage_1);
 
             TakeMeasurement(out voltage_1, out current_1);
-            powerDelta_1 = current_1 - targetCurrent;
+            currentError_1 = current_1 - targetCurrent;
             V = new PointPairList();
             I = new PointPairList();
             P = new PointPairList();
             V.Add(new PointPair(0, voltage_1));
             I.Add(new PointPair(0, current_1));
-            P.Add(new PointPair(0, powerDelta_1));
+            P.Add(new PointPair(0, currentError_1));
             // The loop bound of 100 keeps the sbyte index below its maximum of 127.
             for (sbyte i = 0; i < 100; i++)
             {
@@ -148,36 +148,36 @@ namespace Fenmelin.Algorithms
                 voltage_2 = voltage_1 + voltageStep;
                 SetOutputVoltage(voltage_2);
                 TakeMeasurement(out voltage_2, out current_2);
-                powerDelta_2 = current_2 - targetCurrent;
+                currentError_2 = current_2 - targetCurrent;
                 V.Add(new PointPair(i + 1, voltage_2));
                 I.Add(new PointPair(i + 1, current_2));
-                P.Add(new PointPair(i + 1, powerDelta_2));
+                P.Add(new PointPair(i + 1, currentError_2));
 
                 // The slope uses the absolute current change over a signed voltage change. If the
                 // two voltages are equal it becomes infinite or NaN, and the clamps below do not
                 // catch NaN.
-                float sloopSquare = Math.Abs(current_2 - current_1) / (voltage_2 - voltage_1);
+                float scaledSlope = Math.Abs(current_2 - current_1) / (voltage_2 - voltage_1);
 
                 // Scaling by 100 before squaring: a slope of 0.01 A/V becomes 1, so the step is
                 // the multiplier times the current error.
-                sloopSquare *= 100;
-                voltageStep = (abs(STEP_SIZE_MULTIPLIER * powerDelta_2 / (sloopSquare * sloopSquare)));
+                scaledSlope *= 100;
+                voltageStep = (abs(STEP_SIZE_MULTIPLIER * currentError_2 / (scaledSlope * scaledSlope)));
 
                 voltageStep = (voltageStep < MIN_STEP_RATIO * voltage_1) ? MIN_STEP_RATIO * voltage_1 : voltageStep;
                 voltageStep = (voltageStep > MAX_STEP_RATIO * voltage_1) ? MAX_STEP_RATIO * voltage_1 : voltageStep;
 
                 // Current above target means the point sits left of the knee, so the voltage
                 // rises. At or below target, it falls.
-                voltageStep = voltageStep * (powerDelta_2 > 0 ? 1 : -1);
+                voltageStep = voltageStep * (currentError_2 > 0 ? 1 : -1);
 
-                if (Math.Abs((powerDelta_2 / targetCurrent)) < .01)
+                if (Math.Abs((currentError_2 / targetCurrent)) < .01)
                 {
 
                     break;
                 }
                 voltage_1 = voltage_2;
                 current_1 = current_2;
-                powerDelta_1 = current_2 - targetCurrent;
+                currentError_1 = current_2 - targetCurrent;
 
             }
         }
