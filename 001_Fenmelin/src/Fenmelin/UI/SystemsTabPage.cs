@@ -1746,13 +1746,13 @@ namespace Fenmelin.UI
         /// </summary>
         private void ButtonPopulateDutIdsClicked(Object sender, EventArgs e)
         {
-            var qrform = new PreTestConditioning(_chamber);
-            if (DialogResult.OK == qrform.ShowDialog())
+            var dutIdDialog = new PreTestConditioning(_chamber);
+            if (DialogResult.OK == dutIdDialog.ShowDialog())
             {
                 // Rows fill channels 1, 2, 3 and so on in the dialog's order, using the first
                 // value of each row; keys in the dialog data are ignored.
                 int ch = 1;
-                foreach (List<String> dut in qrform.DATA.Values)
+                foreach (List<String> dut in dutIdDialog.DATA.Values)
                     SetChannelDutId(ch++, Convert.ToString(dut[0]));
             }
         }
