@@ -19,7 +19,7 @@ namespace Fenmelin.UI
     {
         public int OneBasedChannel;
         int _board;
-        Iv300Engineering _dad;
+        Iv300Engineering _parentDialog;
         private Thread debugThread;
         private static bool debugAdc = false;
 
@@ -75,7 +75,7 @@ namespace Fenmelin.UI
             // Most commands address the channel zero-based through _board. The force-voltage read
             // is the exception and takes the one-based number.
             this._board = OneBasedChannel - 1;
-            this._dad = parentDialog;
+            this._parentDialog = parentDialog;
             InitializeComponent();
             InitializeAdcScales();
             
@@ -96,7 +96,7 @@ namespace Fenmelin.UI
 
         private CommandResponse Execute(UdpCommand command)
         {
-            return _dad.Execute(command);
+            return _parentDialog.Execute(command);
         }
 
         private void buttonEnableOutput_Click(object sender, EventArgs e)
