@@ -146,9 +146,9 @@ namespace Fenmelin.UDP_Messaging
 
 			public override string ToString()
 			{
-				string ifFw = (isRdeClient) ? (TimeRemaing != null ? string.Format("{0} s", TimeRemaing, (TimeRemaing > 1) ? "s" : "") : "no FW") :
+				string timeRemainingText = (isRdeClient) ? (TimeRemaing != null ? string.Format("{0} s", TimeRemaing, (TimeRemaing > 1) ? "s" : "") : "no FW") :
 				 (TimeRemaing != null ? (string.Format("{0} second{1} until reset", TimeRemaing, TimeRemaing > 1 ? "s" : "")) : "no firmware available");
-				return string.Format("Bootloader r.{0} Running on {1} - {2}", FirmwareRevision, Source, ifFw);
+				return string.Format("Bootloader r.{0} Running on {1} - {2}", FirmwareRevision, Source, timeRemainingText);
 			}
 		}
 
