@@ -389,9 +389,9 @@ namespace Fenmelin
         /// When the flag is false the target array is left untouched, so it does not get
         /// overwritten with an empty array.
         /// </summary>
-        private static void addList(bool doItFlag, List<double> values, ref double[] reportList)
+        private static void addList(bool include, List<double> values, ref double[] reportList)
         {
-            if (doItFlag)
+            if (include)
             {
                 reportList = values.ToArray();
             }
