@@ -258,8 +258,8 @@ namespace Fenmelin.Calibration
 
         private void testFixtureTypesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ManageTestFixtureTypes edf = new ManageTestFixtureTypes(this._dl);
-            edf.ShowDialog();
+            ManageTestFixtureTypes dialog = new ManageTestFixtureTypes(this._dl);
+            dialog.ShowDialog();
         }
 
         private void scaleTypesToolStripMenuItem_Click(object sender, EventArgs e)
@@ -301,8 +301,8 @@ namespace Fenmelin.Calibration
 
         private void testPointsToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            ManageScaleTestPoints mcp = new ManageScaleTestPoints(this._dl);
-            mcp.ShowDialog();
+            ManageScaleTestPoints dialog = new ManageScaleTestPoints(this._dl);
+            dialog.ShowDialog();
         }
         private void testPointTypesToolStripMenuItem_Click(object sender, EventArgs e)
         {
