@@ -99,8 +99,7 @@ namespace Fenmelin
         /// </summary>
         public double DifferenceCalculator(double curveValue, double analysisValue)
         {
-            double difference = Math.Abs(curveValue - analysisValue);
-            return difference;
+            return Math.Abs(curveValue - analysisValue);
         }
 
         public string DifferenceChecker(double curveValue, double analysisValue,
@@ -135,8 +134,7 @@ namespace Fenmelin
                                 errorTolerancePercent);
             // Values go through the current culture's ToString, so with a comma as decimal
             // separator a value adds an extra CSV column.
-            string stringThatWillBeReturned = string.Format("PMAX,{0},{1},{2},{3}", pMaxFromCurve.ToString(),pMaxFromAnalysis.ToString(),toleranceDifference,passFail);
-            return stringThatWillBeReturned;
+            return string.Format("PMAX,{0},{1},{2},{3}", pMaxFromCurve.ToString(),pMaxFromAnalysis.ToString(),toleranceDifference,passFail);
         }
 
         public string VMaxPReportGeneration()
@@ -144,8 +142,7 @@ namespace Fenmelin
             double toleranceDifference = DifferenceCalculator(vMaxPFromCurve, vMaxPFromAnalysis);
             string passFail = DifferenceChecker(vMaxPFromCurve, vMaxPFromAnalysis,
                                 errorTolerancePercent);
-            string stringThatWillBeReturned = string.Format("VMAXP,{0},{1},{2},{3}", vMaxPFromCurve.ToString(), vMaxPFromAnalysis.ToString(), toleranceDifference, passFail);
-            return stringThatWillBeReturned;
+            return string.Format("VMAXP,{0},{1},{2},{3}", vMaxPFromCurve.ToString(), vMaxPFromAnalysis.ToString(), toleranceDifference, passFail);
         }
 
         public string IMaxPReportGeneration()
@@ -153,16 +150,14 @@ namespace Fenmelin
             double toleranceDifference = DifferenceCalculator(iMaxPFromCurve, iMaxPFromAnalysis);
             string passFail =
                 DifferenceChecker(iMaxPFromCurve, iMaxPFromAnalysis, errorTolerancePercent);
-            string stringThatWillBeReturned = string.Format("IMAXP,{0},{1},{2},{3}", iMaxPFromCurve.ToString(), iMaxPFromAnalysis.ToString(), toleranceDifference, passFail);
-            return stringThatWillBeReturned;
+            return string.Format("IMAXP,{0},{1},{2},{3}", iMaxPFromCurve.ToString(), iMaxPFromAnalysis.ToString(), toleranceDifference, passFail);
         }
 
         public string IscReportGeneration()
         {
             var toleranceDifferenc = DifferenceCalculator(iscFromCurve, iscFromAnalysis);
             var passFail = DifferenceChecker(iscFromCurve, iscFromAnalysis, errorTolerancePercent);
-            var stringThatWillBeReturned = string.Format("Isc,{0},{1},{2},{3}", iscFromCurve.ToString(), iscFromAnalysis.ToString(), toleranceDifferenc, passFail);
-            return stringThatWillBeReturned;
+            return string.Format("Isc,{0},{1},{2},{3}", iscFromCurve.ToString(), iscFromAnalysis.ToString(), toleranceDifferenc, passFail);
         }
 
         public string VocReportGeneration()
@@ -170,24 +165,21 @@ namespace Fenmelin
             var toleranceDifferenc = DifferenceCalculator(vocFromCurve, vocFromAnalysis);
             string passFail = DifferenceChecker(vocFromCurve, vocFromAnalysis,
                                 errorTolerancePercent);
-            var stringThatWillBeReturned = string.Format("Voc,{0},{1},{2},{3}", vocFromCurve.ToString(), vocFromAnalysis.ToString(), toleranceDifferenc, passFail);
-            return stringThatWillBeReturned;
+            return string.Format("Voc,{0},{1},{2},{3}", vocFromCurve.ToString(), vocFromAnalysis.ToString(), toleranceDifferenc, passFail);
         }
 
         public string RocReportGeneration()
         {
             var toleranceDifferenc = DifferenceCalculator (rocFromCurve, rocFromAnalysis);
             string passFail = DifferenceChecker(rocFromCurve, rocFromAnalysis, errorTolerancePercent);
-            var stringThatWillBeReturned = string.Format("Roc,{0},{1},{2},{3}", rocFromCurve.ToString(), rocFromAnalysis.ToString(), toleranceDifferenc, passFail);
-            return stringThatWillBeReturned;
+            return string.Format("Roc,{0},{1},{2},{3}", rocFromCurve.ToString(), rocFromAnalysis.ToString(), toleranceDifferenc, passFail);
         }
 
         public string RscReportGeneration()
         {
             var toleranceDifferenc = DifferenceCalculator(rscFromCurve, rscFromAnalysis);
             string passFail = DifferenceChecker(rscFromCurve, rscFromAnalysis, errorTolerancePercent);
-            var stringThatWillBeReturned = string.Format("Rsc,{0},{1},{2},{3}", rscFromCurve.ToString(), rscFromAnalysis.ToString(), toleranceDifferenc, passFail);
-            return stringThatWillBeReturned;
+            return string.Format("Rsc,{0},{1},{2},{3}", rscFromCurve.ToString(), rscFromAnalysis.ToString(), toleranceDifferenc, passFail);
         }
 
         public string FFReportGeneration()
@@ -195,8 +187,7 @@ namespace Fenmelin
             var toleranceDifferenc = DifferenceCalculator(fillFactorFromCurve, fillFactorFromAnalysis);
             string passFail = DifferenceChecker(fillFactorFromCurve, fillFactorFromAnalysis,
                                 errorTolerancePercent);
-            var stringThatWillBeReturned = string.Format("Fill Factor,{0},{1},{2},{3}", fillFactorFromCurve.ToString(), fillFactorFromAnalysis.ToString(), toleranceDifferenc, passFail);
-            return stringThatWillBeReturned;
+            return string.Format("Fill Factor,{0},{1},{2},{3}", fillFactorFromCurve.ToString(), fillFactorFromAnalysis.ToString(), toleranceDifferenc, passFail);
         }
 
         public string EfficiencyReportGeneration()
@@ -204,8 +195,7 @@ namespace Fenmelin
             var toleranceDifferenc = DifferenceCalculator(efficiencyFromCurve, efficiencyFromAnalysis);
             string passFail = DifferenceChecker(efficiencyFromCurve, efficiencyFromAnalysis,
                                 errorTolerancePercent);
-            var stringThatWillBeReturned = string.Format("Efficiency,{0},{1},{2},{3}", efficiencyFromCurve.ToString(), efficiencyFromAnalysis.ToString(), toleranceDifferenc, passFail);
-            return stringThatWillBeReturned;
+            return string.Format("Efficiency,{0},{1},{2},{3}", efficiencyFromCurve.ToString(), efficiencyFromAnalysis.ToString(), toleranceDifferenc, passFail);
 
             
         }
