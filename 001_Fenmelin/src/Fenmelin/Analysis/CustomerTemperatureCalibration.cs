@@ -81,8 +81,7 @@ namespace Fenmelin.Analysis
                 return tcReading;
             }
 
-            var temp = (o * c.Slope) + c.Offset;
-            return temp;
+            return (o * c.Slope) + c.Offset;
         }
     }
     public class SimpleCalibration

@@ -180,8 +180,7 @@ namespace Fenmelin.Database
         public int GetInt(String columnName, int row, int nullValue)
         {
             // Throws if the stored value is not a boxed int, for example a decimal or long column.
-            var val = (int) GetObject(columnName, row, nullValue);
-            return val;
+            return (int) GetObject(columnName, row, nullValue);
         }
 
         public int? GetInt(String columnName, int row)

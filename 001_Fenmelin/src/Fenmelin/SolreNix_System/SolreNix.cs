@@ -756,8 +756,7 @@ namespace Fenmelin.SolreNix_System
         return vIn;
       }
 
-      float realTemp = (float)result;
-      return realTemp;
+      return (float)result;
     }
 
     public void ReadAdc(OutputChannel.MeasurementSite cSite, OutputChannel.MeasurementSite vSite, bool scaled, bool autoscale)

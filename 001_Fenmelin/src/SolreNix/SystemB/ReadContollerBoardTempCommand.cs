@@ -20,9 +20,7 @@ namespace SolreNix.SystemB
             // Reverses the whole payload, which turns a big-endian float in the first four bytes
             // into little-endian only when the payload is exactly four bytes long.
             var data = response.ReponseData[0].GetData().Reverse().ToArray();
-            var fvalue = BitConverter.ToSingle(data, 0);
-
-            return fvalue;
+            return BitConverter.ToSingle(data, 0);
         }
 
         #endregion

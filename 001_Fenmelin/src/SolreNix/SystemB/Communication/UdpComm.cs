@@ -273,9 +273,7 @@ namespace SolreNix.SystemB.Communication
             }
             var socket = new UdpClient(target.ToString(), 1);
             var localEndpoint = (IPEndPoint)socket.Client.LocalEndPoint;
-            var localAddress = localEndpoint.Address;
-
-            return localAddress;
+            return localEndpoint.Address;
         }
         /// <summary>
         /// Finds the adapter that owns localAddress, checks that target is on the same subnet, then
