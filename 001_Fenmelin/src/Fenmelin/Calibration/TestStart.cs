@@ -155,10 +155,9 @@ namespace Fenmelin.Calibration
             }
             // Only the first returned row is used. -1 is the fallback when OUTPUT_CHANNEL_ID is
             // empty.
-            this._boardId = (int)ds.GetInt("OUTPUT_CHANNEL_ID", 0, -1);
+            this._boardId = ds.GetInt("OUTPUT_CHANNEL_ID", 0, -1);
             this._partType = (int)ds.GetInt("OUTPUT_CHANNEL_TYPE_ID", 0);
-            String partname = (String)ds.GetString("OUTPUT_CHANNEL_TYPE_NAME", 0);
-            this.textBoxPartTypeName.Text = partname;
+            this.textBoxPartTypeName.Text = ds.GetString("OUTPUT_CHANNEL_TYPE_NAME", 0);
             
             // Plans are looked up by serial, not by the part type just read.
             List<TestPlan> plans = TestPlan.GetTestPlans(this._dl, serial, null);
