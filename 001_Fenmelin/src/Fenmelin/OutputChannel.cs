@@ -582,11 +582,11 @@ namespace Fenmelin
                     }
                     RV_low = currentRawKey;
                     RV_high = rawKey;
-                    A_SV_low = (double)dic[currentRawKey];
-                    A_SV_high = (double)dic[rawKey];
+                    A_SV_low = dic[currentRawKey];
+                    A_SV_high = dic[rawKey];
                     // Linear interpolation, for example scaled 1.0→2.0 against raw 10→20 with Vin
                     // 1.5 gives 15; equal scaled values at both ends divide by zero.
-                    return ((double)Vin - A_SV_low) * ((double)RV_high - (double)RV_low) / ((double)A_SV_high - (double)A_SV_low) + ((double)RV_low);
+                    return ((double)Vin - A_SV_low) * (RV_high - RV_low) / (A_SV_high - A_SV_low) + RV_low;
                 }
                 currentRawKey = rawKey;
                 index++;
@@ -681,7 +681,7 @@ namespace Fenmelin
         {
             // For raw 1→3 mapping to scaled 10→30 with vIn 2, the result is 20; equal raw keys
             // would divide by zero.
-            return ((double)vIn - (double)vRawLow) * ((double)mScaledHigh - (double)mScaledLow) / ((double)vRawHigh - (double)vRawLow) + ((double)mScaledLow);
+            return (vIn - vRawLow) * (mScaledHigh - mScaledLow) / (vRawHigh - vRawLow) + mScaledLow;
         }
 
         /// <summary>
@@ -712,7 +712,7 @@ namespace Fenmelin
                 {
                     curveTest.Error = String.Format("Invalid Calibration Data.  Saving raw values for site {0}", mSite.ToString());
                 }
-                return (float)Vin; ;
+                return Vin;
             }
 
             return (float)scaledValue;
