@@ -56,8 +56,8 @@ namespace Fenmelin
 
         public TwoPointCalibration(double measuredLow, double truthLow, double measuredHigh, double truthHigh)
         {
-            LowPoint = new CalibrationPoint() { MeasuredValue = (double)measuredLow, TruthValue = (double)truthLow };
-            HighPoint = new CalibrationPoint() { MeasuredValue = (double)measuredHigh, TruthValue = (double)truthHigh };
+            LowPoint = new CalibrationPoint() { MeasuredValue = measuredLow, TruthValue = truthLow };
+            HighPoint = new CalibrationPoint() { MeasuredValue = measuredHigh, TruthValue = truthHigh };
         }
 
         /// <summary>
