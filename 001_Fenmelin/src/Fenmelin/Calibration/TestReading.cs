@@ -167,7 +167,7 @@ namespace Fenmelin.Calibration
         public static Int32 InsertTestReading(BaseDb dl, Int32 rampTestId, Int32 rampTestIndex, Int32 outputChannelId, Int32 outputChannelScaleId, Single measurement, Int32 softwareRev, Int32 firmwareRev)
         {
             //special filtering
-            if ((measurement > -0.00000000000000000001 && measurement < 0.00000000000000000001) || Single.NaN.Equals((float)measurement))
+            if ((measurement > -0.00000000000000000001 && measurement < 0.00000000000000000001) || Single.NaN.Equals(measurement))
             {
                 // Values within about 1e-20 of zero, and NaN, are stored as exactly 0.
                 measurement = 0;
