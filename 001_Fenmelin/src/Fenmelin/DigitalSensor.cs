@@ -128,7 +128,7 @@ namespace Fenmelin
             set { 
                 // Counts are converted to volts with 2.2 V over 4095 counts, then to °C at 10 mV
                 // per degree with a 0.5 V offset. For example, 1396 counts gives about 25 °C.
-                double ADC_value = (((double)value / 4095) * 2.2);
+                double ADC_value = ((value / 4095) * 2.2);
                 // A reading of zero or below is stored as 0 °C.
                 if (ADC_value > 0)
                 {
@@ -156,7 +156,7 @@ namespace Fenmelin
             get { return _vtherm_uvab; }
             set
             {
-                double ADC_value = (((double)value / 4095) * 2.2);
+                double ADC_value = ((value / 4095) * 2.2);
                 if (ADC_value > 0)
                 {
                     _vtherm_uvab = (ADC_value - 0.5) / 0.01;
