@@ -66,7 +66,7 @@ namespace Fenmelin
 
             for (int i = 0; i < 4; i++)
             {
-                setByte((Int32)i + offset, converted[i]);
+                setByte(i + offset, converted[i]);
             }
         }
 
