@@ -908,7 +908,7 @@ return new RdeInternalReadings(new float[] {
                                  case (ushort)RDE.Register.PV_AVERAGING_TIME:            // PV_AVERAGING_TIME
                                  case (ushort)RDE.Register.IV_SWEEP_VMAX:                // IV_SWEEP_VMAX
                                      val = (float)Convert.ToDouble(Data);
-                                     _client.WriteRegister((UInt16)item.Register, (float)val);
+                                     _client.WriteRegister((UInt16)item.Register, val);
                                      noSpecialConversion = false;
                                      break;
                                  case (ushort)RDE.Register.MEASUREMENT_INITIATION:	    // MEASUREMENT_INITIATION
