@@ -245,7 +245,7 @@ namespace Fenmelin
 		{
 			// int.Parse takes a whole number in the current culture; the upload checks every box
 			// first, so an entry such as 1.5 or an empty box stops it before any write.
-			register.writeInt(parameter, int.Parse(box.Text.ToString()));
+			register.writeInt(parameter, int.Parse(box.Text));
 		}
 
 		void writeFloat(AbFloat register, TextBox box)
@@ -253,7 +253,7 @@ namespace Fenmelin
 			// float.Parse follows the current culture, which matches the text that setTextBox
 			// produced from float.ToString on the same machine. A value typed with a different
 			// decimal separator is refused by the upload's check or read differently.
-			register.write(float.Parse(box.Text.ToString()));
+			register.write(float.Parse(box.Text));
 		}
 
 		/// <summary>
