@@ -36,9 +36,9 @@ namespace SolreNix.SystemB
         {
             // Byte 0 holds the enable bits: fixed is 0x04, adjustable is 0x02, negative is 0x01.
             // Bytes 1-4 hold the rail voltage as a big-endian float.
-            int psEnables = fixedSupplyOn ? 0x04 : 0x00;
-            psEnables |= adjustableSupplyOn ? 0x02 : 0x00;
-            psEnables |= negativeSupplyOn ? 0x01 : 0x00;
+            int psEnables = fixedSupplyOn ? FixedSupplyBit : 0x00;
+            psEnables |= adjustableSupplyOn ? AdjustableSupplyBit : 0x00;
+            psEnables |= negativeSupplyOn ? NegativeSupplyBit : 0x00;
 
             CommandArguments = new byte[5];
             CommandArguments[0] = (byte)psEnables;
