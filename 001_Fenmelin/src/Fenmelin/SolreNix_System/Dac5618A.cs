@@ -21,7 +21,7 @@ namespace Fenmelin.SolreNix_System
       // Scales over a 0–5 V span into 12 bits: 2.5 V gives 2048. Inputs of 8 V or more overflow
       // Int16 and throw; negative inputs wrap to large codes and are clamped to 4095.
       ushort r = (ushort)Convert.ToInt16((float)(4096 * vOut) / 5);
-      return r > 4095 ? (ushort)4095 : r;
+      return r > MaxCode ? MaxCode : r;
     }
 
     ///<summary>
