@@ -27,7 +27,7 @@ namespace Fenmelin.SolreNix_System
       if (ramping)
       {
         // Ramping adds 1 V above the requested maximum.
-        voltage += 1.0f;
+        voltage += Headroom;
       }
 
       // Bit 1 enables the positive supply and is always set.
