@@ -104,9 +104,9 @@ namespace Fenmelin.Modbus
             message[(int)RtuMap.FunctionCode] = (byte)FunctionCode;
 
             // The CRC is stored low byte first.
-            UInt16 crc = ModRTU_CRC(message, message.Length - 2);
+            UInt16 crc = ModRTU_CRC(message, message.Length - CrcBytes);
             message[message.Length - 1] = (byte)(crc >> 8);
-            message[message.Length - 2] = (byte)(crc & 0xFF);
+            message[message.Length - CrcBytes] = (byte)(crc & 0xFF);
             return message;
         }
 
