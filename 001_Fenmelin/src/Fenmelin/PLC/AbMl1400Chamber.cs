@@ -99,7 +99,7 @@ namespace Fenmelin.PLC
         private bool ivSystemFinished = false;
         private PlcTaskState taskState = PlcTaskState.IDLE;
 
-        private bool[] _enabledThermocouples = new bool[6];
+        private bool[] _enabledThermocouples = new bool[_numberOfSensorThermocouples];
         private bool recipeNeedsIv = false;
         private bool ivIsConnected = false;
         private bool recipeParamsComplete = false;
@@ -408,10 +408,10 @@ namespace Fenmelin.PLC
             calibrations.scaleTerms = new float[_numberOfSensorThermocouples + 3];
             calibrations.offsetTerms = new float[_numberOfSensorThermocouples + 3];
             calibrations.quadraticTerms = new float[_numberOfSensorThermocouples + 3];
-            float[] all = plc.readFloatArray(30, 0, 36);
+            float[] all = plc.readFloatArray(thermocoupleCalibrationFile, 0, 36);
             for (int i = 0; i < _numberOfSensorThermocouples + 3; i++)
             {
-                calibrations.scaleTerms[i] = all[i + 9];
+                calibrations.scaleTerms[i] = all[i + thermocoupleCalibrationOffset];
                 calibrations.offsetTerms[i] = all[i + 18];
                 calibrations.quadraticTerms[i] = all[i + 27];
             }
@@ -422,9 +422,9 @@ namespace Fenmelin.PLC
         {
             for (int i = 0; i < _numberOfSensorThermocouples + 3; i++)
             {
-                plc.writeFloat(30, i + 9, cals.scaleTerms[i]);
-                plc.writeFloat(30, i + 18, cals.offsetTerms[i]);
-                plc.writeFloat(30, i + 27, cals.quadraticTerms[i]);
+                plc.writeFloat(thermocoupleCalibrationFile, i + thermocoupleCalibrationOffset, cals.scaleTerms[i]);
+                plc.writeFloat(thermocoupleCalibrationFile, i + 18, cals.offsetTerms[i]);
+                plc.writeFloat(thermocoupleCalibrationFile, i + 27, cals.quadraticTerms[i]);
             }
         }
 
