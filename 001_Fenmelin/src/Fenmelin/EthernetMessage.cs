@@ -180,8 +180,8 @@ namespace Fenmelin
             }
             timeStamp = DateTime.Now;
 
-            this.messageId = (((uint)this.rawMessage[4]) << 24) + (((uint)this.rawMessage[5]) << 16) +
-                (((uint)this.rawMessage[6]) << 8) + (uint)this.rawMessage[7];
+            this.messageId = (((uint)this.rawMessage[MESSAGE_ID_POSITION]) << 24) + (((uint)this.rawMessage[MESSAGE_ID_POSITION + 1]) << 16) +
+                (((uint)this.rawMessage[MESSAGE_ID_POSITION + 2]) << 8) + (uint)this.rawMessage[MESSAGE_ID_POSITION + 3];
 
             this.messageLength = messageLength;
 
@@ -273,7 +273,7 @@ namespace Fenmelin
             // Since zero is not acceptable we have to make sure the message ID is valid. 
             id = 0;
 
-            for (int i = 4; i < 8; ++i)
+            for (int i = MESSAGE_ID_POSITION; i < MESSAGE_ID_POSITION + MESSAGE_ID_BYTE_COUNT; ++i)
             {
                 buffer[i] = buffer[i] == 0 ? (byte)1 : buffer[i];
                 id += (((uint)buffer[i]) << (7 - i) * 8);
@@ -282,7 +282,7 @@ namespace Fenmelin
             // For simplicity we mark the data block right away. 
             for (int i = 0; i < data.Length; ++i)
             {
-                buffer[8 + i] = data[i];
+                buffer[dataStartByte + i] = data[i];
             }
 
             // Next it is time to build out the footer.
