@@ -10,7 +10,8 @@ namespace Fenmelin.Calibration
 
         /// <summary>
         /// The window's controls: the serial's plans and the selected plan's scales on the left,
-        /// one tab per kind of point on the right. Dispose is in TestAndCalibration.4.cs.
+        /// one tab per kind of point on the right. Dispose is in
+        /// TestAndCalibration.CurrentScalesAndTemperature.cs.
         /// </summary>
         private void InitializeComponent()
         {
