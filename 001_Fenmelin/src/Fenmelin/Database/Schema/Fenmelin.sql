@@ -97,7 +97,7 @@ CREATE TABLE BALLAST_STATUS (
 GO
 
 -- Recipes, tasks and profiles (Recipe.cs, Task.cs, TemperatureProfile.cs, RecipeDownloadForm.cs,
--- PLC/VirtualPlc.fs.cs, RecipeStateMachine.cs)
+-- PLC/VirtualPlc.cs, RecipeStateMachine.cs)
 
 CREATE TABLE SETUP_TASK_STATUS (
     TASK_STATUS_ID int NOT NULL PRIMARY KEY,
