@@ -1,6 +1,6 @@
 -- FenmelinCalibration: the calibration and test station's database (setting
 -- CALIBRATION_DB_CONNECTION, Database=FenmelinCalibration; also the hard-coded strings in
--- Calibration/DmmConfigurationEditor.cs, Calibration/CreateTestPlan2.cs and Database/DataBuffer.cs).
+-- Calibration/DmmConfigurationEditor.cs, Calibration/CreateTestPlan.cs and Database/DataBuffer.cs).
 -- Column types follow how the code reads each column: int, float, bit, datetime, nvarchar.
 
 -- Parts, scales and plans
