@@ -2,7 +2,7 @@
 // 127.0.0.1 takes its place for the project's System.Data.SqlClient code: it answers the SQL
 // Browser query for the instance name (UDP 1434), accepts any login, and runs each batch and
 // sp_executesql call on a SQLite file per database, created on first start from the T-SQL
-// script that ships with the main code (001_Fenmelin/src/Fenmelin/Database/Schema/<name>.sql).
+// script that ships with the main code (Fenmelin/src/Fenmelin/Database/Schema/<name>.sql).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -113,7 +113,7 @@ namespace SqlServerStandIn
         {
             for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
             {
-                string candidate = Path.Combine(dir.FullName, "001_Fenmelin", "src", "Fenmelin", "Database", "Schema");
+                string candidate = Path.Combine(dir.FullName, "Fenmelin", "src", "Fenmelin", "Database", "Schema");
                 if (Directory.Exists(candidate)) return candidate;
             }
             return "Schema";

@@ -667,7 +667,7 @@ GO
 -- The scan station's side of Populate SubIDs (PreTestConditioning.cs): each module scanned in for
 -- a piece of equipment, read by GetMultiModuleIVSystemData. A chamber's equipment id is
 -- CHAMBER.CHAMBER_EQUIPMENT_ID of its row (found by CHAMBER_CUSTOMER_NAME); the shipped chamber
--- LS1 (001_Fenmelin/systems.xml) and the chamber of PreTestConditioning.Main are equipment 1, the
+-- LS1 (Fenmelin/systems.xml) and the chamber of PreTestConditioning.Main are equipment 1, the
 -- standalone IV tester IV1 is equipment 2.
 -- Another chamber gets one with: update CHAMBER set CHAMBER_EQUIPMENT_ID = n where
 -- CHAMBER_CUSTOMER_NAME = 'its name'.
