@@ -95,17 +95,29 @@ namespace Fenmelin.Tests
             DataLayer dl = Connect("FenmelinCalibration");
             int type = dl.InsertRecord("insert into SETUP_TEST_FIXTURE_TYPE (TEST_FIXTURE_TYPE_NAME) values (@0)", "CTF rev C");
             int fixture = dl.InsertRecord("insert into TEST_FIXTURE (TEST_FIXTURE_SERIAL_NUMBER, TEST_FIXTURE_TYPE_ID) values (@0, @1)", "F-0042", type);
-            using (var form = new Form())
+            // The column id cache is loaded once per process from the first database asked, as the
+            // calibration station loads it from FenmelinCalibration.
+            var cache = typeof(ColumnIdCache).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object otherCache = cache.GetValue(null);
+            cache.SetValue(null, null);
+            try
             {
-                var window = new DataWindow();
-                form.Controls.Add(window);
-                window.Initialize(dl, "select * from TEST_FIXTURE where TEST_FIXTURE_ID = @0");
-                window.SetPrimaryKey("TEST_FIXTURE_ID");
-                window.SetUpdateTable("TEST_FIXTURE");
-                Assert.Equal(1, window.Retrieve(fixture));
-                Assert.Equal("CTF rev C", window["TEST_FIXTURE_TYPE_ID", 0].Value);
-                window["TEST_FIXTURE_TYPE_ID", 0].Value = "";
-                window.Save();
+                using (var form = new Form())
+                {
+                    var window = new DataWindow();
+                    form.Controls.Add(window);
+                    window.Initialize(dl, "select * from TEST_FIXTURE where TEST_FIXTURE_ID = @0");
+                    window.SetPrimaryKey("TEST_FIXTURE_ID");
+                    window.SetUpdateTable("TEST_FIXTURE");
+                    Assert.Equal(1, window.Retrieve(fixture));
+                    Assert.Equal("CTF rev C", window["TEST_FIXTURE_TYPE_ID", 0].Value);
+                    window["TEST_FIXTURE_TYPE_ID", 0].Value = "";
+                    window.Save();
+                }
+            }
+            finally
+            {
+                cache.SetValue(null, otherCache);
             }
             var check = new DataStore(dl, "select TEST_FIXTURE_TYPE_ID from TEST_FIXTURE where TEST_FIXTURE_ID = @0");
             Assert.Equal(1, check.Retrieve(fixture));
