@@ -503,13 +503,13 @@ namespace Fenmelin
                     if (!chamber.ApplicationCofiguration.DisableLightIvCurrenLimiting)
                     {
                         // For example, 5 maps to 5 / (20 / 65536) = 16384 = 0x4000. A value of 20
-                        // or more is capped at 0xFFFF so that it fits in the two bytes
-                        // written.
-                        uint discreteVal = Math.Min(MakeDiscrete(0, 20, 16, profile.CurrentLimitSinking), 0xFFFFu);
+                        // or more gives MakeDiscrete's top step, 0xFFFF, so that it fits in the two
+                        // bytes written.
+                        uint discreteVal = MakeDiscrete(0, 20, 16, profile.CurrentLimitSinking);
                         unPackedIv[21] = (byte)((discreteVal >> 8) & 0xff);
                         unPackedIv[22] = (byte)(discreteVal & 0xff);
 
-                        discreteVal = Math.Min(MakeDiscrete(0, 20, 16, profile.CurrentLimitSourcing), 0xFFFFu);
+                        discreteVal = MakeDiscrete(0, 20, 16, profile.CurrentLimitSourcing);
                         unPackedIv[23] = (byte)((discreteVal >> 8) & 0xff);
                         unPackedIv[24] = (byte)(discreteVal & 0xff);
                     }

@@ -83,10 +83,10 @@ namespace SolreNix.SystemB
 			}
             // Compliances are sent as 16-bit codes from MakeDiscrete(0, 20, 16, value). This write
             // replaces whatever bytes 19-20 held before.
-            uint discreteValue = Math.Min(Fenmelin.RecipeDownloadForm.MakeDiscrete(0, 20, 16, IVcompSink), 0xFFFFu);
+            uint discreteValue = Fenmelin.RecipeDownloadForm.MakeDiscrete(0, 20, 16, IVcompSink);
             UIntToArray(discreteValue, ref CommandArguments, 19);
 
-            discreteValue = Math.Min(Fenmelin.RecipeDownloadForm.MakeDiscrete(0, 20, 16, IVcompSource), 0xFFFFu);
+            discreteValue = Fenmelin.RecipeDownloadForm.MakeDiscrete(0, 20, 16, IVcompSource);
             UIntToArray(discreteValue, ref CommandArguments, 21);
 
             bytes = BitConverter.GetBytes(guess);
