@@ -363,13 +363,7 @@ namespace Fenmelin.UI
             {
                 command = StringToByteArray(debugStr);
             }
-            catch (FormatException)
-            {
-                MessageBox.Show("Please enter two hex digits per byte", "Invalid command",
-                    MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                return;
-            }
-            catch (ArgumentException)
+            catch (Exception ex) when (ex is FormatException || ex is ArgumentException)
             {
                 MessageBox.Show("Please enter two hex digits per byte", "Invalid command",
                     MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
