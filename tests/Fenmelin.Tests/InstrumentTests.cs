@@ -39,7 +39,7 @@ namespace Fenmelin.Tests
 
             Assert.Equal(12.5, testerVolts.Value, 3);
             Assert.Equal(0.25, supplyAmps, 6);
-            Assert.Equal(0x1404, fixture.GetState());
+            Assert.Equal(0x1004, fixture.GetState());
         }
     }
 }

@@ -41,11 +41,11 @@ namespace Fenmelin.Calibration
             }
 
             // what do I want this 16 bit pattern to be..
-            state |= (UInt16)((connected ? 1 : 0) << 10);
+            state |= (UInt16)((connected ? 0 : 1) << 10); // Disconnect pin, set when not connected
             state |= (UInt16)((_100mA ? 1 : 0) << 11);
             state |= (UInt16)((dcdcOff ? 0 : 1) << 12);
             // Bits 12 and 13 are always opposite, so exactly one of them is set. For example,
-            // resistor 3, connected, 100 mA off and DC-DC on gives 0x4 | 0x400 | 0x1000 = 0x1404.
+            // resistor 3, connected, 100 mA off and DC-DC on gives 0x4 | 0x1000 = 0x1004.
             state |= (UInt16)((dcdcOff ? 1 : 0) << 13); // DCDC off status
 
             SetState(state);
