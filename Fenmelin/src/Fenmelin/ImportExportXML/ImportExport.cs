@@ -192,8 +192,9 @@ namespace Fenmelin.ImportExportXML {
             });
             // The worker's first Invoke may come before ShowDialog has made the window.
             IntPtr progressWindow = progressBar.Handle;
-            cancelTask.Start();
+            // The worker starts first, so the watcher sees it alive.
             backgroundThread.Start();
+            cancelTask.Start();
             // ShowDialog blocks here until the worker closes the dialog.
             progressBar.ShowDialog();
         }
