@@ -174,5 +174,28 @@ namespace Fenmelin.Tests
                 window.Close();
             }
         }
+
+        [Fact]
+        public void LegacyRdeReportsModeWritesThatReadBackAndReadsTheWholeCurve()
+        {
+            RdeTests.Connect().Disconnect();
+            var rde = new RDE();
+            rde.Connect("127.0.0.1");
+            try
+            {
+                Assert.True(rde.writeOperationTableValue("RTD Type", "4 Wire"));
+                Assert.True(rde.writeOperationTableValue("System Mode", "Engineering"));
+                Assert.True(rde.writeOperationTableValue("PV Temperature Correction Method", "Isc Tempco"));
+                rde.getIVData(5);
+                Assert.Equal(5, rde.GetIVDataList().Count);
+            }
+            finally
+            {
+                rde.writeOperationTableValue("RTD Type", "3 Wire");
+                rde.writeOperationTableValue("System Mode", "Automatic");
+                rde.writeOperationTableValue("PV Temperature Correction Method", "Linear");
+                rde.Disconnect();
+            }
+        }
     }
 }

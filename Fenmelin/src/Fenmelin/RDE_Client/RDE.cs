@@ -944,10 +944,9 @@ return new RdeInternalReadings(new float[] {
                                      break;
                                  case (ushort)RDE.Register.PV_TEMPERATURE_CORRECTION_METHOD:// PV_TEMPERATURE_CORRECTION_METHOD
                                      {
-                                         // Any text other than LINEAR writes -1, and casting it to
-                                         // ushort sends 65535 on the wire. The read-back then
-                                         // returns 65535, so the comparison with -1 fails.
-                                         val = (Data.Equals("LINEAR") ? 0 : -1); // 0 = LINEAR, -1 = ISC_TEMPCO
+                                         // ISC_TEMPCO is -1 in the 16-bit register, 0xFFFF, which
+                                         // is also what reads back.
+                                         val = (Data.Equals("LINEAR") ? 0 : 0xFFFF); // 0 = LINEAR, -1 = ISC_TEMPCO
                                      }
                                      break;
                                  case (ushort)RDE.Register.PV_HOLD_STATE:                // PV_HOLD_STATE
@@ -965,10 +964,12 @@ return new RdeInternalReadings(new float[] {
                                          if (Data.Equals("ENGINEERING"))
                                          {
                                              updateStatusMode((byte)RDEMode.Engineering);
+                                             val = (byte)RDEMode.Engineering;
                                          }
                                          else if (Data.Equals("AUTOMATIC"))
                                          {
                                              updateStatusMode((byte)RDEMode.Automatic);
+                                             val = (byte)RDEMode.Automatic;
                                          }
                                          noSpecialConversion = false;
                                      }
@@ -977,10 +978,12 @@ return new RdeInternalReadings(new float[] {
                                      if (Data.Equals("4 WIRE"))
                                      {
                                          setRTDMode(RDE.RTDMode.RTD_4_WIRE);
+                                         val = (byte)RDE.RTDMode.RTD_4_WIRE;
                                      }
                                      else
                                      {
                                          setRTDMode(RDE.RTDMode.RTD_3_WIRE);
+                                         val = (byte)RDE.RTDMode.RTD_3_WIRE;
                                      }
                                      noSpecialConversion = false;
                                      break;
@@ -992,9 +995,7 @@ return new RdeInternalReadings(new float[] {
                                  _client.WriteRegister((UInt16)item.Register, (ushort)val);
 
                              // The value is read back from the device and compared with the value
-                             // that was sent. For SYSTEM_MODE, RTD_CONFIG and the float registers,
-                             // val is compared as set above, which is 0 for the two byte-mode
-                             // registers.
+                             // that was sent.
                              item.Value = readOperationTableValue((ushort)(item.Register ?? 65000));
                              if (val == item.Value)
                                  returnval = true;
@@ -1148,10 +1149,9 @@ return new RdeInternalReadings(new float[] {
             if (numberOfPoints > 800)
                 numberOfPoints = 800;
 
-            // Turns the count into an exclusive end address, one less than start plus count, so
-            // the loop reads count minus one points. For example 800 points gives end 10799 and
-            // reads registers 10000 through 10798, which is 799 points.
-            numberOfPoints = DataStartRegister + (numberOfPoints - 1);
+            // Turns the count into an exclusive end address. For example 800 points gives end
+            // 10800 and reads registers 10000 through 10799.
+            numberOfPoints = DataStartRegister + numberOfPoints;
 
             // The previous curve is dropped before reading starts, so an exception part way
             // through leaves only the points read so far.
