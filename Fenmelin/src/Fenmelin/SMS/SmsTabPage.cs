@@ -479,42 +479,42 @@ namespace Fenmelin.SMS
             return values;
         }
 
-        delegate void GraphUpdateThreadDelegate(BaseDb dl, int smsId, Dictionary<DateTime, Dictionary<string, RdeResult>> resultsCache);
+        delegate void GraphUpdateThreadDelegate(BaseDb dl, int smsId, Dictionary<DateTime, Dictionary<string, RdeResult>> resultsCache,
+            Dictionary<string, Dictionary<string, PointPairList>> values, Dictionary<string, Dictionary<int, List<SmsEvent>>> moxaValues);
 
-        void GraphUpdateThread(BaseDb dl, int smsId, Dictionary<DateTime, Dictionary<string, RdeResult>> resultsCache)
+        void GraphUpdateThread(BaseDb dl, int smsId, Dictionary<DateTime, Dictionary<string, RdeResult>> resultsCache,
+            Dictionary<string, Dictionary<string, PointPairList>> values = null, Dictionary<string, Dictionary<int, List<SmsEvent>>> moxaValues = null)
         {
             DateTime graphTime = DateTime.Now;
-            // The worker thread only marshals to the UI thread and returns. The queries and the
-            // drawing below therefore run on the UI thread, and the worker ends as soon as
-            // BeginInvoke has queued the call, which lets the next request start another thread.
-            if (zedGraph.InvokeRequired)
-            {
-                zedGraph.BeginInvoke(
-                    new GraphUpdateThreadDelegate(GraphUpdateThread), 
-                    dl, smsId,resultsCache);
-                return;
-            }
-
             try
             {
+                // The worker thread runs the queries, then waits while the UI thread draws, so
+                // the window answers during the queries and the next request starts only after
+                // this one is drawn.
+                if (zedGraph.InvokeRequired)
+                {
+                    // The constructor tests the connection string for null or empty, but this
+                    // tests only for null, so an empty string takes the database path here.
+                    if (SmsConfiguration.AcquisitionDatabaseConnectionString != null)
+                    {
+                        values = GetValuesFromDatabase(dl, smsId);
+                        moxaValues = UpdateMoxaGraph(dl, smsId);
+                    }
+                    else
+                    {
+                        values = GetValuesFromCache(resultsCache);
+                    }
+                    zedGraph.Invoke(
+                        new GraphUpdateThreadDelegate(GraphUpdateThread),
+                        dl, smsId, resultsCache, values, moxaValues);
+                    return;
+                }
+
                 // The arguments are stored so that later check-box and combo events can redraw
                 // with the same source through UpdateGraph(object, EventArgs).
                 _dl = dl;
                 _smsId = smsId;
                 _resultsCache = resultsCache;
-
-                Dictionary<string, Dictionary<string, PointPairList>> values = null;
-                
-                // The constructor tests the connection string for null or empty, but this tests
-                // only for null, so an empty string takes the database path here.
-                if (SmsConfiguration.AcquisitionDatabaseConnectionString != null)
-                {
-                    values=GetValuesFromDatabase(dl, smsId);
-                }
-                else
-                {
-                    values=GetValuesFromCache(resultsCache);
-                }
 
                 // Axes and curves are rebuilt from nothing on every refresh; each AddCurve call
                 // adds its own axis as needed.
@@ -590,7 +590,7 @@ namespace Fenmelin.SMS
                 {
                     // Washer curves continue numbering colours after the RDE curves and use the
                     // database only, so they never appear in cache mode.
-                    GraphMoxaValues(dl, smsId, graphNumber,graphTime);
+                    GraphMoxaValues(moxaValues, graphNumber, graphTime);
                 }
 
                 try
@@ -611,10 +611,8 @@ namespace Fenmelin.SMS
 
         }
 
-        private void GraphMoxaValues(BaseDb dl, int smsId, int graphNumber, DateTime graphTime )
+        private void GraphMoxaValues(Dictionary<string, Dictionary<int, List<SmsEvent>>> values, int graphNumber, DateTime graphTime )
         {
-            var values = UpdateMoxaGraph(dl, smsId);
-
             // Every child of groupBoxRDEs is cast to CheckBox, so this group box must hold only
             // check boxes.
             foreach (CheckBox rde in groupBoxRDEs.Controls)
