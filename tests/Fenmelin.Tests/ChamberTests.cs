@@ -67,17 +67,29 @@ namespace Fenmelin.Tests
         [Fact]
         public void MainWindowOpensATabForEachChamberOfSystemsXmlWithTheSettingsMenu()
         {
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "systems.xml"), SystemInitializer.DefaultSystemsFilePath, true);
+            // The shipped chambers, with a second Allen-Bradley light soaker LS2 after LS1.
+            string shipped = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "systems.xml"));
+            string ls1 = System.Text.RegularExpressions.Regex.Match(shipped, "<system name=\"LS1\".*?</system>", System.Text.RegularExpressions.RegexOptions.Singleline).Value;
+            File.WriteAllText(SystemInitializer.DefaultSystemsFilePath, shipped.Replace(ls1, ls1 + ls1.Replace("\"LS1\"", "\"LS2\"")));
             try
             {
                 using (var main = new UI.MainForm())
                 {
                     main.Show();
                     Application.DoEvents();
-                    Assert.Equal(new[] { "LS1", "IV1" }, All<UI.SystemsTabControl>(main).Single().TabPages.Cast<TabPage>().Select(p => p.Text));
-                    var settings = Find<MenuStrip>(main, "menuStripMainMenu").Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Settings");
+                    var tabs = All<UI.SystemsTabControl>(main).Single();
+                    Assert.Equal(new[] { "LS1", "LS2", "IV1" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+                    var menus = Find<MenuStrip>(main, "menuStripMainMenu").Items.OfType<ToolStripMenuItem>().ToList();
+                    var settings = menus.Single(i => i.Text == "Settings");
                     var chamberSettings = settings.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Chamber Settings");
                     Assert.True(chamberSettings.Available);
+
+                    // The lamp items and the View menu, hidden on the standalone IV tester, come back
+                    // on a light soaker.
+                    tabs.SelectedIndex = 2;
+                    tabs.SelectedIndex = 0;
+                    Assert.True(settings.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "System Enabled").Available);
+                    Assert.True(menus.Single(i => i.Text == "View").Available);
                     main.Close();
                 }
             }

@@ -142,12 +142,13 @@ namespace Fenmelin.UI
             bool isLightSoakChamber = _currentChamber.HasLampControl;
 
             // Available reflects the item's own Visible setting. ANDing with it means this method
-            // can only hide items that earlier logic showed, never show hidden ones.
-            systemEnabledToolStripMenuItem.Visible = (systemEnabledToolStripMenuItem.Available && isLightSoakChamber);
+            // can only hide items that the permission pass showed, never show hidden ones; the
+            // items that only the configuration shows take it from its settings again.
+            systemEnabledToolStripMenuItem.Visible = (_rsLinxChambers.Count > 1 && isLightSoakChamber);
             chamberSettingsToolStripMenuItem.Visible = isLightSoakChamber;
             downloadRecipeToolStripMenuItem.Visible = (downloadRecipeToolStripMenuItem.Available && isLightSoakChamber);
-            downloadMachineParametersToolStripMenuItem.Visible = (downloadMachineParametersToolStripMenuItem.Available && isLightSoakChamber);
-            uploadMachineParametersToolStripMenuItem.Visible = (uploadMachineParametersToolStripMenuItem.Available && isLightSoakChamber);
+            downloadMachineParametersToolStripMenuItem.Visible = (_internalMode && isLightSoakChamber);
+            uploadMachineParametersToolStripMenuItem.Visible = (_internalMode && isLightSoakChamber);
             DutViewToolStripMenuItem.Visible = isLightSoakChamber;
             chamberViewToolStripMenuItem.Visible = isLightSoakChamber;
             monitorBallastsToolStripMenuItem.Visible = isLightSoakChamber;
@@ -165,6 +166,8 @@ namespace Fenmelin.UI
             // hidden too.
             foreach (ToolStripMenuItem menu in menuStripMainMenu.Items)
             {
+                // Only this pass hides a top menu, so each is shown again before it is checked.
+                menu.Visible = true;
                 HideUselessItems(menu);
             }
         }
@@ -200,7 +203,7 @@ namespace Fenmelin.UI
                 }
             }
 
-            // ANDing with Available keeps a menu hidden if it was already hidden, even when it
+            // ANDing with Available keeps a submenu hidden if the chamber type hid it, even when it
             // still has usable children.
             parent.Visible = (parent.Available && anyVisible);
         }
@@ -262,7 +265,8 @@ namespace Fenmelin.UI
                 FenmelinException ae = new FenmelinException(
                     "No systems enabled");
                 MessageBox.Show("No systems enabled. Please enable one or more systems in systems.xml.");
-                Application.Exit();
+                // The form is still being built, before Application.Run, so the process ends here.
+                Environment.Exit(1);
             }
             foreach (Chamber c in chambers)
             {
