@@ -85,10 +85,29 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
-        public void ThermocoupleVoltageBetweenTableRowsCountsUpFromTheLowerDegree()
+        public void ListeningLeavesEachSynchronousReplyToItsCaller()
+        {
+            BlockingCommandInterpreter bci = Connect();
+            var heard = new List<CommandResponse>();
+            bci.AsynchronousResponseReceivedCallback = heard.Add;
+            bci.StartListening();
+            for (int i = 0; i < 5; i++)
+                Assert.Equal(CommandResponseStatus.Normal, bci.Execute(new ReadControllerSoftwareVersion()).Status);
+            bci.StopListening();
+            bci.Close();
+            Assert.Empty(heard);
+        }
+
+        [Fact]
+        public void TemperatureBetweenTableRowsCountsUpFromTheLowerDegree()
         {
             // K table: 0.397 mV is 10 degrees, 0.437 mV is 11.
             Assert.Equal(10.325, ReadTemperatureCommand.GetTemperature(0.00041f), 3);
+            // A heartbeat's thermocouple at 0.41 mV plus its cold junction's thermistor at 0.0505 V,
+            // between the thermistor table's 15 and 16 degrees: 10.33 + 15.46.
+            var heartbeat = new byte[16];
+            Array.Copy(new byte[] { 0x80, 0x05, 0x60, 0x82, 0x95, 0xEA }, 0, heartbeat, 10, 6);
+            Assert.Equal(25.79, ReadTemperatureCommand.ParseHeartbeatTemperature(heartbeat), 2);
         }
 
         [Fact]

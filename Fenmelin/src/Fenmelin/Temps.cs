@@ -513,14 +513,14 @@ namespace Fenmelin
     }
 
     /// <summary>
-    /// Thermistor table used for cold-junction readings in CJC. Loaded with scale 1 and spanning -5
+    /// Thermistor table used for cold-junction readings in CJC. Loaded with scale 1 and spanning 5
     /// to 85 degrees. Readings outside that span convert to -1000.
     /// </summary>
     class Thermistor : TemperatureSensor
     {
 
 
-        private string Constants =  "-5\t0.027345\t0.029593819\t0.031842638\t0.034091458\t0.036340277\t0.038589096\t0.040728759\t0.042868422\t0.045008085\t0.047147748\t0.049287411\r\n" +
+        private string Constants =  "5\t0.027345\t0.029593819\t0.031842638\t0.034091458\t0.036340277\t0.038589096\t0.040728759\t0.042868422\t0.045008085\t0.047147748\t0.049287411\r\n" +
                             "15\t0.049287411\t0.051917391\t0.054547371\t0.057177352\t0.059807332\t0.062437312\t0.065642797\t0.068848282\t0.072053768\t0.075259253\t0.078464738\r\n" +
                             "25\t0.078464738\t0.082342646\t0.086220555\t0.090098463\t0.093976371\t0.09785428\t0.102578477\t0.107302674\t0.112026871\t0.116751069\t0.121475266\r\n" +
                             "35\t0.121475266\t0.127075758\t0.132676251\t0.138276743\t0.143877236\t0.149477728\t0.156103157\t0.162728585\t0.169354013\t0.175979441\t0.182604869\r\n" +

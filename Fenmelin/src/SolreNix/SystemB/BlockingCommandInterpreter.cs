@@ -36,6 +36,11 @@ namespace SolreNix.SystemB
 			ConcurrentDictionary<uint, SolreNix.SystemB.Communication.Data.CommandDatagram>> _receieveDataGrams = 
 			new ConcurrentDictionary<uint, ConcurrentDictionary<uint, SolreNix.SystemB.Communication.Data.CommandDatagram>>();
 
+        /// <summary>
+        /// RTCs that a synchronous call is waiting on; the listener leaves their replies to it.
+        /// </summary>
+        readonly ConcurrentDictionary<uint, bool> _awaitedRtcs = new ConcurrentDictionary<uint, bool>();
+
         public delegate void AsynchronousResponseReceived(CommandResponse reponse);
         public AsynchronousResponseReceived AsynchronousResponseReceivedCallback = null;
 
@@ -220,6 +225,7 @@ namespace SolreNix.SystemB
             var response = new CommandResponse();
             var datagram = new SolreNix.SystemB.Communication.Data.CommandDatagram(command);
             uint rtc = datagram.RTC;
+            _awaitedRtcs[rtc] = true;
             _myUdpComm.SendDatagram(ref datagram);
 
             //start by listening for a timeout
@@ -267,6 +273,7 @@ namespace SolreNix.SystemB
                 
                 Thread.Sleep(10);
             }
+            _awaitedRtcs.TryRemove(rtc, out _);
             return response;
         }
 
@@ -297,8 +304,8 @@ namespace SolreNix.SystemB
         }
 
         /// <summary>
-        /// Hands each complete set to the callback on the listener thread. GetResponse removes it,
-        /// so each set is reported once.
+        /// Hands each complete set that no synchronous call awaits to the callback on the listener
+        /// thread. GetResponse removes it, so each set is reported once.
         /// </summary>
         public void Listen()
         {
@@ -312,6 +319,8 @@ namespace SolreNix.SystemB
                     bool dataReceived;
                     foreach (uint rtc in _receieveDataGrams.Keys)
                     {
+                        if (_awaitedRtcs.ContainsKey(rtc))
+                            continue;
                         var response = GetResponse(rtc, out complete, out dataReceived);
                         if (response.Status == CommandResponseStatus.Normal)
                         {
