@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Fenmelin.Calibration;
 using Fenmelin.Database;
@@ -120,11 +122,22 @@ namespace Fenmelin.Tests
         {
             DataLayer dl = Connect();
             int typeId = NewBoard(dl, "31001");
-            Import(dl, typeId, @"<TEST_PLAN TEST_PLAN_NAME='Fan check' TEST_PLAN_TYPE_NAME='Manual'>
-                                   <MANUAL_TEST_POINT MANUAL_TEST_POINT_NAME='Fan current' SCALE_1_TYPE='Current' LOWER_LIMIT='0.1' UPPER_LIMIT='0.3' ORDER_ID='1'/>
-                                 </TEST_PLAN>");
+            // The file's decimal points hold on a machine whose culture writes a decimal comma.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Import(dl, typeId, @"<TEST_PLAN TEST_PLAN_NAME='Fan check' TEST_PLAN_TYPE_NAME='Manual'>
+                                       <MANUAL_TEST_POINT MANUAL_TEST_POINT_NAME='Fan current' SCALE_1_TYPE='Current' LOWER_LIMIT='0.1' UPPER_LIMIT='0.3' ORDER_ID='1'/>
+                                     </TEST_PLAN>");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
             TestPlan plan = TestPlan.GetTestPlans(dl, "31001", null).Single();
             Assert.True(plan.IsManualTestPlan);
+            Assert.Equal(new double?[] { 0.1, 0.3 }, ManualTestPoint.GetTestPoints(dl, plan.DatabaseId).Select(p => new[] { p.LowerLimit, p.UpperLimit }).Single());
 
             using (var form = new ManualTestForm(dl, Admin(dl), "31001"))
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Fenmelin.Database;
@@ -251,16 +252,16 @@ namespace Fenmelin.Calibration
                             outPoint.ScaleTypeName2 = att.InnerText;
                             break;
                         case "LOWER_LIMIT":
-                            outPoint.LowerLimit = double.TryParse(att.InnerText, out tempDouble) ? (double?)tempDouble : null;
+                            outPoint.LowerLimit = double.TryParse(att.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble) ? (double?)tempDouble : null;
                             break;
                         case "UPPER_LIMIT":
-                            outPoint.UpperLimit = double.TryParse(att.InnerText, out tempDouble) ? (double?)tempDouble : null;
+                            outPoint.UpperLimit = double.TryParse(att.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble) ? (double?)tempDouble : null;
                             break;
                         case "LOWER_LIMIT_2":
-                            outPoint.LowerLimit2 = double.TryParse(att.InnerText, out tempDouble) ? (double?)tempDouble : null;
+                            outPoint.LowerLimit2 = double.TryParse(att.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble) ? (double?)tempDouble : null;
                             break;
                         case "UPPER_LIMIT_2":
-                            outPoint.UpperLimit2 = double.TryParse(att.InnerText, out tempDouble) ? (double?)tempDouble : null;
+                            outPoint.UpperLimit2 = double.TryParse(att.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble) ? (double?)tempDouble : null;
                             break;
                         case "RESULT_COUNT":
                             outPoint.ResultCount = int.TryParse(att.InnerText, out tempValue) ? (int?)tempValue : null;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml;
@@ -492,13 +493,12 @@ namespace Fenmelin.Calibration
                             p.IntegrationTimeId = int.TryParse(n.InnerText, out val) ? val : (int?)null;
                             break;
                         case "LOWER_LIMIT":
-                            // double.TryParse uses the current culture, so a decimal separator
-                            // that does not match the culture's fails to parse and the limit
-                            // becomes null.
-                            p.LowerLimit = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            // Numbers in the file use a decimal point whatever the machine's
+                            // culture; text that is no number leaves the limit null.
+                            p.LowerLimit = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "UPPER_LIMIT":
-                            p.UpperLimit = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.UpperLimit = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "USE_CALIBRATED_LIMITS":
                             // bool.TryParse accepts only "True" or "False" in any case, so "1" or
@@ -506,22 +506,22 @@ namespace Fenmelin.Calibration
                             p.UseCalibratedValue = bool.TryParse(n.InnerText, out b) ? b : false;
                             break;
                         case "HVPS_PLUS":
-                            p.HvpsPlusVoltage = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.HvpsPlusVoltage = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "HVPS_MINUS":
-                            p.HvpsMinusVoltage = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.HvpsMinusVoltage = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "ORDER_ID":
                             p.Order = int.TryParse(n.InnerText, out val) ? val : (int?)null;
                             break;
                         case "VF":
-                            p.VfVoltage = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.VfVoltage = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "REPEAT_COUNT":
                             p.RepeatCount = int.TryParse(n.InnerText, out val) ? val : (int?)null;
                             break;
                         case "STANDARD_DEVIATION_PERCENTAGE_LIMIT":
-                            p.StandardDeviationPercentageLimit = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.StandardDeviationPercentageLimit = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "SETUP_DMM":
                             p.DemmSetupCommandsFlat = n.InnerText;
@@ -530,10 +530,10 @@ namespace Fenmelin.Calibration
                             p.DmmReadCommand = n.InnerText;
                             break;
                         case "EXPECTED_CALIBRATED_READING":
-                            p.ExpectedValue = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.ExpectedValue = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "EXPECTED_CALIBRATED_READING_TOLERANCE":
-                            p.ExpectedValueTolerance = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.ExpectedValueTolerance = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "CTF_VOLTAGE_ON":
                             p.CtfVoltageOn = bool.TryParse(n.InnerText, out b) ? b : false;
@@ -542,13 +542,13 @@ namespace Fenmelin.Calibration
                             p.IsCalibrationPoint = bool.TryParse(n.InnerText, out b) ? b : false;
                             break;
                         case "EXTERNAL_POWER_SUPPLY_VOLTAGE_LIMIT":
-                            p.ExternalPowerSupplyVoltageLimit = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.ExternalPowerSupplyVoltageLimit = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "EXTERNAL_POWER_SUPPLY_CURRENT_LIMIT":
-                            p.ExternalPowerSupplyCurrentLimt = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.ExternalPowerSupplyCurrentLimt = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "ABSOLUTE_TEST_POINT_TOLERANCE":
-                            p.AbsoluteTolerance = double.TryParse(n.InnerText, out v) ? v : (double?)null;
+                            p.AbsoluteTolerance = double.TryParse(n.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (double?)null;
                             break;
                         case "POWER_SUPPLY_NAME":
                             p.PowerSupplyModel = n.InnerText;

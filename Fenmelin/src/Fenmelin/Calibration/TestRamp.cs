@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml;
@@ -327,12 +328,12 @@ namespace Fenmelin.Calibration
                             tp.CurrentScaleName = attr.InnerText;
                             break;
                         case "RAMP_START_VOLTAGE":
-                            // Double.TryParse uses the current culture, so the decimal separator
-                            // depends on the machine's locale.
-                            tp.StartVoltage = Double.TryParse(attr.InnerText, out attrDoub) ? attrDoub : 0;
+                            // Numbers in the file use a decimal point whatever the machine's
+                            // culture.
+                            tp.StartVoltage = Double.TryParse(attr.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out attrDoub) ? attrDoub : 0;
                             break;
                         case "RAMP_END_VOLTAGE":
-                            tp.EndVoltage = Double.TryParse(attr.InnerText, out attrDoub) ? attrDoub : 0;
+                            tp.EndVoltage = Double.TryParse(attr.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out attrDoub) ? attrDoub : 0;
                             break;
                         case "RAMP_POINTS":
                             tp.NumberOfPoints = Int32.TryParse(attr.InnerText, out attrInt) ? attrInt : 0;
