@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Fenmelin.Tests
@@ -78,6 +80,39 @@ namespace Fenmelin.Tests
             finally
             {
                 sensor.Close();
+                socat.Kill();
+            }
+        }
+
+        [Fact]
+        public void CalibrationToolMonitorsOnlyWhileItsBoxIsCheckedAndStopsOnExit()
+        {
+            Process socat;
+            string port = Line("\"EXEC:mono " + StandIn + "\"", out socat);
+            try
+            {
+                var tool = new SensorCalibration(new Sensor485("UV"), true);
+                WindowDriver.Find<ComboBox>(tool, "comPortName").Text = port;
+                tool.Show();
+                var led = WindowDriver.Find<CheckBox>(tool, "checkBoxLedOnOff");
+                var monitor = WindowDriver.Find<CheckBox>(tool, "checkboxMonitorOnOff");
+                FieldInfo monitorThread = typeof(SensorCalibration).GetField("monitorThread", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                // Checked with the LED off, then unchecked after the LED is on: no monitoring.
+                led.Checked = false;
+                monitor.Checked = true;
+                led.Checked = true;
+                monitor.Checked = false;
+                Assert.Null(monitorThread.GetValue(tool));
+
+                monitor.Checked = true;
+                var thread = (Thread)monitorThread.GetValue(tool);
+                Assert.True(thread.IsAlive);
+                WindowDriver.Click(tool, "Exit");
+                Assert.False(thread.IsAlive);
+            }
+            finally
+            {
                 socat.Kill();
             }
         }

@@ -126,6 +126,13 @@ namespace Fenmelin
 
         private void exitSensorCal_Click(object sender, EventArgs e)
         {
+            // Monitoring ends its pass first, so it neither reopens the port nor calls into the
+            // disposed form.
+            this.monitoring = false;
+            while (!this.monitoringDone)
+            {
+                Application.DoEvents();
+            }
             if (this.serialOnPC)
             {
                 this.wait(true);
@@ -324,9 +331,10 @@ namespace Fenmelin
 
         private void checkboxMonitorOnOff_CheckedChanged(object sender, EventArgs e)
         {
-            // Monitoring starts only while the LED box is checked and the previous monitor thread
-            // has finished. Any other change just asks a running loop to stop.
-            if (this.checkBoxLedOnOff.Checked && monitoringDone)
+            // Monitoring starts only when the box is checked while the LED box is checked and the
+            // previous monitor thread has finished. Any other change just asks a running loop to
+            // stop.
+            if (this.checkboxMonitorOnOff.Checked && this.checkBoxLedOnOff.Checked && monitoringDone)
             {
                 this.monitoringDone = false;
                 this.monitoring = true;
