@@ -532,9 +532,9 @@ namespace Fenmelin.SolreNix_System
         // data that we want to read.
         bool readingSucceeded = false;
 
-        // Retries the whole site list until every NVM read returns a normal status; a tester that
-        // never answers keeps this loop running.
-        while (!readingSucceeded)
+        // Retries the whole site list until every NVM read returns a normal status, three passes
+        // at most, since each read already retries on its own.
+        for (int pass = 0; !readingSucceeded && pass < 3; pass++)
         {
           rawData.Clear();
           scaledData.Clear();
