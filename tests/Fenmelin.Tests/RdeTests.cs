@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using Fenmelin.Modbus;
 using Fenmelin.RDE_Client;
@@ -53,6 +54,25 @@ namespace Fenmelin.Tests
 
             Assert.Equal(new[] { 0, 1, 2 }, client.ReadRdeEvents(3).Select(e => (int)e.EventCode));
             client.Disconnect();
+        }
+
+        [Fact]
+        public void SimulatorListensOnItsOwnPortAndServesANewClientAfterOneResetsItsConnection()
+        {
+            new ModbusServer(1502, "127.0.0.6");
+            byte[] request = new ModbusFrame(1, FunctionCode.ReadInputRegister, new byte[] { 0, 8, 0, 1 }).GetBytes();
+            using (var reset = new TcpClient("127.0.0.6", 1502))
+            {
+                Thread.Sleep(200);
+                // Closing with no linger resets the connection.
+                reset.LingerState = new LingerOption(true, 0);
+            }
+            using (var next = new TcpClient("127.0.0.6", 1502))
+            {
+                next.ReceiveTimeout = 3000;
+                next.GetStream().Write(request, 0, request.Length);
+                Assert.True(next.GetStream().Read(new byte[64], 0, 64) > 0);
+            }
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Fenmelin.Modbus
             addr = IPAddress.Parse(address);
 
             // create a background thread for incoming requests
-            Thread t = new Thread(() => CreateListener(addr, ModbusPort));
+            Thread t = new Thread(() => CreateListener(addr, port));
             t.IsBackground = true;
             t.Start();
 
@@ -130,8 +130,15 @@ namespace Fenmelin.Modbus
                              connection = null; // wait for a subsequent connection, rather than busy-waiting forever on this old closed connection
                          }
                      }
+                     else
+                     {
+                         // A connection reset by its client leaves it disconnected: close it and
+                         // wait for a new one.
+                         connection.Close();
+                         connection = null;
+                     }
                  }
-                 catch {  ;}// probably means the connection is gone. wait indefinitely for a new one by ignoring this exception
+                 catch {  ;}// probably means the connection is gone; the next pass closes it and waits for a new one
              }
         }
 
