@@ -11,6 +11,7 @@ namespace Fenmelin.Modbus
     {
         private System.ComponentModel.IContainer components;
 
+        [STAThread]
         public static void Main()
         {
             String connStr = @"Server=.\SQLEXPRESS;Database=RDE;User ID=sa;Password=<password>;MultipleActiveResultSets=true;Integrated Security=SSPI;";
