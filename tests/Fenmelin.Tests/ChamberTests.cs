@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using Fenmelin.Database;
@@ -69,7 +70,7 @@ namespace Fenmelin.Tests
         {
             // The shipped chambers, with a second Allen-Bradley light soaker LS2 after LS1.
             string shipped = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "systems.xml"));
-            string ls1 = System.Text.RegularExpressions.Regex.Match(shipped, "<system name=\"LS1\".*?</system>", System.Text.RegularExpressions.RegexOptions.Singleline).Value;
+            string ls1 = Regex.Match(shipped, "<system name=\"LS1\".*?</system>", RegexOptions.Singleline).Value;
             File.WriteAllText(SystemInitializer.DefaultSystemsFilePath, shipped.Replace(ls1, ls1 + ls1.Replace("\"LS1\"", "\"LS2\"")));
             try
             {
