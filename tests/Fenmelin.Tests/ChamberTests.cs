@@ -91,6 +91,8 @@ namespace Fenmelin.Tests
                     tabs.SelectedIndex = 0;
                     Assert.True(settings.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "System Enabled").Available);
                     Assert.True(menus.Single(i => i.Text == "View").Available);
+                    // Recipe start from the PLC is off in this configuration, whatever the login permits.
+                    Assert.False(menus.Single(i => i.Text == "Recipes").DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "Download Recipe to Chamber").Available);
                     main.Close();
                 }
             }

@@ -24,6 +24,7 @@ namespace Fenmelin.UI
         private bool _uiReadyForControl;
         private int _chamberWithMutex;
         private bool _internalMode;
+        private bool _allowRecipeStartFromPlc;
         private bool _allowChannelDisabling;
         private bool _enableAutomaticDutIdPopulation;
         private bool _enableRecipeLooping;
@@ -146,14 +147,14 @@ namespace Fenmelin.UI
             // items that only the configuration shows take it from its settings again.
             systemEnabledToolStripMenuItem.Visible = (_rsLinxChambers.Count > 1 && isLightSoakChamber);
             chamberSettingsToolStripMenuItem.Visible = isLightSoakChamber;
-            downloadRecipeToolStripMenuItem.Visible = (downloadRecipeToolStripMenuItem.Available && isLightSoakChamber);
+            downloadRecipeToolStripMenuItem.Visible = (downloadRecipeToolStripMenuItem.Available && _allowRecipeStartFromPlc && isLightSoakChamber);
             downloadMachineParametersToolStripMenuItem.Visible = (_internalMode && isLightSoakChamber);
             uploadMachineParametersToolStripMenuItem.Visible = (_internalMode && isLightSoakChamber);
             DutViewToolStripMenuItem.Visible = isLightSoakChamber;
             chamberViewToolStripMenuItem.Visible = isLightSoakChamber;
             monitorBallastsToolStripMenuItem.Visible = isLightSoakChamber;
             recipesOnChamberToolStripMenuItem.Visible = (recipesOnChamberToolStripMenuItem.Available && isLightSoakChamber);
-            downloadRecipeToolStripMenuItem.Visible = (downloadRecipeToolStripMenuItem.Available && isLightSoakChamber);
+            downloadRecipeToolStripMenuItem.Visible = (downloadRecipeToolStripMenuItem.Available && _allowRecipeStartFromPlc && isLightSoakChamber);
             // This is the inverse of the rest: Refresh Recipe Names appears only on chambers
             // without lamp control.
             refreshRecipeNamesToolStripMenuItem.Visible = !isLightSoakChamber;
@@ -238,7 +239,7 @@ namespace Fenmelin.UI
             _newDatabaseConnectionString = SystemInitializer.GetUnifiedDatabaseConnectionString();
             _internalMode = SystemInitializer.GetInternalMode();
             _enableRecipeLooping = SystemInitializer.GetRecipeLoopingEnabled();
-            bool allowRecipeStartFromPlc = SystemInitializer.GetAllowRecipeStartFromPlc();
+            _allowRecipeStartFromPlc = SystemInitializer.GetAllowRecipeStartFromPlc();
             bool enableBravavexDataLogging = SystemInitializer.GetEnableFraunhoferDataLogging();
             bool hideLightIntensity = SystemInitializer.GetHideLightIntensity();
             bool useSubId = SystemInitializer.GetUseSubId();
@@ -254,7 +255,7 @@ namespace Fenmelin.UI
             // This visibility comes from configuration only. HideChamberSpecificActions can still
             // narrow it for the selected chamber.
             programRecipeStartTimeToolStripMenuItem.Visible = allowProgrammableStartTime;
-            downloadRecipeToolStripMenuItem.Visible = allowRecipeStartFromPlc;
+            downloadRecipeToolStripMenuItem.Visible = _allowRecipeStartFromPlc;
             uploadMachineParametersToolStripMenuItem.Visible = _internalMode;
             downloadMachineParametersToolStripMenuItem.Visible = _internalMode;
             generateBravavexCsvReportToolStripMenuItem.Visible = enableBravavexDataLogging;
@@ -272,7 +273,7 @@ namespace Fenmelin.UI
             {
                 // Recipes are controlled from this HMI unless starting recipes from the PLC is
                 // allowed.
-                c.IsRecipeHmiControlled = !allowRecipeStartFromPlc;
+                c.IsRecipeHmiControlled = !_allowRecipeStartFromPlc;
                 c.BravavexDataLoggingEnabled = enableBravavexDataLogging;
                 c.UseSubId = useSubId;
                 c.DarkIvTesterIsSource = darkIvIsTesterSourceConvention;
