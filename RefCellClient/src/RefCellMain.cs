@@ -349,7 +349,8 @@ namespace Ref_Cell_Client
             for (int i = 0; i < nrows; i++)
             {
                 ModbusCalibrationItem calItem = (ModbusCalibrationItem)RefCell_Cal_Table_DataGridView.Rows[i].Tag;
-                object cal_cell = RefCell_Cal_Table_DataGridView[1, i].Value;
+                // A cleared cell holds null, which is taken as empty text.
+                string cal_cell = Convert.ToString(RefCell_Cal_Table_DataGridView[1, i].Value);
                 if (!cal_cell.Equals(calItem.getStringValue()))    // see if value has been changed
                 {
                     if (calItem.ValueType == ModbusCalibrationItem.RegisterValueType.ASCII)
@@ -381,11 +382,21 @@ namespace Ref_Cell_Client
                     }
 
                     // The item is updated before the write, so getValue returns the bytes to send
-                    // for its type.
-                    calItem.setValue(cal_cell.ToString());
+                    // for its type. Text that does not parse for its type is skipped, like a bad
+                    // date.
+                    try
+                    {
+                        calItem.setValue(cal_cell.ToString());
+                    }
+                    catch (Exception) //not a valid number
+                    {
+                        MessageBox.Show(string.Format("Invalid Value for {0}", calItem.DataName));
+                        continue;
+                    }
 
                     // Numeric types are rebuilt from the item's bytes so they are written with
-                    // their own width. ASCII, date and unknown types are written as raw bytes.
+                    // their own width. A date goes big-endian, and ASCII and unknown types are
+                    // written as raw bytes.
                     switch (calItem.ValueType)
                     {
                         case ModbusCalibrationItem.RegisterValueType.FLOAT:
@@ -405,7 +416,7 @@ namespace Ref_Cell_Client
                             break;
 
                         case ModbusCalibrationItem.RegisterValueType.DATE:
-                            await writeRefCellFlash<byte[]>(calItem.Register, calItem.getValue());
+                            await writeRefCellFlash<byte[]>(calItem.Register, calItem.getValue().Reverse().ToArray());
                             break;
 
                         default:
@@ -939,12 +950,11 @@ namespace Ref_Cell_Client
             dialog.FilterIndex = 2;
             dialog.RestoreDirectory = true;
 
-            // The device is switched to bootload mode before the file dialog opens, so cancelling
-            // the dialog still leaves it in that mode.
-            _client.WriteRegister<string>(2000, "BT"); //set device in bootload mode to prepare for reprograming
-
             if (dialog.ShowDialog() == DialogResult.OK)
             {
+                // The device is switched to bootload mode only once a file is chosen, so
+                // cancelling the dialog leaves it running.
+                _client.WriteRegister<string>(2000, "BT"); //set device in bootload mode to prepare for reprograming
                 try
                 {
                     textBoxBootload.Text = dialog.FileName;
@@ -1063,7 +1073,8 @@ namespace Ref_Cell_Client
             labelStatus.Text = string.Format("Scanning for devices...");
             Application.DoEvents();
             
-            FindDialog frm = new FindDialog(_client, true, comboBoxPort.SelectedItem.ToString());
+            // With no port to pick, the search reports why the empty port name cannot be opened.
+            FindDialog frm = new FindDialog(_client, true, Convert.ToString(comboBoxPort.SelectedItem));
             frm.ShowDialog();
             if (frm.foundDevice)
             {

@@ -15,10 +15,13 @@ namespace Fenmelin.Tests
     /// <summary>The RC18 Configuration Manager, driven as a user would, against the RC18 stand-in on a pseudo-terminal.</summary>
     public class RefCellTests
     {
+        /// <summary>The device of the open window.</summary>
+        static Rc18 Device;
+
         /// <summary>Opens the window with the port of a new device picked; the device answers when serve is set.</summary>
         static void WithWindow(bool serve, Action<RefCellMain> use, string firmware = "2.1.0.5300")
         {
-            var device = new Rc18 { Firmware = firmware };
+            var device = Device = new Rc18 { Firmware = firmware };
             string port = device.Open();
             if (serve) new Thread(device.Serve) { IsBackground = true }.Start();
             // As under Application.Run, the window's async handlers go on on its own thread.
@@ -72,6 +75,20 @@ namespace Fenmelin.Tests
             return text;
         }
 
+        /// <summary>Answers the next file dialog that opens (Mono's DialogForm), as the user would.</summary>
+        static void AnswerFileDialog(Action<Form> answer)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "DialogForm");
+                if (dialog == null) return;
+                timer.Dispose();
+                answer(dialog);
+            };
+            timer.Start();
+        }
+
         [Fact]
         public void ConnectingShowsTheFirmwareAndReadShowsTheMeasurements()
         {
@@ -115,14 +132,21 @@ namespace Fenmelin.Tests
                 Func<string, DataGridViewCell> value = name => table.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == name).Cells[1];
                 value("Isc Cal Slope").Value = "0.115";
                 value("Part Number").Value = "RC18-B";
-                Click(window, "buttonCalibrationUpdate");
+                string date = new DateTime(2025, 6, 1).ToShortDateString();
+                value("Calibration Date").Value = date;
+                // A cleared number is skipped with a message, and the other rows are still written.
+                value("Isc Ref").Value = null;
+                Assert.Equal("Invalid Value for Isc Ref", Message(() => Click(window, "buttonCalibrationUpdate")));
                 // The writes go on after the click returns; they take well under the two seconds.
                 for (DateTime end = DateTime.Now.AddSeconds(2); DateTime.Now < end; Thread.Sleep(20))
                     Application.DoEvents();
+                Assert.Equal(date, ((Fenmelin.Modbus.ModbusCalibrationItem)value("Calibration Date").OwningRow.Tag).getStringValue());
                 Tab(window, "Sensor");
                 Tab(window, "Advanced");
                 Assert.Equal("0.115", value("Isc Cal Slope").Value);
                 Assert.Equal("RC18-B", value("Part Number").Value);
+                Assert.Equal(date, value("Calibration Date").Value);
+                Assert.Equal("0.152", value("Isc Ref").Value);
                 Tab(window, "Sensor");
                 Click(window, "Read");
                 Assert.InRange(double.Parse(Find<TextBox>(window, "textBoxIsc").Text) / isc, 1.13, 1.17);
@@ -190,6 +214,25 @@ namespace Fenmelin.Tests
                 Assert.Equal(18, Find<NumericUpDown>(window, "ModbusAddressConnection").Value);
                 Assert.DoesNotContain("Found", Status(window));
                 Assert.NotEqual("Scanning for devices...", Status(window));
+
+                // With no port in the list there is nothing to search.
+                ports.Items.Clear();
+                Click(window, "Findbutton");
+                Assert.DoesNotContain("Found", Status(window));
+                Assert.NotEqual("Scanning for devices...", Status(window));
+            });
+        }
+
+        [Fact]
+        public void CancellingTheBootloadFileLeavesTheDeviceRunning()
+        {
+            WithWindow(true, window =>
+            {
+                Connect(window);
+                Tab(window, "Debug");
+                AnswerFileDialog(dialog => Find<Button>(dialog, "Cancel").PerformClick());
+                Click(window, "button1");
+                Assert.Equal(0, Device.Register(2000));
             });
         }
 
@@ -201,16 +244,11 @@ namespace Fenmelin.Tests
             {
                 Connect(window);
                 Tab(window, "Settings");
-                var timer = new System.Windows.Forms.Timer { Interval = 50 };
-                timer.Tick += (s, e) =>
+                AnswerFileDialog(dialog =>
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "DialogForm");
-                    if (dialog == null) return;
-                    timer.Dispose();
                     All<ComboBox>(dialog).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
                     Find<Button>(dialog, "Save").PerformClick();
-                };
-                timer.Start();
+                });
                 Assert.Equal("Export Successfully Completed", Message(() => Click(window, "buttonExport")));
             });
             var registers = new XmlDocument();

@@ -183,10 +183,9 @@ namespace Fenmelin.Modbus
                     dt = DateTime.Parse(s);
                     TimeSpan ts = dt.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                     uint timeValue = (uint)ts.TotalSeconds;
+                    // Stored in machine order, as getStringValue reads it; the caller sends it
+                    // big-endian.
                     Value = BitConverter.GetBytes(timeValue);
-                    // The bytes are reversed into big-endian order, unlike getStringValue, which
-                    // reads them with BitConverter in machine order.
-                    Array.Reverse(Value);
                     break;
                 default:
                     break;
