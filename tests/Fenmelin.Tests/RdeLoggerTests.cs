@@ -150,6 +150,18 @@ namespace Fenmelin.Tests
         }
 
         [Fact]
+        public void ASimulatedRdeReportsWithNoDeviceToRead()
+        {
+            SmsConfiguration config = ShippedGroup("Simulated station", null);
+            config.AllRdes[1].IpAddress = "127.0.0.9";
+            config.AllRdes[1].IsFake = true;
+            var results = new ConcurrentBag<double>();
+            SoilingMonitoringStation station = Start(config, (ip, result, time) => { if (ip == "127.0.0.9") results.Add(result.Irradiance); });
+            WaitFor(() => results.Contains(1000));
+            Stop(station, config);
+        }
+
+        [Fact]
         public void SmsDemoShowsBothRdesAndTheirRatio()
         {
             Assert.NotNull(Devices.Value);

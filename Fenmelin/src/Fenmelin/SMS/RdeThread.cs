@@ -204,8 +204,10 @@ namespace Fenmelin.SMS
                         }
                         // Random 0–200 ms jitter before reading, for example 0.4 gives 80 ms.
                         Thread.Sleep((int)(200 * r.NextDouble()));
-                        Dictionary<RdeRegister, object> result = _rde.ReadRegisters(_registersToRead.Values.ToList());
-                        if (SmsConfiguration.AcquisitionDatabaseConnectionString != null)
+                        // Simulated mode has no device to read, so it reports the register map's
+                        // default values, as the simulated RDE300 does.
+                        Dictionary<RdeRegister, object> result = _isFake ? _registersToRead.Values.ToDictionary(reg => reg, reg => reg.DefaultValue) : _rde.ReadRegisters(_registersToRead.Values.ToList());
+                        if (!_isFake && SmsConfiguration.AcquisitionDatabaseConnectionString != null)
                         { 
                             GetRdeMetadata();
                         }
