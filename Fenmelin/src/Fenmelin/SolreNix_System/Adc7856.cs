@@ -9,7 +9,7 @@ namespace Fenmelin.SolreNix_System
 
     public float GetVoltage(ushort vCode)
     {
-      // Full scale is 65536 codes here, but GetCode uses 16384, so the two are not inverses.
+      // Full scale is 65536 codes, as in GetCode.
       return (((_vref * (short)vCode) / 65536));
     }
 
@@ -20,7 +20,7 @@ namespace Fenmelin.SolreNix_System
 
     public ushort GetCode(float vIn)
       {
-        return (ushort)((vIn * 16384) / _vref);
+        return (ushort)((vIn * 65536) / _vref);
       }
   }
 }
