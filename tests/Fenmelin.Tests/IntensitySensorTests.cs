@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -115,6 +116,44 @@ namespace Fenmelin.Tests
             {
                 socat.Kill();
             }
+        }
+
+        [Fact]
+        public void CalibrationToolChangesNothingWhenAnEntryIsBad()
+        {
+            var uv = new Sensor485("UV");
+            string constants = uv.getCalibrationConstants(1);
+            using (var tool = new SensorCalibration(uv, true))
+            {
+                tool.Show();
+                WindowDriver.Find<TextBox>(tool, "sensorPD1A").Text = "99";
+                WindowDriver.Find<TextBox>(tool, "modelNumber").Text = "UV-1";
+                // Yes to the confirmation, then OK to the error it leads to.
+                bool told = false;
+                var timer = new System.Windows.Forms.Timer { Interval = 50 };
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                    if (box == null) return;
+                    told = WindowDriver.Find<Button>(box, "OK") != null;
+                    if (told) timer.Dispose();
+                    WindowDriver.Click(box, told ? "OK" : "Yes");
+                };
+                timer.Start();
+                WindowDriver.Click(tool, "storeSensorButton");
+                Assert.True(told);
+                Assert.Equal(constants, uv.getCalibrationConstants(1));
+            }
+        }
+
+        [Fact]
+        public void BusSensorReportsAConstantSetThatIsNotYetSetAsInvalid()
+        {
+            var sensor = new DigitalSensor(1);
+            Assert.Equal("Invalid Sensor 3", sensor.getCalibrationConstants(3));
+            Assert.Equal(0u, sensor.getCalibrationConstantCode(3, "A"));
+            sensor.setCalibrationConstants(3, 1, 2, 3, 4, 5);
+            Assert.Equal("1,2,3,4,5", sensor.getCalibrationConstants(3));
         }
 
         [Fact]

@@ -305,6 +305,12 @@ namespace Fenmelin
                 return string.Format("Invalid Sensor {0}", sensor);
             }
             Dictionary<string, double> myCalibrations = this.CalibrationDictionary[sensor];
+            // A set still missing one of its five constants, as sets 3 to 8 are until set, is
+            // reported the same way.
+            if (!(myCalibrations.ContainsKey("A") && myCalibrations.ContainsKey("B") && myCalibrations.ContainsKey("C") && myCalibrations.ContainsKey("D") && myCalibrations.ContainsKey("E")))
+            {
+                return string.Format("Invalid Sensor {0}", sensor);
+            }
 
             return string.Format("{0},{1},{2},{3},{4}", myCalibrations["A"], myCalibrations["B"], myCalibrations["C"], myCalibrations["D"], myCalibrations["E"]);
         }
@@ -323,7 +329,8 @@ namespace Fenmelin
             }
             Dictionary<string, double> myCalibrations = this.CalibrationDictionary[sensor];
 
-            return convertToNVMCode(myCalibrations[constant]);
+            // A constant not yet set gives 0, as an invalid sensor does.
+            return myCalibrations.ContainsKey(constant) ? convertToNVMCode(myCalibrations[constant]) : 0;
         }
 
         /// <summary>

@@ -63,58 +63,70 @@ namespace Fenmelin
                 MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation)
                 == DialogResult.Yes)
             {
-                double pd1a = Convert.ToDouble(this.sensorPD1A.Text);
-                double pd1b = Convert.ToDouble(this.sensorPD1B.Text);
-                double pd1c = Convert.ToDouble(this.sensorPD1C.Text);
-                double pd1d = Convert.ToDouble(this.sensorPD1D.Text);
-
-                double pd2a = Convert.ToDouble(this.sensorPD2A.Text);
-                double pd2b = Convert.ToDouble(this.sensorPD2B.Text);
-                double pd2c = Convert.ToDouble(this.sensorPD2C.Text);
-                double pd2d = Convert.ToDouble(this.sensorPD2D.Text);
-
-                // Lamp type N owns two slots, one per photodiode. The device write uses 0-based
-                // slot indexes, so lamp type 2 gives slots 2 and 3.
-                int setIndex1 = Convert.ToInt32(this.lampSet.Value)*2 - 2;
-                int setIndex2 = setIndex1 + 1;
-
-                // The Sensor object numbers the same slots from 1, so lamp type 2 gives slots 3
-                // and 4 here. setIndex1 and setIndex2 are always one less than these.
-                _sensor.setCalibrationConstants(Convert.ToInt32(this.lampSet.Value)*2 - 1,
-                    Convert.ToDouble(this.sensorPD1A.Text),
-                    Convert.ToDouble(this.sensorPD1B.Text),
-                    Convert.ToDouble(this.sensorPD1C.Text),
-                    Convert.ToDouble(this.sensorPD1D.Text),
-                    0.0);
-
-                _sensor.setCalibrationConstants(Convert.ToInt32(this.lampSet.Value)*2,
-                    Convert.ToDouble(this.sensorPD2A.Text),
-                    Convert.ToDouble(this.sensorPD2B.Text),
-                    Convert.ToDouble(this.sensorPD2C.Text),
-                    Convert.ToDouble(this.sensorPD2D.Text),
-                    0.0);
-
-                // Every parse here throws on bad text, and the sensor object is then left partly
-                // updated with constants already set but dates unchanged.
-                _sensor.ModelNumber = Convert.ToUInt32(this.modelNumber.Text);
-                _sensor.SerialNumber = Convert.ToUInt32(this.serialNumber.Text);
-                _sensor.CalibrationDate = DateTime.Parse(this.newCalDate.Text);
-                _sensor.NextCalibrationDate =  DateTime.Parse(this.newCalDueDate.Text);
-
-                if (this.serialOnPC)
+                try
                 {
-                    IntensitySensorSerialInterface serialInterface = this.getSerialInterface();
+                    double pd1a = Convert.ToDouble(this.sensorPD1A.Text);
+                    double pd1b = Convert.ToDouble(this.sensorPD1B.Text);
+                    double pd1c = Convert.ToDouble(this.sensorPD1C.Text);
+                    double pd1d = Convert.ToDouble(this.sensorPD1D.Text);
 
-                    // All three writes are attempted even if an earlier one fails, and the result
-                    // is reported only once. The sensor object has already been changed whether or
-                    // not the device accepted the values.
-                    bool metaWrote = serialInterface.writeCalibrationMetaData(_sensor);
-                    bool calPow1Wrote = serialInterface.writeCalibrationData(_sensor, (byte)setIndex1, pd1a, pd1b, pd1c, pd1d);
-                    bool calPow2Wrote = serialInterface.writeCalibrationData(_sensor, (byte)setIndex2, pd2a, pd2b, pd2c, pd2d);
-                    if (!(metaWrote && calPow1Wrote && calPow2Wrote))
+                    double pd2a = Convert.ToDouble(this.sensorPD2A.Text);
+                    double pd2b = Convert.ToDouble(this.sensorPD2B.Text);
+                    double pd2c = Convert.ToDouble(this.sensorPD2C.Text);
+                    double pd2d = Convert.ToDouble(this.sensorPD2D.Text);
+
+                    // Every entry is parsed before the sensor object changes, so bad text is
+                    // reported below and leaves the object as it was.
+                    uint newModelNumber = Convert.ToUInt32(this.modelNumber.Text);
+                    uint newSerialNumber = Convert.ToUInt32(this.serialNumber.Text);
+                    DateTime newCalibrationDate = DateTime.Parse(this.newCalDate.Text);
+                    DateTime newNextCalibrationDate = DateTime.Parse(this.newCalDueDate.Text);
+
+                    // Lamp type N owns two slots, one per photodiode. The device write uses 0-based
+                    // slot indexes, so lamp type 2 gives slots 2 and 3.
+                    int setIndex1 = Convert.ToInt32(this.lampSet.Value)*2 - 2;
+                    int setIndex2 = setIndex1 + 1;
+
+                    // The Sensor object numbers the same slots from 1, so lamp type 2 gives slots 3
+                    // and 4 here. setIndex1 and setIndex2 are always one less than these.
+                    _sensor.setCalibrationConstants(Convert.ToInt32(this.lampSet.Value)*2 - 1,
+                        Convert.ToDouble(this.sensorPD1A.Text),
+                        Convert.ToDouble(this.sensorPD1B.Text),
+                        Convert.ToDouble(this.sensorPD1C.Text),
+                        Convert.ToDouble(this.sensorPD1D.Text),
+                        0.0);
+
+                    _sensor.setCalibrationConstants(Convert.ToInt32(this.lampSet.Value)*2,
+                        Convert.ToDouble(this.sensorPD2A.Text),
+                        Convert.ToDouble(this.sensorPD2B.Text),
+                        Convert.ToDouble(this.sensorPD2C.Text),
+                        Convert.ToDouble(this.sensorPD2D.Text),
+                        0.0);
+
+                    _sensor.ModelNumber = newModelNumber;
+                    _sensor.SerialNumber = newSerialNumber;
+                    _sensor.CalibrationDate = newCalibrationDate;
+                    _sensor.NextCalibrationDate =  newNextCalibrationDate;
+
+                    if (this.serialOnPC)
                     {
-                        MessageBox.Show("Writing calibration to sensor failed.");
+                        IntensitySensorSerialInterface serialInterface = this.getSerialInterface();
+
+                        // All three writes are attempted even if an earlier one fails, and the
+                        // result is reported only once. The sensor object has already been changed
+                        // whether or not the device accepted the values.
+                        bool metaWrote = serialInterface.writeCalibrationMetaData(_sensor);
+                        bool calPow1Wrote = serialInterface.writeCalibrationData(_sensor, (byte)setIndex1, pd1a, pd1b, pd1c, pd1d);
+                        bool calPow2Wrote = serialInterface.writeCalibrationData(_sensor, (byte)setIndex2, pd2a, pd2b, pd2c, pd2d);
+                        if (!(metaWrote && calPow1Wrote && calPow2Wrote))
+                        {
+                            MessageBox.Show("Writing calibration to sensor failed.");
+                        }
                     }
+                }
+                catch (Exception err)
+                {
+                    MessageBox.Show(err.Message);
                 }
             }
         }
