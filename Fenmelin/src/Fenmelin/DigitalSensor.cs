@@ -214,7 +214,7 @@ namespace Fenmelin
             {
                 try
                 {
-                    if (myCalibrations.ContainsKey("A") && myCalibrations.ContainsKey("B") && myCalibrations.ContainsKey("C") && myCalibrations.ContainsKey("D") && myCalibrations.ContainsKey("E"))
+                    if (hasAllConstants(myCalibrations))
                     {
                         _intensity = ((myCalibrations["A"] * pd) * (1 + (myCalibrations["B"] * (thermistor - myCalibrations["C"])))) + myCalibrations["D"];
                     }
@@ -307,12 +307,20 @@ namespace Fenmelin
             Dictionary<string, double> myCalibrations = this.CalibrationDictionary[sensor];
             // A set still missing one of its five constants, as sets 3 to 8 are until set, is
             // reported the same way.
-            if (!(myCalibrations.ContainsKey("A") && myCalibrations.ContainsKey("B") && myCalibrations.ContainsKey("C") && myCalibrations.ContainsKey("D") && myCalibrations.ContainsKey("E")))
+            if (!hasAllConstants(myCalibrations))
             {
                 return string.Format("Invalid Sensor {0}", sensor);
             }
 
             return string.Format("{0},{1},{2},{3},{4}", myCalibrations["A"], myCalibrations["B"], myCalibrations["C"], myCalibrations["D"], myCalibrations["E"]);
+        }
+
+        /// <summary>
+        /// A constant set is usable only once all five of its constants, A to E, are set.
+        /// </summary>
+        private static bool hasAllConstants(Dictionary<string, double> calibrations)
+        {
+            return calibrations.ContainsKey("A") && calibrations.ContainsKey("B") && calibrations.ContainsKey("C") && calibrations.ContainsKey("D") && calibrations.ContainsKey("E");
         }
 
         /// <summary>
