@@ -75,20 +75,6 @@ namespace Fenmelin.Tests
             return text;
         }
 
-        /// <summary>Answers the next file dialog that opens (Mono's DialogForm), as the user would.</summary>
-        static void AnswerFileDialog(Action<Form> answer)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "DialogForm");
-                if (dialog == null) return;
-                timer.Dispose();
-                answer(dialog);
-            };
-            timer.Start();
-        }
-
         [Fact]
         public void ConnectingShowsTheFirmwareAndReadShowsTheMeasurements()
         {
@@ -230,7 +216,7 @@ namespace Fenmelin.Tests
             {
                 Connect(window);
                 Tab(window, "Debug");
-                AnswerFileDialog(dialog => Find<Button>(dialog, "Cancel").PerformClick());
+                AnswerForm("DialogForm", dialog => Find<Button>(dialog, "Cancel").PerformClick());
                 Click(window, "button1");
                 Assert.Equal(0, Device.Register(2000));
             });
@@ -244,7 +230,7 @@ namespace Fenmelin.Tests
             {
                 Connect(window);
                 Tab(window, "Settings");
-                AnswerFileDialog(dialog =>
+                AnswerForm("DialogForm", dialog =>
                 {
                     All<ComboBox>(dialog).First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
                     Find<Button>(dialog, "Save").PerformClick();

@@ -45,13 +45,19 @@ namespace Fenmelin.Tests
         /// <summary>Presses the button of the next message box that opens, as the user would.</summary>
         public static void AnswerMessageBox(string button)
         {
+            AnswerForm("MessageBoxForm", box => Click(box, button));
+        }
+
+        /// <summary>Answers the next window of Mono's own form type typeName that opens, such as a file dialog's DialogForm.</summary>
+        public static void AnswerForm(string typeName, Action<Form> answer)
+        {
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box == null) return;
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == typeName);
+                if (form == null) return;
                 timer.Dispose();
-                Click(box, button);
+                answer(form);
             };
             timer.Start();
         }
